@@ -1,0 +1,23 @@
+using torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX;
+
+namespace DataManager.InternalDesign.ECUNetworkReader.InternalDesign.FIBEX.FlexRay
+{
+    /// <summary>
+    /// The default implementation for the FIBEX processing parser
+    /// </summary>
+    internal class FIBEXProcessingInfoParserFlexRay : SpecialisedFIBEXParser
+    {
+        public FIBEXProcessingInfoParserFlexRay()
+        {
+
+        }
+
+        /// <summary>
+        /// Registers the default events.
+        /// </summary>
+        /// <param name="parserInfo">The parser info.</param>
+        protected override void RegisterEvents(ParserInformation parserInfo)
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
+{
+    internal enum EReadOperationType
+    {
+        Import
+    }
+}

@@ -45,6 +45,9 @@ internal class ECUFrame : Element
     private IList<IElement> m_ECUFrameMultiplexer;
     private IList<IElement> m_ECUSignalInstance;
     private IList<IElement> m_ECUAbsolutelyScheduledTiming;
+    private IList<IElement> m_ECUCyclicTiming;
+    private IList<IElement> m_ECUEventControlledTiming;
+    private IList<IElement> m_ECURequestControlledTiming;
     private IList<IElement> m_ECULPDU;
 
     #endregion Child and parent
@@ -66,6 +69,9 @@ internal class ECUFrame : Element
         m_InPort = new List<IElement>();
         m_OutPort = new List<IElement>();
         m_ECUAbsolutelyScheduledTiming = new List<IElement>();
+        m_ECUCyclicTiming = new List<IElement>();
+        m_ECUEventControlledTiming = new List<IElement>();
+        m_ECURequestControlledTiming = new List<IElement>();
 
         CreateParameters();
     }
@@ -156,8 +162,14 @@ internal class ECUFrame : Element
                 return m_ECUFrameMultiplexer;
             case EElementType.ECUSignalInstance:
                 return m_ECUSignalInstance;
-            case EElementType.ScheduledSignalTiming:
+            case EElementType.ECUAbsolutelyScheduledTiming:
                 return m_ECUAbsolutelyScheduledTiming;
+            case EElementType.ECUCyclicTiming:
+                return m_ECUCyclicTiming;
+            case EElementType.ECUEventControlledTiming:
+                return m_ECUEventControlledTiming;
+            case EElementType.ECURequestControlledTiming:
+                return m_ECURequestControlledTiming;
 
             default:
                 throw new IncorrectElementTypeException(childType);
@@ -204,8 +216,17 @@ internal class ECUFrame : Element
             case EElementType.ECUSignalInstance:
                 m_ECUSignalInstance.Add(element);
                 break;
-            case EElementType.ScheduledSignalTiming:
+            case EElementType.ECUAbsolutelyScheduledTiming:
                 m_ECUAbsolutelyScheduledTiming.Add(element);
+                break;
+            case EElementType.ECUCyclicTiming:
+                m_ECUCyclicTiming.Add(element);
+                break;
+            case EElementType.ECUEventControlledTiming:
+                m_ECUEventControlledTiming.Add(element);
+                break;
+            case EElementType.ECURequestControlledTiming:
+                m_ECURequestControlledTiming.Add(element);
                 break;
 
             default:
@@ -231,8 +252,17 @@ internal class ECUFrame : Element
             case EElementType.ECUSignalInstance:
                 m_ECUSignalInstance.Remove(element);
                 break;
-            case EElementType.ScheduledSignalTiming:
+            case EElementType.ECUAbsolutelyScheduledTiming:
                 m_ECUAbsolutelyScheduledTiming.Remove(element);
+                break;
+            case EElementType.ECUCyclicTiming:
+                m_ECUCyclicTiming.Remove(element);
+                break;
+            case EElementType.ECUEventControlledTiming:
+                m_ECUEventControlledTiming.Remove(element);
+                break;
+            case EElementType.ECURequestControlledTiming:
+                m_ECURequestControlledTiming.Remove(element);
                 break;
 
             default:

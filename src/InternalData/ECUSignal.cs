@@ -88,7 +88,7 @@ internal class ECUSignal : Element
     {
         switch(childType)
         {
-            case EElementType.ECOCoding:
+            case EElementType.ECUCoding:
                 return m_ECUCoding;
             case EElementType.ECUSignalInstance:
                 return m_ECUSignalInstance;
@@ -126,7 +126,7 @@ internal class ECUSignal : Element
 
         switch (childElement.Type)
         {
-            case EElementType.ECOCoding:
+            case EElementType.ECUCoding:
                 m_ECUCoding.Add(element);
                 break;
             case EElementType.ECUSignalInstance:
@@ -149,7 +149,7 @@ internal class ECUSignal : Element
         IElement element = childElement as IElement;
         switch (childElement.Type)
         {
-            case EElementType.ECOCoding:
+            case EElementType.ECUCoding:
                 m_ECUCoding.Remove(element);
                 break;
             case EElementType.ECUSignalInstance:

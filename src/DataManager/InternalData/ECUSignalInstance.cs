@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 using torneTec.FlexRayMM.MessageManager.Interfaces;
 using torneTec.FlexRayMM.DataManager.Interfaces;
-using torneTec.FlexRayMM.DataManager.LogicData.Interfaces;
-using torneTec.FlexRayMM.DataManager.PhysicalData.Interfaces;
 using torneTec.FlexRayMM.DataManager.InternalData.Interfaces;
 
 namespace torneTec.FlexRayMM.DataManager.InternalData
@@ -67,10 +65,10 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
 				case EElementType.ECUSubFrame:
 					parentsCollection = m_ECUSubFrame;
 					break;
-				case EElementType.ECUInPort:
+				case EElementType.InPort:
 					parentsCollection = m_InPort;
 					break;
-				case EElementType.ECUOutPort:
+				case EElementType.OutPort:
 					parentsCollection = m_OutPort;
 					break;
 				default:
@@ -103,10 +101,10 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
 				case EElementType.ECUSubFrame:
 					m_ECUSubFrame.Add(parent);
 					break;
-				case EElementType.ECUInPort:
+				case EElementType.InPort:
 					m_InPort.Add(parent);
 					break;
-				case EElementType.ECUOutPort:
+				case EElementType.OutPort:
 					m_OutPort.Add(parent);
 					break;
 				default:
@@ -129,10 +127,10 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
 				case EElementType.ECUSubFrame:
 					m_ECUSubFrame.Remove(parent);
 					break;
-				case EElementType.ECUInPort:
+				case EElementType.InPort:
 					m_InPort.Remove(parent);
 					break;
-				case EElementType.ECUOutPort:
+				case EElementType.OutPort:
 					m_OutPort.Remove(parent);
 					break;
 				default:

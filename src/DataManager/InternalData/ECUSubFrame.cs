@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 using torneTec.FlexRayMM.MessageManager.Interfaces;
 using torneTec.FlexRayMM.DataManager.Interfaces;
-using torneTec.FlexRayMM.DataManager.LogicData.Interfaces;
-using torneTec.FlexRayMM.DataManager.PhysicalData.Interfaces;
 using torneTec.FlexRayMM.DataManager.InternalData.Interfaces;
 
 namespace torneTec.FlexRayMM.DataManager.InternalData

@@ -41,7 +41,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
         public HILOutPort(string id, SendMessage sendMessage)
             : base(id, sendMessage)
         {
-            m_Type = DS.EElementType.HILPort;
+            m_Type = DS.EElementType.HILOutPort;
 
             m_HILCommunicationTask = new List<DS.IElement>(1);
             m_HILFrame = new List<DS.IElement>();
@@ -205,7 +205,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
             {
                 case DS.EElementType.HILFrame:
                     return m_HILFrame;
-                case DS.EElementType.HILSignal:
+                case DS.EElementType.HILSignalInstance:
                     return m_HILSignalInstance;
                 case DS.EElementType.HILLPDU:
                     return m_HILLPDU;
@@ -223,9 +223,9 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
         {
             switch (parentType)
             {
-                case DS.EElementType.CommunicationTask:
+                case DS.EElementType.HILCommunicationTask:
                     return m_HILCommunicationTask;
-                case DS.EElementType.Ecu:
+                case DS.EElementType.ECU:
                     return m_ECU;
                 default:
                     throw new DS.IncorrectElementTypeException(parentType);
@@ -244,7 +244,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
                 case DS.EElementType.HILFrame:
                     m_HILFrame.Add(childIElement);
                     break;
-                case DS.EElementType.HILSignal:
+                case DS.EElementType.HILSignalInstance:
                     m_HILSignalInstance.Add(childIElement);
                     break;
                 case DS.EElementType.HILLPDU:
@@ -268,7 +268,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
                 case DS.EElementType.HILFrame:
                     m_HILFrame.Remove(childIElement);
                     break;
-                case DS.EElementType.HILSignal:
+                case DS.EElementType.HILSignalInstance:
                     m_HILSignalInstance.Remove(childIElement);
                     break;
                 case DS.EElementType.HILLPDU:
@@ -289,10 +289,10 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
             DS.IElement parentIElement = parentElement as DS.IElement;
             switch (parentElement.Type)
             {
-                case DS.EElementType.CommunicationTask:
+                case DS.EElementType.HILCommunicationTask:
                     m_HILCommunicationTask.Add(parentIElement);
                     break;
-                case DS.EElementType.Ecu:
+                case DS.EElementType.ECU:
                     break;
                 default:
                     throw new DS.IncorrectElementTypeException(parentElement.Id, parentElement.Type);
@@ -309,10 +309,10 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
             DS.IElement parentIElement = parentElement as DS.IElement;
             switch (parentElement.Type)
             {
-                case DS.EElementType.CommunicationTask:
+                case DS.EElementType.HILCommunicationTask:
                     m_HILCommunicationTask.Remove(parentIElement);
                     break;
-                case DS.EElementType.Ecu:
+                case DS.EElementType.ECU:
                     break;
                 default:
                     throw new DS.IncorrectElementTypeException(parentElement.Id, parentElement.Type);

@@ -35,7 +35,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
         public OutPort(string id, SendMessage sendMessage)
             : base(id, sendMessage)
         {
-            m_Type = DS.EElementType.Port;
+            m_Type = DS.EElementType.OutPort;
             m_ECU = new List<DS.IElement>();
             m_CommunicationController = new List<DS.IElement>();
             m_ECUFrame = new List<DS.IElement>();
@@ -60,8 +60,6 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
                 m_ECUFrame = new List<DS.IElement>();
                 m_ECULPDU = new List<DS.IElement>();
                 m_ECUSignalInstance = new List<DS.IElement>();
-
-                CreateParameters();
             }
             catch
             {
@@ -113,14 +111,14 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
         {
             switch (childType)
             {
-                case DS.EElementType.Frame:
+                case DS.EElementType.ECUFrame:
                     return m_ECUFrame;
-                case DS.EElementType.EcuLPdu:
+                case DS.EElementType.ECULPDU:
                     return m_ECULPDU;
-                case DS.EElementType.SignalInstance:
+                case DS.EElementType.ECUSignalInstance:
                     return m_ECUSignalInstance;
                 case DS.EElementType.HILFrame:
-                case DS.EElementType.HILSignal:
+                case DS.EElementType.HILSignalInstance:
                 case DS.EElementType.HILLPDU:
                     return null;
                 default:
@@ -140,9 +138,9 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
                 case DS.EElementType.CommunicationController:
                     return m_CommunicationController;
 
-                case DS.EElementType.Ecu:
+                case DS.EElementType.ECU:
                     return m_ECU;
-                case DS.EElementType.CommunicationTask:
+                case DS.EElementType.HILCommunicationTask:
                     return null;
                 default:
                     throw new DS.IncorrectElementTypeException(parentType);
@@ -158,17 +156,17 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
             DS.IElement childIElement = childElement as DS.IElement;
             switch (childElement.Type)
             {
-                case DS.EElementType.Frame:
+                case DS.EElementType.ECUFrame:
                     m_ECUFrame.Add(childIElement);
                     break;
-                case DS.EElementType.EcuLPdu:
+                case DS.EElementType.ECULPDU:
                     m_ECULPDU.Add(childIElement);
                     break;
-                case DS.EElementType.SignalInstance:
+                case DS.EElementType.ECUSignalInstance:
                     m_ECUSignalInstance.Add(childIElement);
                     break;
                 case DS.EElementType.HILFrame:
-                case DS.EElementType.HILSignal:
+                case DS.EElementType.HILSignalInstance:
                 case DS.EElementType.HILLPDU:
                     break;
 
@@ -187,17 +185,17 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
             DS.IElement childIElement = childElement as DS.IElement;
             switch (childElement.Type)
             {
-                case DS.EElementType.Frame:
+                case DS.EElementType.ECUFrame:
                     m_ECUFrame.Remove(childIElement);
                     break;
-                case DS.EElementType.EcuLPdu:
+                case DS.EElementType.ECULPDU:
                     m_ECULPDU.Remove(childIElement);
                     break;
-                case DS.EElementType.SignalInstance:
+                case DS.EElementType.ECUSignalInstance:
                     m_ECUSignalInstance.Remove(childIElement);
                     break;
                 case DS.EElementType.HILFrame:
-                case DS.EElementType.HILSignal:
+                case DS.EElementType.HILSignalInstance:
                 case DS.EElementType.HILLPDU:
                     break;
 
@@ -220,10 +218,10 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
                     m_CommunicationController.Add(parentIElement);
                     break;
 
-                case DS.EElementType.Ecu:
+                case DS.EElementType.ECU:
                     m_ECU.Add(parentIElement);
                     break;
-                case DS.EElementType.CommunicationTask:
+                case DS.EElementType.HILCommunicationTask:
                     break;
                 default:
                     throw new DS.IncorrectElementTypeException(parentElement.Id, parentElement.Type);
@@ -244,10 +242,10 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
                     m_CommunicationController.Remove(parentIElement);
                     break;
 
-                case DS.EElementType.Ecu:
+                case DS.EElementType.ECU:
                     m_ECU.Remove(parentIElement);
                     break;
-                case DS.EElementType.CommunicationTask:
+                case DS.EElementType.HILCommunicationTask:
                     break;
                 default:
                     throw new DS.IncorrectElementTypeException(parentElement.Id, parentElement.Type);

@@ -169,7 +169,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
             // DiagECU : additional Model Specific Elements
             if (element == null)
             {
-                if (m_DataStructureType == EDataStructureType.DiagECU)
+                if (m_DataStructureType == EDataStructureType.ECUNetwork)
                 {
                     switch (elementType)
                     {
@@ -199,6 +199,24 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
                             break;
                         case EElementType.ECULPDU:
                             element = new ECULPDU(elementId, m_SendMessage);
+                            break;
+                        case EElementType.ECUCompuMethod:
+                            element = new ECUCompuMethod(elementId, m_SendMessage);
+                            break;
+                        case EElementType.ECUCompuScale:
+                            element = new ECUCompuScale(elementId, m_SendMessage);
+                            break;
+                        case EElementType.ECUScaleConstraint:
+                            element = new ECUScaleConstraint(elementId, m_SendMessage);
+                            break;
+                        case EElementType.ECUCyclicTiming:
+                            element = new ECUCyclicTiming(elementId, m_SendMessage);
+                            break;
+                        case EElementType.ECUEventControlledTiming:
+                            element = new ECUEventControlledTiming(elementId, m_SendMessage);
+                            break;
+                        case EElementType.ECURequestControlledTiming:
+                            element = new ECURequestControlledTiming(elementId, m_SendMessage);
                             break;
                         default:
                             throw new IncorrectElementTypeException(elementId, elementType);

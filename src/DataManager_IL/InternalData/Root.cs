@@ -33,7 +33,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
         public Root(string id, SendMessage sendMessage)
             : base(id, sendMessage)
         {
-            m_Type = EElementType.NODE;
+            m_Type = EElementType.Root;
             m_Cluster = new List<IElement>(1);
             m_ECUSignal = new List<IElement>();
             m_HILSignal = new List<IElement>();
@@ -156,16 +156,16 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
         {
             switch (childType)
             {
-                #region group EElementType.ECUSIGNAL
-                case EElementType.ECUSIGNAL:
+                #region group EElementType.ECUSignal
+                case EElementType.ECUSignal:
                     return m_ECUSignal;
                 #endregion
-                #region group EElementType.HILSIGNAL
-                case EElementType.HILSIGNAL:
+                #region group EElementType.HILSignal
+                case EElementType.HILSignal:
                     return m_HILSignal;
                 #endregion
-                #region group EElementType.CLUSTER
-                case EElementType.CLUSTER:
+                #region group EElementType.Cluster
+                case EElementType.Cluster:
                     return m_Cluster;
                 #endregion
                 default:
@@ -191,18 +191,18 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
             IElement element = childElement as IElement;
             switch (childElement.Type)
             {
-                #region group EElementType.ECUSIGNAL
-                case EElementType.ECUSIGNAL:
+                #region group EElementType.ECUSignal
+                case EElementType.ECUSignal:
                     m_ECUSignal.Add(element);
                     break;
                 #endregion
-                #region group EElementType.HILSIGNAL
-                case EElementType.HILSIGNAL:
+                #region group EElementType.HILSignal
+                case EElementType.HILSignal:
                     m_HILSignal.Add(element);
                     break;
                 #endregion
-                #region group EElementType.CLUSTER
-                case EElementType.CLUSTER:
+                #region group EElementType.Cluster
+                case EElementType.Cluster:
                     m_Cluster.Add(element);
                     break;
                 #endregion
@@ -219,18 +219,18 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
             IElement element = childElement as IElement;
             switch (childElement.Type)
             {
-                #region group EElementType.ECUSIGNAL
-                case EElementType.ECUSIGNAL:
+                #region group EElementType.ECUSignal
+                case EElementType.ECUSignal:
                     m_ECUSignal.Remove(element);
                     break;
                 #endregion
-                #region group EElementType.HILSIGNAL
-                case EElementType.HILSIGNAL:
+                #region group EElementType.HILSignal
+                case EElementType.HILSignal:
                     m_HILSignal.Remove(element);
                     break;
                 #endregion
-                #region group EElementType.CLUSTER
-                case EElementType.CLUSTER:
+                #region group EElementType.Cluster
+                case EElementType.Cluster:
                     m_Cluster.Remove(element);
                     break;
                 #endregion

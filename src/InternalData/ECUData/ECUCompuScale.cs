@@ -28,7 +28,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData {
         /// <param name="id">Identifier of the simulation root element</param>
         /// <param name="sendMessage">Delegate, provided by the message manager for sending messages</param>
         public ECUCompuScale(string id, SendMessage sendMessage) : base(id, sendMessage) {
-            m_Type = EElementType.CompuScale;
+            m_Type = EElementType.ECUCompuScale;
 
             m_ECUCompuMethod = new System.Collections.Generic.List<IElement>();
             CreateParameters();
@@ -75,7 +75,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData {
         /// </summary>
         /// <param name="childType">Type of desired child element</param>
         /// <returns>The list of child elements</returns>
-        public override System.Collections.Generic.IList<IElement> GetChildren(EElementType childType) {
+        public override System.Collections.Generic.IList<IElement> GetChilds(EElementType childType) {
             throw new IncorrectElementTypeException(childType);
         }
 

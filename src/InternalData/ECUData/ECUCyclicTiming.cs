@@ -22,7 +22,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData {
         /// <param name="id">Identifier of the simulation root element</param>
         /// <param name="sendMessage">Delegate, provided by the message manager for sending messages</param>
         public ECUCyclicTiming(string id, SendMessage sendMessage) : base(id, sendMessage) {
-            m_Type = EElementType.CyclicTiming;
+            m_Type = EElementType.ECUCyclicTiming;
 
             CreateParameters();
         }

@@ -18,7 +18,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData {
         /// <param name="id">Identifier of the simulation root element</param>
         /// <param name="sendMessage">Delegate, provided by the message manager for sending messages</param>
         public ECURequestControlledTiming(string id, MessageManager.Interfaces.SendMessage sendMessage) : base(id, sendMessage) {
-            m_Type = EElementType.RequestControlledTiming;
+            m_Type = EElementType.ECURequestControlledTiming;
 
             CreateParameters();
         }

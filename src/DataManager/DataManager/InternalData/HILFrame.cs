@@ -368,6 +368,8 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
       info.AddValue("m_HILLPDU", this.m_HILLPDU);
       info.AddValue("m_ECUFrameId", this.m_ECUFrameId.Value);
       info.AddValue("m_TransmissionMode", this.m_TransmissionMode.Value);
+      info.AddValue("m_KeySlotIsUsed", this.m_KeySlotWasUsed.Value);
+      info.AddValue("m_KeySlotIsUsedRW", this.m_KeySlotWasUsed.Configurable);
       info.AddValue("m_FlexRayKeyFrameType", this.m_FlexRayKeyFrameType.Value);
       info.AddValue("m_FlexRayKeyFrameTypeRW", this.m_FlexRayKeyFrameType.Configurable);
       info.AddValue("m_FillBit", this.m_FillBit.Value);
@@ -432,7 +434,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
         case EElementType.HILInPort:
           return m_HILInPort;
 
-        case EElementType.HILCommTask:
+        case EElementType.HILCommunicationTask:
           return m_HILCommunicationTask;
 
         case EElementType.HILLPDU:
@@ -509,7 +511,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
           m_HILInPort.Add(element);
           break;
 
-        case EElementType.HILCommTask:
+        case EElementType.HILCommunicationTask:
           m_HILCommunicationTask.Add(element);
           break;
 
@@ -547,7 +549,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
           m_HILInPort.Remove(element);
           break;
 
-        case EElementType.HILCommTask:
+        case EElementType.HILCommunicationTask:
           m_HILCommunicationTask.Remove(element);
           break;
 

@@ -7,8 +7,6 @@ using System.Xml.Schema;
 using System.Security.Permissions;
 
 using torneTec.FlexRayMM.DataManager.Interfaces;
-using torneTec.FlexRayMM.DataManager.XMLStructsDefinition;
-using torneTec.FlexRayMM.DataManager.ExportData;
 using torneTec.FlexRayMM.DataManager.InternalData.Interfaces;
 using torneTec.FlexRayMM.MessageManager.Interfaces;
 
@@ -691,7 +689,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
 
         public override void RegisterChild(IElementSuperUser childElement)
         {
-            IElement tempElement = childElement as Interfaces.IElement;
+            IElement tempElement = childElement as IElement;
 
             switch (childElement.Type)
             {
@@ -710,7 +708,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
 
         public override void UnregisterChild(IElementSuperUser childElement)
         {
-            IElement tempElement = childElement as Interfaces.IElement;
+            IElement tempElement = childElement as IElement;
 
             switch (childElement.Type)
             {
@@ -729,7 +727,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
 
         public override void RegisterParent(IElementSuperUser parentElement)
         {
-            IElement tempElement = parentElement as Interfaces.IElement;
+            IElement tempElement = parentElement as IElement;
 
             switch (parentElement.Type)
             {
@@ -745,7 +743,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
 
         public override void UnregisterParent(IElementSuperUser parentElement)
         {
-            IElement tempElement = parentElement as Interfaces.IElement;
+            IElement tempElement = parentElement as IElement;
 
             switch (parentElement.Type)
             {

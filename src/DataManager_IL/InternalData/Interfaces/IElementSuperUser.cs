@@ -4,7 +4,7 @@ using torneTec.FlexRayMM.DataManager.Interfaces;
 
 namespace torneTec.FlexRayMM.DataManager.InternalData.Interfaces
 {
-    internal interface IElementSuperUser
+    internal interface IElementSuperUser : IElement
     {
         EElementType Type { get; }
         /// <summary>

@@ -38,7 +38,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
         public HILSignal(string id, SendMessage sendMessage)
             : base(id, sendMessage)
         {
-            m_Type = EElementType.enHILSignal;
+            m_Type = EElementType.HILSignal;
             m_Root = new List<IElement>(1);
             m_HILSignalInstance = new List<IElement>();
             CreateParameters();
@@ -149,7 +149,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
         {
             switch (childType)
             {
-                case EElementType.enHILSignalInstance:
+                case EElementType.HILSignalInstance:
                     return m_HILSignalInstance;
                 default:
                     throw new IncorrectElementTypeException(childType);
@@ -159,7 +159,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
         {
             switch (parentType)
             {
-                case EElementType.enRoot:
+                case EElementType.Root:
                     return m_Root;
                 default:
                     throw new IncorrectElementTypeException(parentType);
@@ -170,7 +170,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
             IElement HILSignalInstance = childElement as IElement;
             switch (childElement.Type)
             {
-                case EElementType.enHILSignalInstance:
+                case EElementType.HILSignalInstance:
                     m_HILSignalInstance.Add(HILSignalInstance);
                     break;
                 default:
@@ -183,7 +183,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
             IElement HILSignalInstance = childElement as IElement;
             switch (childElement.Type)
             {
-                case EElementType.enHILSignalInstance:
+                case EElementType.HILSignalInstance:
                     m_HILSignalInstance.Remove(HILSignalInstance);
                     break;
                 default:
@@ -196,7 +196,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
             IElement Root = parentElement as IElement;
             switch (parentElement.Type)
             {
-                case EElementType.enRoot:
+                case EElementType.Root:
                     m_Root.Add(Root);
                     break;
                 default:
@@ -209,7 +209,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
             IElement Root = parentElement as IElement;
             switch (parentElement.Type)
             {
-                case EElementType.enRoot:
+                case EElementType.Root:
                     m_Root.Remove(Root);
                     break;
                 default:

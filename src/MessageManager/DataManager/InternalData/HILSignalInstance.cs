@@ -32,7 +32,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
         public HILSignalInstance(string id, SendMessage sendMessage)
             : base(id, sendMessage)
         {
-            m_Type = EElementType.enHILSignalInstance;
+            m_Type = EElementType.HILSignalInstance;
 
             m_HILInPort = new List<IElement>(1);
             m_HILOutPort = new List<IElement>(1);
@@ -119,13 +119,13 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
         {
             switch (parentType)
             {
-                case EElementType.enHILSignal:
+                case EElementType.HILSignal:
                     return m_HILSignal;
-                case EElementType.enHILInPort:
+                case EElementType.HILInPort:
                     return m_HILInPort;
-                case EElementType.enHILOutPort:
+                case EElementType.HILOutPort:
                     return m_HILOutPort;
-                case EElementType.enHILFrame:
+                case EElementType.HILFrame:
                     return m_HILFrame;
                 default:
                     throw new IncorrectElementTypeException(parentType);
@@ -144,16 +144,16 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
             IElement element = parentElement as IElement;
             switch (parentElement.Type)
             {
-                case EElementType.enHILSignal:
+                case EElementType.HILSignal:
                     m_HILSignal.Add(element);
                     break;
-                case EElementType.enHILInPort:
+                case EElementType.HILInPort:
                     m_HILInPort.Add(element);
                     break;
-                case EElementType.enHILOutPort:
+                case EElementType.HILOutPort:
                     m_HILOutPort.Add(element);
                     break;
-                case EElementType.enHILFrame:
+                case EElementType.HILFrame:
                     m_HILFrame.Add(element);
                     break;
                 default:
@@ -166,16 +166,16 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
             IElement element = parentElement as IElement;
             switch (parentElement.Type)
             {
-                case EElementType.enHILSignal:
+                case EElementType.HILSignal:
                     m_HILSignal.Remove(element);
                     break;
-                case EElementType.enHILInPort:
+                case EElementType.HILInPort:
                     m_HILInPort.Remove(element);
                     break;
-                case EElementType.enHILOutPort:
+                case EElementType.HILOutPort:
                     m_HILOutPort.Remove(element);
                     break;
-                case EElementType.enHILFrame:
+                case EElementType.HILFrame:
                     m_HILFrame.Remove(element);
                     break;
                 default:

@@ -164,14 +164,14 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
 
     public override void RegisterParent(IElementSuperUser parentElement)
     {
-      if (parentElement.Type != EElementType.HILECU)
+      if (parentElement.Type != EElementType.ECU)
         throw new IncorrectElementTypeException(parentElement.Id, parentElement.Type);
       base.RegisterParent(parentElement);
     }
 
     public override void UnregisterParent(IElementSuperUser parentElement)
     {
-      if (parentElement.Type != EElementType.HILECU)
+      if (parentElement.Type != EElementType.ECU)
         throw new IncorrectElementTypeException(parentElement.Id, parentElement.Type);
       base.UnregisterParent(parentElement);
     }

@@ -37,7 +37,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
     public HILCCBuffer(string id, SendMessage sendMessage)
       : base(id, sendMessage)
     {
-      m_Type = EElementType.CommunicationControllerBuffer;
+      m_Type = EElementType.HILCCBuffer;
       m_CommunicationController = new List<IElement>(1);
       m_HILFrame = new List<IElement>();
       m_HILLPDU = new List<IElement>();
@@ -106,7 +106,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
         }
         if (m_DeserializedParametes.TryGetValue("m_SlotId", out value) && value != null)
         {
-          m_SlotId.Value = Convert.ToInt32(value, formatProvider);
+          m_SlotId.Value = Convert.ToUInt32(value, formatProvider);
         }
         if (m_DeserializedParametes.TryGetValue("m_PayloadLength", out value) && value != null)
         {

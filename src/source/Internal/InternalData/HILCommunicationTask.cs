@@ -146,11 +146,11 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
           childs = m_HILLPDU;
           break;
         // HILInPort Lists 
-        case EElementType.HILInport:
+        case EElementType.HILInPort:
           childs = m_HILInPort;
           break;
         // HILOutPort Lists 
-        case EElementType.HILOutport:
+        case EElementType.HILOutPort:
           childs = m_HILOutPort;
           break;
         // HILFrame Lists 
@@ -188,11 +188,11 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
       switch (childElement.Type)
       {
         // HILInPort Lists 
-        case EElementType.HILInport:
+        case EElementType.HILInPort:
           m_HILInPort.Add(childElementIElement);
           break;
         // HILOutPort Lists 
-        case EElementType.HILOutport:
+        case EElementType.HILOutPort:
           m_HILOutPort.Add(childElementIElement);
           break;
         // HILFrame Lists 
@@ -217,11 +217,11 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
       switch (childElement.Type)
       {
         // HILInPort Lists 
-        case EElementType.HILInport:
+        case EElementType.HILInPort:
           m_HILInPort.Remove(childElementIElement);
           break;
         // HILOutPort Lists 
-        case EElementType.HILOutport:
+        case EElementType.HILOutPort:
           m_HILOutPort.Remove(childElementIElement);
           break;
         // HILFrame Lists 
@@ -247,7 +247,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
       IElement parentElementIElement = parentElement as IElement;
       switch (parentElement.Type)
       {
-        case EElementType.Cluster:
+        case EElementType.ECU:
           break;
         case EElementType.HILApplicationTask:
           m_HILApplicationTask.Add(parentElementIElement);
@@ -264,7 +264,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
       IElement parentElementIElement = parentElement as IElement;
       switch (parentElement.Type)
       {
-        case EElementType.Cluster:
+        case EElementType.ECU:
           break;
         case EElementType.HILApplicationTask:
           m_HILApplicationTask.Remove(parentElementIElement);

@@ -206,10 +206,10 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
       {
          switch (childType)
          {
-            case EElementType.HILEcuInPort:
+            case EElementType.HILInPort:
             case EElementType.InPort:
                return m_InPort;
-            case EElementType.HILEcuOutPort:
+            case EElementType.HILOutPort:
             case EElementType.OutPort:
                return m_OutPort;
             case EElementType.CommunicationController:
@@ -243,11 +243,11 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
          IElement element = childElement as IElement;
          switch (childElement.Type)
          {
-            case EElementType.HILEcuInPort:
+            case EElementType.HILInPort:
             case EElementType.InPort:
                m_InPort.Add(element);
                break;
-            case EElementType.HILEcuOutPort:
+            case EElementType.HILOutPort:
             case EElementType.OutPort:
                m_OutPort.Add(element);
                break;
@@ -278,11 +278,11 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
          IElement element = childElement as IElement;
          switch (childElement.Type)
          {
-            case EElementType.HILEcuInPort:
+            case EElementType.HILInPort:
             case EElementType.InPort:
                m_InPort.Remove(element);
                break;
-            case EElementType.HILEcuOutPort:
+            case EElementType.HILOutPort:
             case EElementType.OutPort:
                m_OutPort.Remove(element);
                break;

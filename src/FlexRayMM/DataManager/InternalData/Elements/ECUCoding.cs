@@ -41,6 +41,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
       private IParameter m_ArePhysicalMinMaxValuesDeduced;
 
       private IList<IElement> m_ECUSignal;
+      private IList<IElement> m_ECUCompuMethod;
 
       #endregion
 
@@ -51,6 +52,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
       {
          m_Type = EElementType.ECUCoding;
          m_ECUSignal = new List<IElement>();
+         m_ECUCompuMethod = new List<IElement>();
          CreateParameters();
       }
 
@@ -113,6 +115,8 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
 
       public override IList<IElement> GetChilds(EElementType childType)
       {
+         if (childType == EElementType.ECUCompuMethod)
+            return m_ECUCompuMethod;
          throw new IncorrectElementTypeException(childType);
       }
 
@@ -129,12 +133,18 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
 
       public override void RegisterChild(IElementSuperUser childElement)
       {
-         throw new IncorrectElementTypeException(childElement.Id, childElement.Type);
+         if (childElement.Type != EElementType.ECUCompuMethod)
+            throw new IncorrectElementTypeException(childElement.Id, childElement.Type);
+         m_ECUCompuMethod.Add(childElement);
+         base.RegisterChild(childElement);
       }
 
       public override void UnregisterChild(IElementSuperUser childElement)
       {
-         throw new IncorrectElementTypeException(childElement.Id, childElement.Type);
+         if (childElement.Type != EElementType.ECUCompuMethod)
+            throw new IncorrectElementTypeException(childElement.Id, childElement.Type);
+         m_ECUCompuMethod.Remove(childElement);
+         base.UnregisterChild(childElement);
       }
 
       public override void RegisterParent(IElementSuperUser parentElement)

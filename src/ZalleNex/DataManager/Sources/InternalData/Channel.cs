@@ -66,7 +66,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
 		public Channel(string id, SendMessage sendMessage)
 			: base(id, sendMessage)
 		{
-			m_Type = EElementType.eChannel;
+			m_Type = EElementType.Channel;
 			m_Cluster = new List<IElement>(1);
 			m_CommunicationController = new List<IElement>(1);
 			m_ECUFrame = new List<IElement>();
@@ -187,8 +187,8 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
 		{
 			switch (childType)
 			{
-				case EElementType.eCommunicationController: return m_CommunicationController;
-				case EElementType.eECUFrame: return m_ECUFrame;
+				case EElementType.CommunicationController: return m_CommunicationController;
+				case EElementType.ECUFrame: return m_ECUFrame;
 				default:
 					{
 						throw new IncorrectElementTypeException(childType);
@@ -206,7 +206,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
 		{
 			switch (parentType)
 			{
-				case EElementType.eCluster: return m_Cluster;
+				case EElementType.Cluster: return m_Cluster;
 				default:
 					{
 						throw new IncorrectElementTypeException(parentType);
@@ -224,13 +224,13 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
 
 			switch (childElement.Type)
 			{
-				case EElementType.eCommunicationController:
+				case EElementType.CommunicationController:
 					{
 						m_CommunicationController.Add(childElementInterface);
 						break;
 					}
 
-				case EElementType.eECUFrame:
+				case EElementType.ECUFrame:
 					{
 						m_ECUFrame.Add(childElementInterface);
 						break;
@@ -255,13 +255,13 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
 
 			switch (childElement.Type)
 			{
-				case EElementType.eCommunicationController:
+				case EElementType.CommunicationController:
 					{
 						m_CommunicationController.Remove(childElementInterface);
 						break;
 					}
 
-				case EElementType.eECUFrame:
+				case EElementType.ECUFrame:
 					{
 						m_ECUFrame.Remove(childElementInterface);
 						break;
@@ -286,7 +286,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
 
 			switch (parentElement.Type)
 			{
-				case EElementType.eCluster:
+				case EElementType.Cluster:
 					{
 						m_Cluster.Add(parentElementInterface);
 						break;
@@ -310,7 +310,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
 
 			switch (parentElement.Type)
 			{
-				case EElementType.eCluster:
+				case EElementType.Cluster:
 					{
 						m_Cluster.Remove(parentElementInterface);
 						break;

@@ -87,7 +87,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
         public HILInPort(string id, SendMessage sendMessage)
             : base(id, sendMessage)
         {
-            m_Type = EElementType.HILMessageIn;
+            m_Type = EElementType.HILInPort;
             m_HILCommunicationTask = new List<IElement>(1);
             m_HILFrame = new List<IElement>();
             m_HILSignalInstance = new List<IElement>();
@@ -305,7 +305,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
                     return m_HILFrame;
                 case EElementType.HILSignalInstance:
                     return m_HILSignalInstance;
-                case EElementType.HILPDU:
+                case EElementType.HILLPDU:
                     return m_HILLPDU;
                 default:
                     throw new IncorrectElementTypeException(childType); ;
@@ -342,7 +342,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
                 case EElementType.HILSignalInstance:
                     m_HILSignalInstance.Add(child);
                     break;
-                case EElementType.HILPDU:
+                case EElementType.HILLPDU:
                     m_HILLPDU.Add(child);
                     break;
                 default:
@@ -366,7 +366,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
                 case EElementType.HILSignalInstance:
                     m_HILSignalInstance.Remove(child);
                     break;
-                case EElementType.HILPDU:
+                case EElementType.HILLPDU:
                     m_HILLPDU.Remove(child);
                     break;
                 default:

@@ -71,7 +71,9 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
                 m_CommunicationController = (IList<IElement>)
                     info.GetValue("m_CommunicationController",
                       typeof(IList<IElement>));
-                CreateParameters();
+                m_ECUFrame = new List<IElement>();
+                m_ECULPDU = new List<IElement>();
+                m_ECUSignalInstance = new List<IElement>();
             }
             catch
             {
@@ -111,17 +113,17 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
         {
             switch (childType)
             {
-                case EElementType.Frame:
+                case EElementType.ECUFrame:
                     return m_ECUFrame;
-                case EElementType.PDU:
+                case EElementType.ECULPDU:
                     return m_ECULPDU;
                 case EElementType.HILSignalInstance:
                     return null;
                 case EElementType.HILFrame:
                     return null;
-                case EElementType.HILPDU:
+                case EElementType.HILLPDU:
                     return null;
-                case EElementType.SignalInstance:
+                case EElementType.ECUSignalInstance:
                     return m_ECUSignalInstance;
                 default:
                     throw new IncorrectElementTypeException(childType);
@@ -154,18 +156,18 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
             IElement child = childElement as IElement;
             switch (childElement.Type)
             {
-                case EElementType.Frame:
+                case EElementType.ECUFrame:
                     m_ECUFrame.Add(child);
                     break;
-                case EElementType.PDU:
+                case EElementType.ECULPDU:
                     m_ECULPDU.Add(child);
                     break;
-                case EElementType.SignalInstance:
+                case EElementType.ECUSignalInstance:
                     m_ECUSignalInstance.Add(child);
                     break;
                 case EElementType.HILFrame:
                 case EElementType.HILSignalInstance:
-                case EElementType.HILPDU:
+                case EElementType.HILLPDU:
                     break;
                 default:
                     throw new IncorrectElementTypeException(childElement.Id, childElement.Type);
@@ -181,18 +183,18 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
             IElement child = childElement as IElement;
             switch (childElement.Type)
             {
-                case EElementType.Frame:
+                case EElementType.ECUFrame:
                     m_ECUFrame.Remove(child);
                     break;
-                case EElementType.PDU:
+                case EElementType.ECULPDU:
                     m_ECULPDU.Remove(child);
                     break;
-                case EElementType.SignalInstance:
+                case EElementType.ECUSignalInstance:
                     m_ECUSignalInstance.Remove(child);
                     break;
                 case EElementType.HILFrame:
                 case EElementType.HILSignalInstance:
-                case EElementType.HILPDU:
+                case EElementType.HILLPDU:
                     break;
                 default:
                     throw new IncorrectElementTypeException(childElement.Id, childElement.Type);

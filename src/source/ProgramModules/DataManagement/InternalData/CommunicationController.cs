@@ -75,7 +75,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
             : base(id, sendMessage)
         {
             /// initial Type
-            this.m_Type = EElementType.Controller;
+            this.m_Type = EElementType.CommunicationController;
 
             // initial list members
             this.m_ECU = new List<IElement>(1);
@@ -218,6 +218,11 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
                 if ((m_DeserializedParametes.TryGetValue("m_pWakeupPattern", out parameter)) && (parameter != null))
                 {
                     this.m_pWakeupPattern.Value = Convert.ToUInt32(parameter, En);
+                }
+
+                if ((m_DeserializedParametes.TryGetValue("m_TerminationMode", out parameter)) && (parameter != null))
+                {
+                    this.m_TerminationMode.Value = Convert.ToUInt32(parameter, En);
                 }
 
                 if ((m_DeserializedParametes.TryGetValue("m_pMacroInitialOffsetA", out parameter)) && (parameter != null))
@@ -499,6 +504,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
             info.AddValue("m_pRateCorrectionOut", this.m_pRateCorrectionOut.Value);
             info.AddValue("m_pWakeupChannel", this.m_pWakeupChannel.Value);
             info.AddValue("m_pWakeupPattern", this.m_pWakeupPattern.Value);
+            info.AddValue("m_TerminationMode", this.m_TerminationMode.Value);
             info.AddValue("m_ControllerNo", this.m_ControllerNo.Value);
             info.AddValue("m_BoardNo", this.m_BoardNo.Value);
             info.AddValue("m_CCType", this.m_CCType.Value);

@@ -48,7 +48,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
         public ECUDiagnosticAddress(string id, SendMessage sendMessage)
             : base(id, sendMessage)
         {
-            m_Type = EElementType.EcuDiagnosticAddress;
+            m_Type = EElementType.ECUDiagnosticAddress;
             m_ECU = new List<IElement>(1);
             CreateParameters();
         }

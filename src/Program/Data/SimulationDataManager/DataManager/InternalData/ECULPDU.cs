@@ -155,11 +155,11 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
             IList<IElement> foundParents;
             switch (parentType)
             {
-                case EElementType.ECUInPort:
+                case EElementType.InPort:
                     foundParents = m_InPort;
                     break;
 
-                case EElementType.ECUOutPort:
+                case EElementType.OutPort:
                     foundParents = m_OutPort;
                     break;
 
@@ -231,11 +231,11 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
             IElement tmpElement = parentElement as IElement;
             switch (parentElement.Type)
             {
-                case EElementType.ECUInPort:
+                case EElementType.InPort:
                     m_InPort.Add(tmpElement);
                     break;
 
-                case EElementType.ECUOutPort:
+                case EElementType.OutPort:
                     m_OutPort.Add(tmpElement);
                     break;
 
@@ -256,11 +256,11 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
             IElement tmpElement = parentElement as IElement;
             switch (parentElement.Type)
             {
-                case EElementType.ECUInPort:
+                case EElementType.InPort:
                     m_InPort.Remove(tmpElement);
                     break;
 
-                case EElementType.ECUOutPort:
+                case EElementType.OutPort:
                     m_OutPort.Remove(tmpElement);
                     break;
 				

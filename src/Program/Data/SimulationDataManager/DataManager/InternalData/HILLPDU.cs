@@ -157,6 +157,11 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
                     ((Parameter)m_FlexRayKeyFrameType).Value = (EFlexRayKeySlotType)val;
                 }
 
+                if (m_DeserializedParametes.TryGetValue("m_FillBit", out val) && (val != null))
+                {
+                    m_FillBit.Value = Convert.ToBoolean(val, cultureInfo);
+                }
+
                 if (m_DeserializedParametes.TryGetValue("m_FlexRayKeyFrameTypeRW", out val) && (val != null))
                 {
                     ((Parameter)m_FlexRayKeyFrameType).Configurable = Convert.ToBoolean(val, cultureInfo);
@@ -275,6 +280,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
 
             // This property is using read write from IParameter so no need to handle different version of database
             info.AddValue("m_FlexRayKeyFrameType", m_FlexRayKeyFrameType.Value);
+            info.AddValue("m_FlexRayKeyFrameTypeRW", m_FlexRayKeyFrameType.Configurable);
             info.AddValue("m_IsSWDisableable", m_IsSWDisableable.Value);
             info.AddValue("m_IsHWDisableable", m_IsHWDisableable.Value);
             info.AddValue("m_IsRXPayloadLengthManipulable", m_IsRXPayloadLengthManipulable.Value);

@@ -314,7 +314,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
         {
             if (!m_ParentsCollection.ContainsKey(parentElement.Id))
             {
-                throw new ElementsNotConnectedException(Id, parentElement.Id);
+                throw new ElementsNotConnectedException(parentElement.Id, Id);
             }
             m_ParentsCollection.Remove(parentElement.Id);
         }

@@ -71,7 +71,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
 
     #region ChildrenMethods
 
-    public override IList<IElement> GetChildren(torneTec.FlexRayMM.DataManager.Interfaces.EElementType childType)
+    public override IList<IElement> GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType childType)
     {
       switch (childType)
       {

@@ -2,10 +2,23 @@
 namespace torneTec.FlexRayMM.DataManager.Interfaces
 {
     /// <summary>
-    /// PROVISIONAL
+    /// The bit counting policy of a cluster (FIBEX BIT-COUNTING-POLICY).
     /// </summary>
     public enum EBitCountingPolicyType
     {
-        AUTOSAR
+        /// <summary>
+        /// No policy given (the cluster default).
+        /// </summary>
+        AUTOSAR,
+
+        /// <summary>
+        /// MONOTONE.
+        /// </summary>
+        Monotone,
+
+        /// <summary>
+        /// SAWTOOTH.
+        /// </summary>
+        Strobed
     }
 }

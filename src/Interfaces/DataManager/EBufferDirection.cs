@@ -2,10 +2,23 @@
 namespace torneTec.FlexRayMM.DataManager.Interfaces
 {
     /// <summary>
-    /// PROVISIONAL
+    /// The direction of a CC buffer.
     /// </summary>
     public enum EBufferDirection
     {
-        Tx
+        /// <summary>
+        /// A transmit buffer.
+        /// </summary>
+        Out,
+
+        /// <summary>
+        /// A receive buffer.
+        /// </summary>
+        In,
+
+        /// <summary>
+        /// The transmit buffer of an XCP runtime configured LPDU.
+        /// </summary>
+        OutSpecial
     }
 }

@@ -2,10 +2,18 @@
 namespace torneTec.FlexRayMM.DataManager.Interfaces
 {
     /// <summary>
-    /// PROVISIONAL
+    /// The transmission mode of a CC buffer.
     /// </summary>
     public enum EBufferTransmissionMode
     {
-        Basic
+        /// <summary>
+        /// Normal (continuous) transmission.
+        /// </summary>
+        NormalTransmission,
+
+        /// <summary>
+        /// Single shot transmission.
+        /// </summary>
+        SingleShotData
     }
 }

@@ -2,10 +2,18 @@
 namespace torneTec.FlexRayMM.DataManager.Interfaces
 {
     /// <summary>
-    /// PROVISIONAL
+    /// The buffering of a CC buffer.
     /// </summary>
     public enum EBufferingType
     {
-        Single
+        /// <summary>
+        /// Single buffered.
+        /// </summary>
+        Single,
+
+        /// <summary>
+        /// Dynamically buffered.
+        /// </summary>
+        Dynamic
     }
 }

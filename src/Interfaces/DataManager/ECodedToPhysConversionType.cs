@@ -2,10 +2,48 @@
 namespace torneTec.FlexRayMM.DataManager.Interfaces
 {
     /// <summary>
-    /// PROVISIONAL
+    /// The conversion from the coded to the physical value (FIBEX COMPU-METHOD CATEGORY).
     /// </summary>
     public enum ECodedToPhysConversionType
     {
-        X
+        /// <summary>
+        /// IDENTICAL.
+        /// </summary>
+        Identical,
+
+        /// <summary>
+        /// LINEAR.
+        /// </summary>
+        Linear,
+
+        /// <summary>
+        /// SCALE-LINEAR.
+        /// </summary>
+        ScaleLinear,
+
+        /// <summary>
+        /// TEXTTABLE.
+        /// </summary>
+        TextTable,
+
+        /// <summary>
+        /// TAB-NOINTP.
+        /// </summary>
+        TabNoInp,
+
+        /// <summary>
+        /// FORMULA.
+        /// </summary>
+        Formula,
+
+        /// <summary>
+        /// SCALE-LINEAR-TEXTTABLE.
+        /// </summary>
+        ScaleLinearTextTable,
+
+        /// <summary>
+        /// An unknown or missing category.
+        /// </summary>
+        Undefined
     }
 }

@@ -2,10 +2,58 @@
 namespace torneTec.FlexRayMM.DataManager.Interfaces
 {
     /// <summary>
-    /// PROVISIONAL
+    /// The kinds of communication task.
     /// </summary>
     public enum ECommunciationTaskType
     {
-        X
+        /// <summary>
+        /// A communication task created by the user.
+        /// </summary>
+        STANDARD,
+
+        /// <summary>
+        /// No communication task.
+        /// </summary>
+        NOT_APPLICABLE,
+
+        /// <summary>
+        /// The wizard's task that delivers (transmits) the static frames.
+        /// </summary>
+        StaticDeliver,
+
+        /// <summary>
+        /// The wizard's task that fetches (receives) the static frames.
+        /// </summary>
+        StaticFetch,
+
+        /// <summary>
+        /// The wizard's task that delivers (transmits) the dynamic frames.
+        /// </summary>
+        DynamicDeliver,
+
+        /// <summary>
+        /// The wizard's task that fetches (receives) the dynamic frames.
+        /// </summary>
+        DynamicFetch,
+
+        /// <summary>
+        /// The entry or exit code section of an application task.
+        /// </summary>
+        Time,
+
+        /// <summary>
+        /// A communication task that runs in the dynamic segment.
+        /// </summary>
+        Dynamic,
+
+        /// <summary>
+        /// The XCP transmit task.
+        /// </summary>
+        XCPTransmit,
+
+        /// <summary>
+        /// The XCP schedule start task.
+        /// </summary>
+        InitSchedule
     }
 }

@@ -2,10 +2,28 @@
 namespace torneTec.FlexRayMM.DataManager.Interfaces
 {
     /// <summary>
-    /// PROVISIONAL
+    /// The kind of a diagnostic address (FIBEX ADDRESSING).
     /// </summary>
     public enum EDiagnosticAddressType
     {
-        X
+        /// <summary>
+        /// PHYSICAL.
+        /// </summary>
+        Physical,
+
+        /// <summary>
+        /// FUNCTIONAL.
+        /// </summary>
+        Functional,
+
+        /// <summary>
+        /// TESTER.
+        /// </summary>
+        Tester,
+
+        /// <summary>
+        /// OTHER.
+        /// </summary>
+        Other
     }
 }

@@ -2,10 +2,18 @@
 namespace torneTec.FlexRayMM.DataManager.Interfaces
 {
     /// <summary>
-    /// PROVISIONAL
+    /// The byte order of a signal (FIBEX IS-HIGH-LOW-BYTE-ORDER).
     /// </summary>
     public enum EEndianessType
     {
-        X
+        /// <summary>
+        /// High byte first (big endian, Motorola).
+        /// </summary>
+        Big,
+
+        /// <summary>
+        /// Low byte first (little endian, Intel).
+        /// </summary>
+        Little
     }
 }

@@ -2,10 +2,23 @@
 namespace torneTec.FlexRayMM.DataManager.Interfaces
 {
     /// <summary>
-    /// PROVISIONAL
+    /// The key slot use of a FlexRay frame (FIBEX KEY-SLOT-USAGE).
     /// </summary>
     public enum EFlexRayKeySlotType
     {
-        X
+        /// <summary>
+        /// No key slot (NONE).
+        /// </summary>
+        Null,
+
+        /// <summary>
+        /// A sync frame (SYNC).
+        /// </summary>
+        Sync,
+
+        /// <summary>
+        /// A startup and sync frame (STARTUP-SYNC).
+        /// </summary>
+        Startup
     }
 }

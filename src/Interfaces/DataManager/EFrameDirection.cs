@@ -2,10 +2,23 @@
 namespace torneTec.FlexRayMM.DataManager.Interfaces
 {
     /// <summary>
-    /// PROVISIONAL
+    /// The direction of a frame as seen from a communication task.
     /// </summary>
     public enum EFrameDirection
     {
-        X
+        /// <summary>
+        /// Received.
+        /// </summary>
+        RX,
+
+        /// <summary>
+        /// Transmitted.
+        /// </summary>
+        TX,
+
+        /// <summary>
+        /// Transmitted and received.
+        /// </summary>
+        TXRX
     }
 }

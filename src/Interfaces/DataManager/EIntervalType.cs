@@ -2,10 +2,23 @@
 namespace torneTec.FlexRayMM.DataManager.Interfaces
 {
     /// <summary>
-    /// PROVISIONAL
+    /// The kind of a limit (FIBEX INTERVAL-TYPE).
     /// </summary>
     public enum EIntervalType
     {
-        X
+        /// <summary>
+        /// OPEN.
+        /// </summary>
+        Open,
+
+        /// <summary>
+        /// CLOSED (also when the attribute is missing).
+        /// </summary>
+        Closed,
+
+        /// <summary>
+        /// INFINITE.
+        /// </summary>
+        Infinite
     }
 }

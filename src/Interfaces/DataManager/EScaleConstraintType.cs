@@ -2,10 +2,18 @@
 namespace torneTec.FlexRayMM.DataManager.Interfaces
 {
     /// <summary>
-    /// PROVISIONAL
+    /// The kind of a scale constraint.
     /// </summary>
     public enum EScaleConstraintType
     {
-        X
+        /// <summary>
+        /// PHYS-CONSTRS.
+        /// </summary>
+        Physical,
+
+        /// <summary>
+        /// INTERNAL-CONSTRS.
+        /// </summary>
+        CordedInternal
     }
 }

@@ -2,10 +2,38 @@
 namespace torneTec.FlexRayMM.DataManager.Interfaces
 {
     /// <summary>
-    /// PROVISIONAL
+    /// The validity of a scale constraint (FIBEX VALIDITY).
     /// </summary>
     public enum EScaleConstraintValidityType
     {
-        X
+        /// <summary>
+        /// VALID.
+        /// </summary>
+        Valid,
+
+        /// <summary>
+        /// NOT-VALID.
+        /// </summary>
+        NotValid,
+
+        /// <summary>
+        /// NOT-AVAILABLE.
+        /// </summary>
+        NotAvailable,
+
+        /// <summary>
+        /// NOT-DEFINED.
+        /// </summary>
+        NotDefined,
+
+        /// <summary>
+        /// ERROR.
+        /// </summary>
+        Error,
+
+        /// <summary>
+        /// OTHER (also when the attribute is missing).
+        /// </summary>
+        Other
     }
 }

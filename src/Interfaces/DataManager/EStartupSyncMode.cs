@@ -2,10 +2,13 @@
 namespace torneTec.FlexRayMM.DataManager.Interfaces
 {
     /// <summary>
-    /// PROVISIONAL
+    /// The startup and sync mode of the ground state task.
     /// </summary>
     public enum EStartupSyncMode
     {
+        /// <summary>
+        /// The node takes no part in startup and sync.
+        /// </summary>
         NoStartupSync
     }
 }

@@ -2,10 +2,38 @@
 namespace torneTec.FlexRayMM.DataManager.Interfaces
 {
     /// <summary>
-    /// PROVISIONAL
+    /// The processor boards of the torneTec node.
     /// </summary>
     public enum ESupportedBoardType
     {
-        type_None
+        /// <summary>
+        /// No board chosen.
+        /// </summary>
+        type_None,
+
+        /// <summary>
+        /// DS1005.
+        /// </summary>
+        DS1005,
+
+        /// <summary>
+        /// DS1006.
+        /// </summary>
+        DS1006,
+
+        /// <summary>
+        /// DS1006 quad core.
+        /// </summary>
+        DS1006Quad,
+
+        /// <summary>
+        /// DS1006, method 3.
+        /// </summary>
+        DS1006Method3,
+
+        /// <summary>
+        /// DS1401.
+        /// </summary>
+        DS1401
     }
 }

@@ -2,10 +2,13 @@
 namespace torneTec.FlexRayMM.DataManager.Interfaces
 {
     /// <summary>
-    /// PROVISIONAL
+    /// The transmission mode of a HIL frame or LPDU.
     /// </summary>
     public enum ETransmissionMode
     {
+        /// <summary>
+        /// Event triggered transmission (the default).
+        /// </summary>
         Event
     }
 }

@@ -139,7 +139,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
     protected void CreateParameters()
     {
       // HIL version parameters
-      m_BufferDirection = new Parameter("BufferDirection", typeof(EBufferDirection), EBufferDirection.Tx, false, m_SendMessage);
+      m_BufferDirection = new Parameter("BufferDirection", typeof(EBufferDirection), EBufferDirection.Out, false, m_SendMessage);
       m_ParametersCollection.Add(m_BufferDirection.Id, m_BufferDirection);
 
       m_FrameTriggeringType = new Parameter("FrameTriggeringType", typeof(EFrameTriggeringType), EFrameTriggeringType.Periodic, false, m_SendMessage);
@@ -175,7 +175,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
       m_PayloadLength = new Parameter("PayloadLength", typeof(uint), (uint)0, false, m_SendMessage);
       m_ParametersCollection.Add(m_PayloadLength.Id, m_PayloadLength);
 
-      m_BufferTransmissionMode = new Parameter("BufferTransmissionMode", typeof(EBufferTransmissionMode), EBufferTransmissionMode.Basic, false, m_SendMessage);
+      m_BufferTransmissionMode = new Parameter("BufferTransmissionMode", typeof(EBufferTransmissionMode), EBufferTransmissionMode.NormalTransmission, false, m_SendMessage);
       m_ParametersCollection.Add(m_BufferTransmissionMode.Id, m_BufferTransmissionMode);
     }
 

@@ -24,16 +24,16 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
         {
             switch (Task.Type)
             {
-                case EElementType.ExtendedCTask:
+                case EElementType.HILApplicationTask:
                     Task.GetParameter(ParameterIdentifier.GenericParameterId.CCode.ToString()).Value = Task.ShortName;
                     break;
-                case EElementType.FTComTask:
+                case EElementType.HILCommunicationTask:
                     //If the parent of the ftcom task is kextendedCTask then the f task will either have an entry
                     // or exit f code and it should be named entry_<f task name> or exit_<f task name>.where <f task name> is 
                     //the parent extended c task
-                    if (Task.GetParents(EElementType.ExtendedCTask).Count > 0)
+                    if (Task.GetParents(EElementType.HILApplicationTask).Count > 0)
                     {
-                        IElement extendedCCode = Task.GetParents(EElementType.ExtendedCTask)[0];
+                        IElement extendedCCode = Task.GetParents(EElementType.HILApplicationTask)[0];
                         if (Task.ShortName == "EntryCode")
                             Task.GetParameter(ParameterIdentifier.GenericParameterId.CCode.ToString()).Value = "dsftcom_entry_" + extendedCCode.ShortName;
                         else
@@ -42,7 +42,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     else
                         Task.GetParameter(ParameterIdentifier.GenericParameterId.CCode.ToString()).Value = GetFTComTaskCCode(Task);
                     break;
-                case EElementType.STComTask:
+                case EElementType.HILGroundStateTask:
                     AssignSyncTaskEntryCCodeString(Task);
                     Task.GetParameter(ParameterIdentifier.GenericParameterId.CCode.ToString()).Value = "";
                     break;
@@ -53,18 +53,18 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
         private void RefreshCCodes(IElement node, bool silentMode)
         {
-            foreach (IElement child in node.GetChilds(EElementType.STComTask))
+            foreach (IElement child in node.GetChilds(EElementType.HILGroundStateTask))
             {
                 RefreshTaskCCode(child);
             }
 
-            foreach (IElement child in node.GetChilds(EElementType.FTComTask))
+            foreach (IElement child in node.GetChilds(EElementType.HILCommunicationTask))
             {
                 RefreshTaskCCode(child);
             }
 
             //update for other type of c tasks;
-            foreach (IElement child in node.GetChilds(EElementType.ExtendedCTask))
+            foreach (IElement child in node.GetChilds(EElementType.HILApplicationTask))
             {
                 RefreshTaskCCode(child);
             }
@@ -79,10 +79,10 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
         private void SetTXTaskChainCounter(IElement HILFrame, IElement FTComTask, int taskChainValue)
         {
             IList<IElement> requiredTasks = new List<IElement>();
-            IList<IElement> foundTasks = FTComTask.GetChilds(EElementType.TXTask);
+            IList<IElement> foundTasks = FTComTask.GetChilds(EElementType.HILOutPort);
             foreach (IElement task in foundTasks)
             {
-                IList<IElement> foundFrames = task.GetChilds(EElementType.FlexRayHILFrame);
+                IList<IElement> foundFrames = task.GetChilds(EElementType.HILFrame);
                 //find the TX task corresponding to the given HIL frame
                 if (foundFrames.Contains(HILFrame))
                 {
@@ -105,10 +105,10 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
         private void SetRXTaskChainCounter(IElement HILFrame, IElement FTComTask, int taskChainValue)
         {
             IList<IElement> requiredTasks = new List<IElement>();
-            IList<IElement> foundTasks = FTComTask.GetChilds(EElementType.RXTask);
+            IList<IElement> foundTasks = FTComTask.GetChilds(EElementType.HILInPort);
             foreach (IElement task in foundTasks)
             {
-                IList<IElement> foundFrames = task.GetChilds(EElementType.FlexRayHILFrame);
+                IList<IElement> foundFrames = task.GetChilds(EElementType.HILFrame);
                 //find the RX task corresponding to the given HIL frame
                 if (foundFrames.Contains(HILFrame))
                 {
@@ -143,7 +143,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             uint offset, basecycle, cyclerepetition;
 
             //compute macrotick and staticslot duration in nanoseconds
-            IElement cluster = ApplicationTask.GetParents(EElementType.Node)[0].GetParents(EElementType.Cluster)[0];
+            IElement cluster = ApplicationTask.GetParents(EElementType.ECU)[0].GetParents(EElementType.Cluster)[0];
             double macrotickDuration = Convert.ToDouble(cluster.GetParameter("gdMacrotick").Value, this.formatProvider);
             double staticSlotDuration = (uint)cluster.GetParameter("gdStaticSlot").Value * macrotickDuration;
 
@@ -154,7 +154,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             taskStartTimings.Sort();
 
-            foreach (IElement child in ApplicationTask.GetChilds(EElementType.FTComTask))
+            foreach (IElement child in ApplicationTask.GetChilds(EElementType.HILCommunicationTask))
             {
                 if (child.ShortName == "EntryCode")
                 {
@@ -171,14 +171,14 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             if (exitFTComTask != null)
             {
-                TXTasks = exitFTComTask.GetChilds(EElementType.FlexRayHILFrame);
+                TXTasks = exitFTComTask.GetChilds(EElementType.HILFrame);
             }
 
             //search for the received HIL frames
 
             if (entryFTComTask != null)
             {
-                RXTasks = entryFTComTask.GetChilds(EElementType.FlexRayHILFrame);
+                RXTasks = entryFTComTask.GetChilds(EElementType.HILFrame);
             }
 
 
@@ -251,9 +251,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             IElement task;
             IElement cluster = node.GetParents(EElementType.Cluster)[0];
             ESupportedBoardType boardType = (ESupportedBoardType)node.GetParameter("BoardType").Value;
-            uint initialTaskOffset = TimingAnalyzer.CalculateInitialTaskOffset(EElementType.STComTask, ECommunciationTaskType.dsSync,
+            uint initialTaskOffset = TimingAnalyzer.CalculateInitialTaskOffset(EElementType.HILGroundStateTask, ECommunciationTaskType.NOT_APPLICABLE,
             Convert.ToDouble(cluster.GetParameter("gdCycle").Value, this.formatProvider), Convert.ToDouble(cluster.GetParameter("gdMacrotick").Value, this.formatProvider), boardType);
-            task = CreateTask(node.Id, ETaskType.STComTask, ECommunciationTaskType.dsSync, "Synchronization task", false, initialTaskOffset, true, false);
+            task = CreateTask(node.Id, ETaskType.STComTask, ECommunciationTaskType.NOT_APPLICABLE, "Synchronization task", false, initialTaskOffset, true, false);
 
             if (task != null)
             {
@@ -328,7 +328,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             IElement ECUPort = (IElement)HILPort.GetParameter(ParameterIdentifier.HILPortParameterId.ECUPortRef.ToString()).Value;
             if (IsFrameUsedForXCP(ECUFrame))
             {
-                if (ECUPort.Type == EElementType.FlexRayECUChannelPortIn ||
+                if (ECUPort.Type == EElementType.InPort ||
                 !IsSimulated)
                 {
                     ((Parameter)HILPort.GetParameter(ParameterIdentifier.HILPortParameterId.SLBlockGeneration.ToString())).Configurable = false;
@@ -344,7 +344,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             }
             else
             {
-                if (ECUPort.Type == EElementType.RXTask ||
+                if (ECUPort.Type == EElementType.HILInPort ||
                     !IsSimulated)
                 {
                     ((Parameter)HILPort.GetParameter(ParameterIdentifier.HILPortParameterId.SLBlockGeneration.ToString())).Configurable = true;
@@ -367,7 +367,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
         private void SetInitialSignalParameters(IElement ECUFrame, IElement HILSignal, bool FirstCall)
         {
             IElement ECUSignal = (IElement)HILSignal.GetParameter(ParameterIdentifier.HILSignalParameterId.ECUSignalRef.ToString()).Value;
-            IElement coding = ECUSignal.GetChilds(EElementType.Coding)[0];
+            IElement coding = ECUSignal.GetChilds(EElementType.ECUCoding)[0];
 
             if (IsFrameUsedForXCP(ECUFrame))
             {
@@ -406,8 +406,8 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             bool result = false;
             if (m_torneTecNodeData.GetElements(EElementType.Cluster)[0].GetParameter(ParameterIdentifier.ClusterParameterId.XCPMasterNodeId.ToString()).Value != null)
             {
-                if (((EFrameContentType)ECUFrame.GetParameter(ParameterIdentifier.FlexRayECUFrameParameterId.FrameContentType.ToString()).Value == EFrameContentType.CalibrationFrame) ||
-                    ((EFrameContentType)ECUFrame.GetParameter(ParameterIdentifier.FlexRayECUFrameParameterId.FrameContentType.ToString()).Value == EFrameContentType.DAQFrame))
+                if (((EFrameContentType)ECUFrame.GetParameter(ParameterIdentifier.FlexRayECUFrameParameterId.FrameContentType.ToString()).Value == EFrameContentType.CCP_RUNTIME_CONFIGURED) ||
+                    ((EFrameContentType)ECUFrame.GetParameter(ParameterIdentifier.FlexRayECUFrameParameterId.FrameContentType.ToString()).Value == EFrameContentType.CCP_PRE_CONFIGURED))
                     result = true;
             }
             return result;

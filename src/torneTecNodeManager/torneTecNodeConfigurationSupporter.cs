@@ -1,12 +1,7 @@
 using System;
 using System.Collections.Generic;
 using torneTec.FlexRayMM.DataManager.Interfaces;
-using torneTec.FlexRayMM.DataManager.Interfaces.TimingModel;
-using torneTec.FlexRayMM.DataManager.Interfaces.IOManager;
-using torneTec.FlexRayMM.DataManager.Interfaces.TaskManager;
-using torneTec.FlexRayMM.DataManager.Interfaces.Project;
 using torneTec.FlexRayMM.DataManager.InternalData.Interfaces;
-using torneTec.FlexRayMM.DataManager.Interfaces.FibexModel;
 using torneTec.FlexRayMM.MessageManager.Interfaces;
 
 namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
@@ -29,16 +24,16 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             }
             IElementSuperUser frameElem = m_torneTecNodeData.GetElement(frameId);
             // Check the type of the reference
-            if (!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(m_torneTecNodeData.GetElement(nodeId), EElementType.SUPPORTED_BOARD))
+            if (!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(m_torneTecNodeData.GetElement(nodeId), EElementType.ECU))
             {
-                throw new IncorrectElementTypeException(m_torneTecNodeData.GetElement(nodeId).Id, EElementType.SUPPORTED_BOARD);
+                throw new IncorrectElementTypeException(m_torneTecNodeData.GetElement(nodeId).Id, EElementType.ECU);
             }
-            if (!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(frameElem, EElementType.FRAME))
+            if (!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(frameElem, EElementType.HILFrame))
             {
-                throw new IncorrectElementTypeException(frameId, EElementType.FRAME);
+                throw new IncorrectElementTypeException(frameId, EElementType.HILFrame);
             }
             if (!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(m_ECUNetworkData.GetElement(portId), EElementType.ECU)
-                && !m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(m_ECUNetworkData.GetElement(portId), EElementType.CONTROLLER))
+                && !m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(m_ECUNetworkData.GetElement(portId), EElementType.InPort))
             {
                 throw new IncorrectElementTypeException(portId, EElementType.ECU);
             }
@@ -69,22 +64,22 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 throw new ElementDoesNotExistException(nodeId);
             }
             nodeElem = m_torneTecNodeData.GetElement(nodeId);
-            if (!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(nodeElem, EElementType.SUPPORTED_BOARD))
+            if (!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(nodeElem, EElementType.ECU))
             {
-                throw (new IncorrectElementTypeException(nodeId, EElementType.SUPPORTED_BOARD));
+                throw (new IncorrectElementTypeException(nodeId, EElementType.ECU));
             }
             while (m_torneTecNodeData.ContainsElement(taskId))
             {
                 taskId = Guid.NewGuid().ToString();
             }
-            foreach (IElementSuperUser m_torneTecNodeChild in m_torneTecNodeData.GetElements(EElementType.SQ_TASK))
+            foreach (IElementSuperUser m_torneTecNodeChild in m_torneTecNodeData.GetElements(EElementType.HILApplicationTask))
             {
                 if ((m_torneTecNodeChild.GetParameter("ShortName").Value).ToString() == taskShortName)
                 {
                     taskElem = m_torneTecNodeData.GetElement(m_torneTecNodeChild.Id);
                 }
             }
-            foreach (IElementSuperUser m_torneTecNodeChild in m_torneTecNodeData.GetElements(EElementType.SYNCH_TASK))
+            foreach (IElementSuperUser m_torneTecNodeChild in m_torneTecNodeData.GetElements(EElementType.HILGroundStateTask))
             {
                 if ((m_torneTecNodeChild.GetParameter("ShortName").Value).ToString() == taskShortName)
                 {
@@ -97,21 +92,21 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             }
             switch (taskType)
             {
-                case ETaskType.SQ_TASK:
-                    taskElem = m_torneTecNodeData.CreateElement(taskId, EElementType.SQ_TASK);
+                case ETaskType.CODE:
+                    taskElem = m_torneTecNodeData.CreateElement(taskId, EElementType.HILApplicationTask);
                     break;
-                case ETaskType.COMMUNICATION_TASK:
-                    taskElem = m_torneTecNodeData.CreateElement(taskId, EElementType.COMMUNICATION_TASK);
+                case ETaskType.COMMUNICATION:
+                    taskElem = m_torneTecNodeData.CreateElement(taskId, EElementType.HILCommunicationTask);
                     taskElem.GetParameter("TaskType").Value = comTaskType;
                     break;
-                case ETaskType.FRAME_CHANGE_TASK:
-                    taskElem = m_torneTecNodeData.CreateElement(taskId, EElementType.COMMUNICATION_TASK);
+                case ETaskType.TaskAtHILPort:
+                    taskElem = m_torneTecNodeData.CreateElement(taskId, EElementType.HILCommunicationTask);
                     taskElem.GetParameter("TaskType").Value = comTaskType;
 					break;
-				case ETaskType.SYNCH_TASK:
-                    if (m_torneTecNodeData.GetElements(EElementType.SYNCH_TASK).Count > 0)
+				case ETaskType.STComTask:
+                    if (m_torneTecNodeData.GetElements(EElementType.HILGroundStateTask).Count > 0)
                         throw new ArgumentException();
-                    taskElem = m_torneTecNodeData.CreateElement(taskId, EElementType.SYNCH_TASK);
+                    taskElem = m_torneTecNodeData.CreateElement(taskId, EElementType.HILGroundStateTask);
                     break;
                 default:
                     throw new ArgumentException();
@@ -126,7 +121,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 if (offsetCorrection)
                 {
                     bool wrongConflict = true;
-                    uint taskCount = Convert.ToUInt32(nodeElem.GetChilds(EElementType.COMMUNICATION_TASK).Count + nodeElem.GetChilds(EElementType.SQ_TASK).Count + 1,formatProvider);
+                    uint taskCount = Convert.ToUInt32(nodeElem.GetChilds(EElementType.HILCommunicationTask).Count + nodeElem.GetChilds(EElementType.HILApplicationTask).Count + 1,formatProvider);
                     ESupportedBoardType boardType = (ESupportedBoardType)nodeElem.GetParameter("BoardType").Value;
                     // initial setting of conflict free space, that can be tasked over time.
                     taskElem.GetParameter("Offset").Value = Convert.ToUInt32(TimingAnalyzer.FreeSpaceAfterStaticPartStart(taskCount, boardType),formatProvider);
@@ -202,7 +197,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 throw new ElementDoesNotExistException(taskId);
             }
             IElement taskElem = m_torneTecNodeData.GetElement(taskId);
-            IElement nodeElem = taskElem.GetParents(EElementType.SUPPORTED_BOARD)[0];
+            IElement nodeElem = taskElem.GetParents(EElementType.ECU)[0];
             ESupportedBoardType boardType = (ESupportedBoardType)nodeElem.GetParameter("BoardType").Value;
             ESupportedIOBoardType iOardType = (ESupportedIOBoardType)nodeElem.GetParameter("IOBoardType").Value;
             ESupportedCCType cCType = (ESupportedCCType) nodeElem.GetParameter("CCType").Value;
@@ -211,10 +206,10 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             // Calculate and save WCET
             taskElem.GetParameter("WCET").Value = TimingAnalyzer.EstimateTaskWCET(taskElem, boardType, iOardType, cCType);
             // Check if Offset has to be adapted due to WCET (precede offsetted task)
-            if (taskElem.Type == EElementType.COMMUNICATION_TASK)
+            if (taskElem.Type == EElementType.HILCommunicationTask)
             {
-                if (((ECommunciationTaskType)taskElem.GetParameter("TaskType").Value == ECommunciationTaskType.RX) ||
-                    ((ECommunciationTaskType)taskElem.GetParameter("TaskType").Value == ECommunciationTaskType.LSDU_RX))
+                if (((ECommunciationTaskType)taskElem.GetParameter("TaskType").Value == ECommunciationTaskType.StaticDeliver) ||
+                    ((ECommunciationTaskType)taskElem.GetParameter("TaskType").Value == ECommunciationTaskType.DynamicDeliver))
                 {
                     if ((WCETOld > 0) && (offsetOld > Convert.ToInt32((uint)taskElem.GetParameter("WCET").Value, formatProvider) - Convert.ToInt32(WCETOld, formatProvider)))
                     {
@@ -223,10 +218,10 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 }
             }
             // Special rules for the synchronization task, it ends at the end of the cycle
-            if (taskElem.Type == EElementType.SYNCH_TASK)
+            if (taskElem.Type == EElementType.HILGroundStateTask)
             {
-                IElement cluster = nodeElem.GetParents(EElementType.CLUSTER)[0];
-                uint endOfCycle = TimingAnalyzer.CalculateInitialTaskOffset(EElementType.SYNCH_TASK, ECommunciationTaskType.UTILIZATION_TEST,
+                IElement cluster = nodeElem.GetParents(EElementType.Cluster)[0];
+                uint endOfCycle = TimingAnalyzer.CalculateInitialTaskOffset(EElementType.HILGroundStateTask, ECommunciationTaskType.NOT_APPLICABLE,
                                                        Convert.ToDouble(cluster.GetParameter("gdCycle").Value, formatProvider), 
                                                        Convert.ToDouble(cluster.GetParameter("gdMacrotick").Value, formatProvider), boardType);
                 if (endOfCycle >= (uint)taskElem.GetParameter("WCET").Value)
@@ -248,12 +243,12 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 throw new ElementDoesNotExistException(taskId);
             }
             IElement taskElem = m_torneTecNodeData.GetElement(taskId);
-            IElement nodeElem = taskElem.GetParents(EElementType.SUPPORTED_BOARD)[0];
+            IElement nodeElem = taskElem.GetParents(EElementType.ECU)[0];
             // Remove all child communication tasks of the sequence task
-            if (taskElem.Type == EElementType.SQ_TASK)
+            if (taskElem.Type == EElementType.HILApplicationTask)
             {
-                IElement[] childs = new IElement[taskElem.GetChilds(EElementType.COMMUNICATION_TASK).Count];
-                taskElem.GetChilds(EElementType.COMMUNICATION_TASK).CopyTo(childs, 0);
+                IElement[] childs = new IElement[taskElem.GetChilds(EElementType.HILCommunicationTask).Count];
+                taskElem.GetChilds(EElementType.HILCommunicationTask).CopyTo(childs, 0);
                 foreach (IElement child in childs)
                 {
                     if (m_torneTecNodeData.ContainsElement(child.Id))
@@ -278,7 +273,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             IElementSuperUser portElem, frameElem;
             IElement nodeElem;
             bool taskAlreadyContainsFrame = false;
-            nodeElem=taskElem.GetParents(EElementType.SUPPORTED_BOARD)[0];
+            nodeElem=taskElem.GetParents(EElementType.ECU)[0];
             ESupportedBoardType boardType = (ESupportedBoardType)nodeElem.GetParameter("BoardType").Value;
             ESupportedIOBoardType iOardType = (ESupportedIOBoardType)nodeElem.GetParameter("IOBoardType").Value;
             ESupportedCCType cCType = (ESupportedCCType)nodeElem.GetParameter("CCType").Value;
@@ -294,14 +289,14 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 throw new ElementDoesNotExistException(portId);
             }
             portElem = m_torneTecNodeData.GetElement(portId);
-            frameElem= (IElementSuperUser) signalInstElem.GetParents(EElementType.FRAME)[0];
+            frameElem= (IElementSuperUser) signalInstElem.GetParents(EElementType.HILFrame)[0];
 
-            if (portElem.Type == EElementType.PHYSICAL_LINE)
+            if (portElem.Type == EElementType.HILOutPort)
             {
                 taskElem2 = GetCorrectTask("ExitCode",taskElem);
                 if (taskElem2 != null)
                 {
-                    taskAlreadyContainsFrame = taskElem2.GetChilds(EElementType.FRAME).Contains(frameElem);
+                    taskAlreadyContainsFrame = taskElem2.GetChilds(EElementType.HILFrame).Contains(frameElem);
                     AssignTxFrameToTask(taskElem2, frameElem); 
                 }
             }
@@ -310,7 +305,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 taskElem2 = GetCorrectTask("EntryCode",taskElem);
                 if (taskElem2 != null)
                 {
-                    taskAlreadyContainsFrame = taskElem2.GetChilds(EElementType.FRAME).Contains(frameElem);
+                    taskAlreadyContainsFrame = taskElem2.GetChilds(EElementType.HILFrame).Contains(frameElem);
                     AssignRxFrameToTask(taskElem2, frameElem); 
                 }
             }
@@ -328,8 +323,8 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     taskElem2.GetParameter("WCET").Value = TimingAnalyzer.EstimateTaskWCET(taskElem2, boardType, iOardType, cCType);
                 }
                 // Special Rules for communication tasks, Check if Offset has to be adapted due to WCET (precede offsetted task)
-                else if ((((ECommunciationTaskType)taskElem.GetParameter("TaskType").Value == ECommunciationTaskType.RX) ||
-                     ((ECommunciationTaskType)taskElem.GetParameter("TaskType").Value == ECommunciationTaskType.LSDU_RX)))
+                else if ((((ECommunciationTaskType)taskElem.GetParameter("TaskType").Value == ECommunciationTaskType.StaticDeliver) ||
+                     ((ECommunciationTaskType)taskElem.GetParameter("TaskType").Value == ECommunciationTaskType.DynamicDeliver)))
                 {
                     if (offset > Convert.ToInt32((uint)taskElem.GetParameter("WCET").Value, formatProvider) - Convert.ToInt32(wcet, formatProvider))
                     {
@@ -357,7 +352,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                         taskElem.GetParameter("WCET").Value = wcet;
                         taskElem.GetParameter("Offset").Value = offset;
                         if (!silentMode)
-                            m_SendMessage(MessageIDList.TIMING_OPERATION_FAILED_SIGNAL_ASSIGNMENT, MessagePriority.USER_INFORMATION, this, signalInstElem.GetParents(EElementType.SIGNAL_INSTANCE_CONTAINER)[0].ShortName, taskElem.ShortName);
+                            m_SendMessage(MessageIDList.TIMING_OPERATION_FAILED_SIGNAL_ASSIGNMENT, MessagePriority.USER_INFORMATION, this, signalInstElem.GetParents(EElementType.HILSignal)[0].ShortName, taskElem.ShortName);
                         if (taskElem2 != taskElem)
                         {
                             taskElem2.GetParameter("WCET").Value = TimingAnalyzer.EstimateTaskWCET(taskElem2, boardType, iOardType, cCType);
@@ -369,7 +364,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             {
                 retVal = false;
                 if (!silentMode)
-                    m_SendMessage(MessageIDList.TIMING_OPERATION_FAILED_SIGNAL_ASSIGNMENT, MessagePriority.USER_INFORMATION, this, signalInstElem.GetParents(EElementType.SIGNAL_INSTANCE_CONTAINER)[0].ShortName, taskElem.ShortName);
+                    m_SendMessage(MessageIDList.TIMING_OPERATION_FAILED_SIGNAL_ASSIGNMENT, MessagePriority.USER_INFORMATION, this, signalInstElem.GetParents(EElementType.HILSignal)[0].ShortName, taskElem.ShortName);
             }
             // Check for frame payload
             if (retVal == true)
@@ -387,7 +382,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 if (!taskAlreadyContainsFrame)
                     if (IsFrameAnInputAndConnectedWithTask(frameElem))
                     {
-                        foreach (IElement siblingTask in m_torneTecNodeData.GetElements(EElementType.COMMUNICATION_TASK))
+                        foreach (IElement siblingTask in m_torneTecNodeData.GetElements(EElementType.HILCommunicationTask))
                         { 
                             if (((IDictionary<IElement, EFrameDirection>)siblingTask.GetParameter("HILFrameDirection").Value).ContainsKey(frameElem))
                             {
@@ -395,9 +390,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                                 {
                                     IElement parentTask = null;
                                     // recalculate all WCETs of rx tasks
-                                    if (siblingTask.GetParents(EElementType.SQ_TASK).Count > 0)
+                                    if (siblingTask.GetParents(EElementType.HILApplicationTask).Count > 0)
                                     {
-                                        parentTask = (IElement)siblingTask.GetParents(EElementType.SQ_TASK)[0];
+                                        parentTask = (IElement)siblingTask.GetParents(EElementType.HILApplicationTask)[0];
                                     }
                                     if (parentTask != null)
                             	        RecalculateWCET(parentTask.Id);

@@ -29,8 +29,8 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             if (x is IElement
                 && y is IElement
-                && ((IElement)x).Type == EElementType.Buffer
-                && ((IElement)y).Type == EElementType.Buffer)
+                && ((IElement)x).Type == EElementType.HILCCBuffer
+                && ((IElement)y).Type == EElementType.HILCCBuffer)
             {
                 int left = Convert.ToInt32(
                     ((IElement)x).GetParameter("PayloadLength").Value,

@@ -80,7 +80,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             foreach (IElement buffer in buffers)
             {
                 IElement frame
-                        = buffer.GetChilds(EElementType.MessageRef)[0];
+                        = buffer.GetChilds(EElementType.HILLPDU)[0];
                 IElement scheduleEntry
                         = (IElement)frame.GetParameter(
                         "ECULPDURef").Value;
@@ -123,7 +123,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             foreach (IElement buffer in buffers)
             {
                 IElement frame
-                        = buffer.GetChilds(EElementType.MessageRef)[0];
+                        = buffer.GetChilds(EElementType.HILLPDU)[0];
                 IElement scheduleEntry
                         = (IElement)frame.GetParameter(
                         "ECULPDURef").Value;
@@ -190,7 +190,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             foreach (IElement buffer in buffers)
             {
                 IElement frame
-                        = buffer.GetChilds(EElementType.MessageRef)[0];
+                        = buffer.GetChilds(EElementType.HILLPDU)[0];
                 IElement scheduleEntry
                         = (IElement)frame.GetParameter(
                         "ECULPDURef").Value;
@@ -211,10 +211,10 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 bool isRIP
                     = (EBufferDirection)
                         buffer.GetParameter(MMModulesProperties.RuntimeBufferConstants.BufferDirection)
-                        .Value == EBufferDirection.Receive
+                        .Value == EBufferDirection.In
                             && (EFlexRayKeySlotType)frame.GetParameter(
                                 MMModulesProperties.FlexRayFrameConstants.FlexRayKeyFrameType).Value
-                                                    != EFlexRayKeySlotType.RIP;
+                                                    != EFlexRayKeySlotType.Null;
 
 
                 if (isRIP && slotID <= lastStaticSlotId)
@@ -247,7 +247,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     MMModulesProperties.RuntimeBufferConstants.BufferNumber).Value == null)
                 {
                     ////First creating variables for ordering
-                    IElement frame = buffer.GetChilds(EElementType.MessageRef)[0];
+                    IElement frame = buffer.GetChilds(EElementType.HILLPDU)[0];
                     IElement scheduleEntry = (IElement)frame.GetParameter(
                                     "ECULPDURef").Value;
                     uint slotID = Convert.ToUInt32(
@@ -264,7 +264,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                             MMModulesProperties.RuntimeBufferConstants.BufferDirection).Value;
 
                     if (slotID > lastStaticSlotId 
-                        || bufferDirection == EBufferDirection.Transmit)
+                        || bufferDirection == EBufferDirection.Out)
                     {
                         buffer.GetParameter(MMModulesProperties.RuntimeBufferConstants.BufferNumber)
                             .Value = usedBuffers;
@@ -282,7 +282,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     if (memoryOverload)
                     {
                         if (slotID > lastStaticSlotId 
-                            || bufferDirection == EBufferDirection.Transmit)
+                            || bufferDirection == EBufferDirection.Out)
                         {
                             buffer.GetParameter(
                                 MMModulesProperties.RuntimeBufferConstants.BufferNumber).Value

@@ -48,7 +48,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             foreach (IElement buffer in buffers)
             {
                 IElement frame
-                        = buffer.GetChilds(EElementType.MessageRef)[0];
+                        = buffer.GetChilds(EElementType.HILLPDU)[0];
                 IElement scheduleEntry
                         = (IElement)frame.GetParameter(
                         "ECULPDURef").Value;
@@ -81,7 +81,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             foreach (IElement buffer in buffers)
             {
                 IElement frame 
-                        = buffer.GetChilds(EElementType.MessageRef)[0];
+                        = buffer.GetChilds(EElementType.HILLPDU)[0];
                 IElement scheduleEntry 
                         = (IElement)frame.GetParameter(
                         "ECULPDURef").Value;
@@ -138,7 +138,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             foreach(IElement buffer in buffers)
             {
                 IElement frame 
-                        = buffer.GetChilds(EElementType.MessageRef)[0];
+                        = buffer.GetChilds(EElementType.HILLPDU)[0];
                 IElement scheduleEntry 
                         = (IElement)frame.GetParameter(
                         "ECULPDURef").Value;
@@ -153,10 +153,10 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 bool isRIP
                     = (EBufferDirection)
                         buffer.GetParameter(MMModulesProperties.RuntimeBufferConstants.BufferDirection)
-                        .Value == EBufferDirection.Receive
+                        .Value == EBufferDirection.In
                             && (EFlexRayKeySlotType)frame.GetParameter(
                                 MMModulesProperties.FlexRayFrameConstants.FlexRayKeyFrameType).Value
-                                                    != EFlexRayKeySlotType.RIP;
+                                                    != EFlexRayKeySlotType.Null;
 
                 
                 if (isRIP)
@@ -199,7 +199,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 if (buffer.GetParameter(MMModulesProperties.RuntimeBufferConstants.BufferNumber).Value == null)
                 {
                     ////First creating variables for ordering
-                    IElement frame = buffer.GetChilds(EElementType.MessageRef)[0];
+                    IElement frame = buffer.GetChilds(EElementType.HILLPDU)[0];
                     IElement scheduleEntry = (IElement)frame.GetParameter(
                         "ECULPDURef").Value;
                     uint slotID = Convert.ToUInt32(
@@ -209,7 +209,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                         = (EBufferDirection)buffer.GetParameter(MMModulesProperties.RuntimeBufferConstants.BufferDirection).Value;
 
                     if (slotID > lastStaticSlotId
-                        || bufferDirection == EBufferDirection.Transmit)
+                        || bufferDirection == EBufferDirection.Out)
                     {
                         ////Sending messages or slots in the dynamic segment
                         buffer.GetParameter(MMModulesProperties.RuntimeBufferConstants.BufferNumber).Value
@@ -227,7 +227,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     if (memoryOverload)
                     {
                         if (slotID > lastStaticSlotId
-                        || bufferDirection == EBufferDirection.Transmit)
+                        || bufferDirection == EBufferDirection.Out)
                         {
                             ////Removing motherfucker - last inserted buffer
                             buffer.GetParameter(MMModulesProperties.RuntimeBufferConstants.BufferNumber).Value

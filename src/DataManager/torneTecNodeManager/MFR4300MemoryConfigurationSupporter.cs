@@ -40,7 +40,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             foreach (IElement buffer in buffers)
             {
                 IElement frame
-                        = buffer.GetChilds(EElementType.MessageRef)[0];
+                        = buffer.GetChilds(EElementType.HILLPDU)[0];
                 IElement scheduleEntry
                         = (IElement)frame.GetParameter(
                         "ECULPDURef").Value;
@@ -79,7 +79,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             foreach (IElement buffer in buffers)
             {
                 IElement frame
-                        = buffer.GetChilds(EElementType.MessageRef)[0];
+                        = buffer.GetChilds(EElementType.HILLPDU)[0];
                 IElement scheduleEntry
                         = (IElement)frame.GetParameter(
                         "ECULPDURef").Value;
@@ -134,7 +134,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             {
                 buffCount = MFR4300Memory.BuffersCount;
             }
-            else if (CCType == ESupportedCCType.MFR4300_FPGAv11)
+            else if (CCType == ESupportedCCType.FPGAv11)
             {
                 buffCount = MFR4300Memory.FPGAv11BuffersCount;
             }
@@ -312,7 +312,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             foreach (IElement buffer in buffers)
             {
                 IElement frame
-                        = buffer.GetChilds(EElementType.MessageRef)[0];
+                        = buffer.GetChilds(EElementType.HILLPDU)[0];
                 IElement scheduleEntry
                         = (IElement)frame.GetParameter(
                         "ECULPDURef").Value;
@@ -326,10 +326,10 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 bool isRIP
                     = (EBufferDirection)
                         buffer.GetParameter(MMModulesProperties.RuntimeBufferConstants.BufferDirection)
-                        .Value == EBufferDirection.Receive
+                        .Value == EBufferDirection.In
                             && (EFlexRayKeySlotType)frame.GetParameter(
                                 MMModulesProperties.FlexRayFrameConstants.FlexRayKeyFrameType).Value
-                                                    != EFlexRayKeySlotType.RIP;
+                                                    != EFlexRayKeySlotType.Null;
 
 
                 if (isRIP)
@@ -602,7 +602,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     if (payloadLength == bufferSize)
                     {
                         IElement frame
-                            = buffer.GetChilds(EElementType.MessageRef)[0];
+                            = buffer.GetChilds(EElementType.HILLPDU)[0];
                         IElement scheduleEntry
                                 = (IElement)frame.GetParameter(
                                 "ECULPDURef").Value;
@@ -616,7 +616,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                             = (EBufferDirection)buffer.GetParameter(MMModulesProperties.RuntimeBufferConstants.BufferDirection).Value;
 
                         if (slotID > lastStaticSlotId
-                            || bufferDirection == EBufferDirection.Transmit) 
+                            || bufferDirection == EBufferDirection.Out) 
                         {
                             ////in dynamic or tx segment
                             buffer.GetParameter(MMModulesProperties.RuntimeBufferConstants.BufferNumber).Value
@@ -641,7 +641,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                         if (memoryOverload)
                         {
                             if (slotID > lastStaticSlotId
-                                || bufferDirection == EBufferDirection.Transmit)
+                                || bufferDirection == EBufferDirection.Out)
                             {
                                 ////Removing motherfucker - last inserted buffer
                                 usedBuffersInSegment = usedBuffersInSegment - 1;

@@ -168,8 +168,8 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
          ESupportedBoardType boardType = (ESupportedBoardType) ECUHILNode.GetParameter( "BoardType" ).Value;
          IElement ECUHILSignalInstance = (IElement) m_torneTecNodeData.GetElement( signalInstanceId );
          IElement ECUHILPort = (IElement) m_torneTecNodeData.GetElement( portId );
-         IElement ECUHILFrame = (IElement) ECUHILSignalInstance.GetParents( EElementType.HILFRAME )[0].GetParameter( "ECUFrameRef" ).Value;
-         if ( ECUHILPort.Type == EElementType.FIBEXFLEXRAYPORTDESCRIBINGPOINT )
+         IElement ECUHILFrame = (IElement) ECUHILSignalInstance.GetParents( EElementType.HILFrame )[0].GetParameter( "ECUFrameRef" ).Value;
+         if ( ECUHILPort.Type == EElementType.HILOutPort )
          {
             if ( (EFrameTriggeringType) ECUHILFrame.GetParameter( "FrameTriggeringType" ).Value != EFrameTriggeringType.Static)
             {
@@ -210,7 +210,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
          }
 
          IElement ECUHILNode = (IElement) m_torneTecNodeData.GetElement( nodeId );
-         if (ECUHILNode.Type != EElementType.HILNODE)
+         if (ECUHILNode.Type != EElementType.ECU)
          {
             throw new IncorrectElementTypeException(nodeId, ECUHILNode.Type);
          }
@@ -227,9 +227,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
          bool fDynamicDeliver = false;
          bool fStaticDeliver = false;
          // Automatically creating COM TX tasks
-         foreach (IElement ECUHILPORT in m_torneTecNodeData.GetElements(EElementType.FIBEXFLEXRAYPORTDESCRIBINGPOINT))
+         foreach (IElement ECUHILPORT in m_torneTecNodeData.GetElements(EElementType.HILOutPort))
          {
-            foreach (IElement ECUHILFrameInstance in ECUHILPORT.GetChilds(EElementType.HILFRAME))
+            foreach (IElement ECUHILFrameInstance in ECUHILPORT.GetChilds(EElementType.HILFrame))
             {
                ECUHILFrame = (IElement) ECUHILFrameInstance.GetParameter( "ECUFrameRef" ).Value;
                if ( (EFrameTriggeringType) ECUHILFrame.GetParameter( "FrameTriggeringType" ).Value != EFrameTriggeringType.Static)
@@ -263,9 +263,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
          // Automatically creating COM RX tasks
          bool fDynamicFetch = false;
          bool fStaticFetch = false;
-         foreach (IElement ECUHILPORT in m_torneTecNodeData.GetElements(EElementType.FIBEXFLEXRAYPORTREFERRINGPOINT))
+         foreach (IElement ECUHILPORT in m_torneTecNodeData.GetElements(EElementType.HILInPort))
          {
-            foreach (IElement ECUHILFrameInstance in ECUHILPORT.GetChilds(EElementType.HILFRAME))
+            foreach (IElement ECUHILFrameInstance in ECUHILPORT.GetChilds(EElementType.HILFrame))
             {
                ECUHILFrame = (IElement) ECUHILFrameInstance.GetParameter( "ECUFrameRef" ).Value;
                if ( (EFrameTriggeringType) ECUHILFrame.GetParameter( "FrameTriggeringType" ).Value != EFrameTriggeringType.Static)
@@ -298,20 +298,20 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
          CalibrateTasksTiming(boardType);
 
          // Automatically assigns signals to Com Tasks
-         foreach (IElement HILSignalInstance in m_torneTecNodeData.GetElements(EElementType.HILSIGNALINSTANCE))
+         foreach (IElement HILSignalInstance in m_torneTecNodeData.GetElements(EElementType.HILSignalInstance))
          {
-            foreach (IElement HILPort in HILSignalInstance.GetParents(EElementType.FIBEXFLEXRAYPORTDESCRIBINGPOINT))
+            foreach (IElement HILPort in HILSignalInstance.GetParents(EElementType.HILOutPort))
             {
                 AssignSignalToWizardTask( ECUHILNode, HILSignalInstance, HILPort );
             }
          }
 
          // Automatically assigns frames to Com Tasks
-         foreach (IElement HILFrame in m_torneTecNodeData.GetElements(EElementType.HILFRAME))
+         foreach (IElement HILFrame in m_torneTecNodeData.GetElements(EElementType.HILFrame))
          {
-            if( HILFrame.GetChilds(EElementType.HILSIGNALINSTANCE).Count == 0)
+            if( HILFrame.GetChilds(EElementType.HILSignalInstance).Count == 0)
             {
-               foreach (IElement HILPort in HILFrame.GetParents(EElementType.FIBEXFLEXRAYPORTDESCRIBINGPOINT))
+               foreach (IElement HILPort in HILFrame.GetParents(EElementType.HILOutPort))
                {
                   AssignFrameToWizardTask (ECUHILNode, HILFrame, HILPort);
                }
@@ -319,20 +319,20 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
          }
 
          // Automatically assigns received signals to Com Tasks
-         foreach (IElement HILSignalInstance in m_torneTecNodeData.GetElements(EElementType.HILSIGNALINSTANCE))
+         foreach (IElement HILSignalInstance in m_torneTecNodeData.GetElements(EElementType.HILSignalInstance))
          {
-            foreach (IElement HILPort in HILSignalInstance.GetParents(EElementType.FIBEXFLEXRAYPORTREFERRINGPOINT))
+            foreach (IElement HILPort in HILSignalInstance.GetParents(EElementType.HILInPort))
             {
                 AssignSignalToWizardTask( ECUHILNode, HILSignalInstance, HILPort );
             }
          }
 
          // Automatically assigns received frames to Com Tasks
-         foreach (IElement HILFrame in m_torneTecNodeData.GetElements(EElementType.HILFRAME))
+         foreach (IElement HILFrame in m_torneTecNodeData.GetElements(EElementType.HILFrame))
          {
-            if( HILFrame.GetChilds(EElementType.HILSIGNALINSTANCE).Count == 0)
+            if( HILFrame.GetChilds(EElementType.HILSignalInstance).Count == 0)
             {
-               foreach (IElement HILPort in HILFrame.GetParents(EElementType.FIBEXFLEXRAYPORTREFERRINGPOINT))
+               foreach (IElement HILPort in HILFrame.GetParents(EElementType.HILInPort))
                {
                   AssignFrameToWizardTask (ECUHILNode, HILFrame, HILPort);
                }
@@ -371,29 +371,29 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
          // Remove empty tasks
          if ((m_FTComTaskDynamicDeliver != null) && 
-            (m_FTComTaskDynamicDeliver.GetChilds(EElementType.FIBEXFLEXRAYPORTREFERRINGPOINT).Count == 0) &&
-            (m_FTComTaskDynamicDeliver.GetChilds(EElementType.FIBEXFLEXRAYPORTDESCRIBINGPOINT).Count == 0))
+            (m_FTComTaskDynamicDeliver.GetChilds(EElementType.HILInPort).Count == 0) &&
+            (m_FTComTaskDynamicDeliver.GetChilds(EElementType.HILOutPort).Count == 0))
          {
             m_torneTecNodeConfigurationSupporter.RemoveTask(m_FTComTaskDynamicDeliver.Id);
             m_FTComTaskDynamicDeliver = null;
          }
          if ((m_FTComTaskDynamicFetch != null) && 
-            (m_FTComTaskDynamicFetch.GetChilds(EElementType.FIBEXFLEXRAYPORTREFERRINGPOINT).Count == 0) &&
-            (m_FTComTaskDynamicFetch.GetChilds(EElementType.FIBEXFLEXRAYPORTDESCRIBINGPOINT).Count == 0))
+            (m_FTComTaskDynamicFetch.GetChilds(EElementType.HILInPort).Count == 0) &&
+            (m_FTComTaskDynamicFetch.GetChilds(EElementType.HILOutPort).Count == 0))
          {
             m_torneTecNodeConfigurationSupporter.RemoveTask(m_FTComTaskDynamicFetch.Id);
             m_FTComTaskDynamicFetch = null;
          }
          if ((m_FTComTaskStaticFetch != null) && 
-            (m_FTComTaskStaticFetch.GetChilds(EElementType.FIBEXFLEXRAYPORTREFERRINGPOINT).Count == 0) &&
-            (m_FTComTaskStaticFetch.GetChilds(EElementType.FIBEXFLEXRAYPORTDESCRIBINGPOINT).Count == 0))
+            (m_FTComTaskStaticFetch.GetChilds(EElementType.HILInPort).Count == 0) &&
+            (m_FTComTaskStaticFetch.GetChilds(EElementType.HILOutPort).Count == 0))
          {
             m_torneTecNodeConfigurationSupporter.RemoveTask(m_FTComTaskStaticFetch.Id);
             m_FTComTaskStaticFetch = null;
          }
          if ((m_FTComTaskStaticDeliver != null) && 
-            (m_FTComTaskStaticDeliver.GetChilds(EElementType.FIBEXFLEXRAYPORTREFERRINGPOINT).Count == 0) &&
-            (m_FTComTaskStaticDeliver.GetChilds(EElementType.FIBEXFLEXRAYPORTDESCRIBINGPOINT).Count == 0))
+            (m_FTComTaskStaticDeliver.GetChilds(EElementType.HILInPort).Count == 0) &&
+            (m_FTComTaskStaticDeliver.GetChilds(EElementType.HILOutPort).Count == 0))
          {
             m_torneTecNodeConfigurationSupporter.RemoveTask(m_FTComTaskStaticDeliver.Id);
             m_FTComTaskStaticDeliver = null;
@@ -439,8 +439,8 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
       /// <param name="HILPort">Refers a HIL Port.</param>
       private void AssignSignalToWizardTask(IElement HILNode, IElement HILSignalInstance, IElement HILPort)
       {
-         IElement HILFrame = (IElement) HILSignalInstance.GetParents( EElementType.HILFRAME )[0].GetParameter( "ECUFrameRef" ).Value;
-         if (HILPort.Type == EElementType.FIBEXFLEXRAYPORTDESCRIBINGPOINT)
+         IElement HILFrame = (IElement) HILSignalInstance.GetParents( EElementType.HILFrame )[0].GetParameter( "ECUFrameRef" ).Value;
+         if (HILPort.Type == EElementType.HILOutPort)
          {
             if ( (EFrameTriggeringType) HILFrame.GetParameter( "FrameTriggeringType" ).Value != EFrameTriggeringType.Static)
             {
@@ -493,7 +493,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
       private void AssignFrameToWizardTask(IElement HILNode, IElement HILFrame, IElement HILPort)
       {
          IElement ECUHILFrame = (IElement) HILFrame.GetParameter( "ECUFrameRef" ).Value;
-         if (HILPort.Type == EElementType.FIBEXFLEXRAYPORTDESCRIBINGPOINT)
+         if (HILPort.Type == EElementType.HILOutPort)
          {
             if ( (EFrameTriggeringType) ECUHILFrame.GetParameter( "FrameTriggeringType" ).Value != EFrameTriggeringType.Static)
             {
@@ -548,7 +548,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
          bool ret = true;
          IElement HILNode = (IElement) m_torneTecNodeData.GetElement( nodeId );
 
-         foreach(IElement element in HILNode.GetChilds(EElementType.FIBEXCYCLETASK))
+         foreach(IElement element in HILNode.GetChilds(EElementType.HILApplicationTask))
          {
             if (element.ShortName == shortName)
             {
@@ -557,7 +557,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
          }
          if (ret == true)
          {
-            foreach(IElement element in HILNode.GetChilds(EElementType.POSTANDRECOVERYTASK))
+            foreach(IElement element in HILNode.GetChilds(EElementType.HILCommunicationTask))
             {
                if(element.ShortName == shortName)
                {
@@ -567,7 +567,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
          }
          if(ret == true)
          {
-            foreach(IElement element in HILNode.GetChilds(EElementType.FIBEXGLOBALSYNCTASK))
+            foreach(IElement element in HILNode.GetChilds(EElementType.HILGroundStateTask))
             {
                if(element.ShortName == shortName)
                {
@@ -589,12 +589,12 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
       private int GetCorrectTimeBeforeGST(int TaskWCET, uint taskCount, ESupportedBoardType boardType)
       {
          int time = -1;
-         if ( m_torneTecNodeData.GetElements( EElementType.FIBEXGLOBALSYNCTASK ).Count > 0)
+         if ( m_torneTecNodeData.GetElements( EElementType.HILGroundStateTask ).Count > 0)
          {
             int offset, wcet;
             int estimatedWCET;
             IElement GST;
-            GST = (IElement) m_torneTecNodeData.GetElements(EElementType.FIBEXGLOBALSYNCTASK)[0];
+            GST = (IElement) m_torneTecNodeData.GetElements(EElementType.HILGroundStateTask)[0];
 
             wcet = Convert.ToInt32(GST.GetParameter("WCET").Value, formatProvider);
             offset = Convert.ToInt32(GST.GetParameter("Offset").Value, formatProvider);
@@ -622,11 +622,11 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
          if ( Task != null )
          {
             int correctedOffset, currentOffset;
-            IElement HILNode = Task.GetParents( EElementType.HILNODE )[0];
+            IElement HILNode = Task.GetParents( EElementType.ECU )[0];
 
             int taskWCET = Convert.ToInt32( Task.GetParameter( "WCET" ).Value, formatProvider );
-            uint tasks = Convert.ToUInt32( HILNode.GetChilds( EElementType.POSTANDRECOVERYTASK ).Count +
-                                           HILNode.GetChilds( EElementType.FIBEXCYCLETASK ).Count + 1 );
+            uint tasks = Convert.ToUInt32( HILNode.GetChilds( EElementType.HILCommunicationTask ).Count +
+                                           HILNode.GetChilds( EElementType.HILApplicationTask ).Count + 1 );
             correctedOffset = GetCorrectTimeBeforeGST( taskWCET, tasks, boardType );
             currentOffset = Convert.ToInt32( Task.GetParameter( "Offset" ).Value, formatProvider );
 
@@ -789,7 +789,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
          if ( m_FTComTaskStaticDeliver == null )
          {
-            foreach ( IElement HILTaskInstance in m_torneTecNodeData.GetElements( EElementType.POSTANDRECOVERYTASK ) )
+            foreach ( IElement HILTaskInstance in m_torneTecNodeData.GetElements( EElementType.HILCommunicationTask ) )
             {
                if ( (ECommunciationTaskType) HILTaskInstance.GetParameter( "TaskType" ).Value == ECommunciationTaskType.StaticDeliver)
                {
@@ -799,7 +799,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             if ( m_FTComTaskStaticDeliver == null)
             {
-               IElementSuperUser FibexElement = (IElementSuperUser) m_torneTecNodeData.GetRootElement().GetChilds( EElementType.FIBEXELEMENT )[0];
+               IElementSuperUser FibexElement = (IElementSuperUser) m_torneTecNodeData.GetRootElement().GetChilds( EElementType.Cluster )[0];
                IElement ECUHILNode = (IElement) m_torneTecNodeData.GetElement( nodeId );
                ESupportedBoardType boardType = (ESupportedBoardType) ECUHILNode.GetParameter( "BoardType" ).Value;
                double StaticPartLength = Convert.ToDouble(FibexElement.GetParameter("StaticPartLength").Value, formatProvider);
@@ -807,8 +807,8 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                double gdMacrotick = Convert.ToDouble(FibexElement.GetParameter("gdMacrotick").Value, formatProvider);
                double gdStaticSlot = ((uint) FibexElement.GetParameter("gdStaticSlot").Value) * gdMacrotick;
 
-               uint taskCount = Convert.ToUInt32(ECUHILNode.GetChilds(EElementType.POSTANDRECOVERYTASK).Count + 
-                  ECUHILNode.GetChilds(EElementType.FIBEXCYCLETASK).Count + 1);
+               uint taskCount = Convert.ToUInt32(ECUHILNode.GetChilds(EElementType.HILCommunicationTask).Count + 
+                  ECUHILNode.GetChilds(EElementType.HILApplicationTask).Count + 1);
 
                if (m_FTComTaskDynamicFetch == null)
                {
@@ -863,7 +863,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                   }
 
                   m_FTComTaskStaticDeliver = m_torneTecNodeConfigurationSupporter.CreateTask(nodeId,
-                                                                           ETaskType.PostAndRecoveryTask,
+                                                                           ETaskType.COMMUNICATION,
                                                                            ECommunciationTaskType.StaticDeliver,
                                                                            FindUniqueTaskShortName(nodeId, "ComTaskStaticDeliver"),
                                                                            false,
@@ -898,7 +898,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
          if ( m_FTComTaskStaticFetch == null )
          {
-            foreach ( IElement HILTaskInstance in m_torneTecNodeData.GetElements( EElementType.POSTANDRECOVERYTASK ) )
+            foreach ( IElement HILTaskInstance in m_torneTecNodeData.GetElements( EElementType.HILCommunicationTask ) )
             {
                if ( (ECommunciationTaskType) HILTaskInstance.GetParameter( "TaskType" ).Value == ECommunciationTaskType.StaticFetch)
                {
@@ -908,7 +908,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             if ( m_FTComTaskStaticFetch == null)
             {
-               IElementSuperUser FibexElement = (IElementSuperUser) m_torneTecNodeData.GetRootElement().GetChilds( EElementType.FIBEXELEMENT )[0];
+               IElementSuperUser FibexElement = (IElementSuperUser) m_torneTecNodeData.GetRootElement().GetChilds( EElementType.Cluster )[0];
                IElement ECUHILNode = (IElement) m_torneTecNodeData.GetElement( nodeId );
                ESupportedBoardType boardType = (ESupportedBoardType) ECUHILNode.GetParameter( "BoardType" ).Value;
                double StaticPartLength = Convert.ToDouble(FibexElement.GetParameter("StaticPartLength").Value, formatProvider);
@@ -916,8 +916,8 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                double gdMacrotick = Convert.ToDouble(FibexElement.GetParameter("gdMacrotick").Value, formatProvider);
                double gdStaticSlot = ((uint) FibexElement.GetParameter("gdStaticSlot").Value) * gdMacrotick;
 
-               uint taskCount = Convert.ToUInt32(ECUHILNode.GetChilds(EElementType.POSTANDRECOVERYTASK).Count + 
-                  ECUHILNode.GetChilds(EElementType.FIBEXCYCLETASK).Count + 1);
+               uint taskCount = Convert.ToUInt32(ECUHILNode.GetChilds(EElementType.HILCommunicationTask).Count + 
+                  ECUHILNode.GetChilds(EElementType.HILApplicationTask).Count + 1);
 
                if (m_FTComTaskDynamicFetch == null)
                {
@@ -972,7 +972,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                   }
 
                   m_FTComTaskStaticFetch = m_torneTecNodeConfigurationSupporter.CreateTask(nodeId,
-                                                                           ETaskType.PostAndRecoveryTask,
+                                                                           ETaskType.COMMUNICATION,
                                                                            ECommunciationTaskType.StaticFetch,
                                                                            FindUniqueTaskShortName(nodeId, "ComTaskStaticFetch"),
                                                                            false,
@@ -1007,7 +1007,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
          if ( m_FTComTaskDynamicDeliver == null )
          {
-            foreach ( IElement HILTaskInstance in m_torneTecNodeData.GetElements( EElementType.POSTANDRECOVERYTASK ) )
+            foreach ( IElement HILTaskInstance in m_torneTecNodeData.GetElements( EElementType.HILCommunicationTask ) )
             {
                if ( (ECommunciationTaskType) HILTaskInstance.GetParameter( "TaskType" ).Value == ECommunciationTaskType.DynamicDeliver)
                {
@@ -1017,14 +1017,14 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             if ( m_FTComTaskDynamicDeliver == null)
             {
-               IElementSuperUser FibexElement = (IElementSuperUser) m_torneTecNodeData.GetRootElement().GetChilds( EElementType.FIBEXELEMENT )[0];
+               IElementSuperUser FibexElement = (IElementSuperUser) m_torneTecNodeData.GetRootElement().GetChilds( EElementType.Cluster )[0];
                IElement ECUHILNode = (IElement) m_torneTecNodeData.GetElement( nodeId );
                ESupportedBoardType boardType = (ESupportedBoardType) ECUHILNode.GetParameter( "BoardType" ).Value;
                double StaticPartLength = Convert.ToDouble(FibexElement.GetParameter("StaticPartLength").Value, formatProvider);
                double gdMacrotick = Convert.ToDouble(FibexElement.GetParameter("gdMacrotick").Value, formatProvider);
                double gdStaticSlot = ((uint) FibexElement.GetParameter("gdStaticSlot").Value) * gdMacrotick;
-               uint taskCount = Convert.ToUInt32(ECUHILNode.GetChilds(EElementType.POSTANDRECOVERYTASK).Count + 
-                  ECUHILNode.GetChilds(EElementType.FIBEXCYCLETASK).Count + 1);
+               uint taskCount = Convert.ToUInt32(ECUHILNode.GetChilds(EElementType.HILCommunicationTask).Count + 
+                  ECUHILNode.GetChilds(EElementType.HILApplicationTask).Count + 1);
 
                if (m_FTComTaskStaticFetch == null)
                {
@@ -1085,7 +1085,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                   }
 
                   m_FTComTaskDynamicDeliver = m_torneTecNodeConfigurationSupporter.CreateTask(nodeId,
-                                                                           ETaskType.FIBEXCycleTask,
+                                                                           ETaskType.COMMUNICATION,
                                                                            ECommunciationTaskType.DynamicDeliver,
                                                                            FindUniqueTaskShortName(nodeId, "ComTaskDynamicDeliver"),
                                                                            false,
@@ -1120,7 +1120,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
          if ( m_FTComTaskDynamicFetch == null )
          {
-            foreach ( IElement HILTaskInstance in m_torneTecNodeData.GetElements( EElementType.POSTANDRECOVERYTASK ) )
+            foreach ( IElement HILTaskInstance in m_torneTecNodeData.GetElements( EElementType.HILCommunicationTask ) )
             {
                if ( (ECommunciationTaskType) HILTaskInstance.GetParameter( "TaskType" ).Value == ECommunciationTaskType.DynamicFetch)
                {
@@ -1130,15 +1130,15 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             if ( m_FTComTaskDynamicFetch == null)
             {
-               IElementSuperUser FibexElement = (IElementSuperUser) m_torneTecNodeData.GetRootElement().GetChilds( EElementType.FIBEXELEMENT )[0];
+               IElementSuperUser FibexElement = (IElementSuperUser) m_torneTecNodeData.GetRootElement().GetChilds( EElementType.Cluster )[0];
                IElement ECUHILNode = (IElement) m_torneTecNodeData.GetElement( nodeId );
                ESupportedBoardType boardType = (ESupportedBoardType) ECUHILNode.GetParameter( "BoardType" ).Value;
                double StaticPartLength = Convert.ToDouble(FibexElement.GetParameter("StaticPartLength").Value, formatProvider);
                double gdMacrotick = Convert.ToDouble(FibexElement.GetParameter("gdMacrotick").Value, formatProvider);
                double gdStaticSlot = ((uint) FibexElement.GetParameter("gdStaticSlot").Value) * gdMacrotick;
 
-               uint taskCount = Convert.ToUInt32(ECUHILNode.GetChilds(EElementType.POSTANDRECOVERYTASK).Count + 
-                  ECUHILNode.GetChilds(EElementType.FIBEXCYCLETASK).Count + 1);
+               uint taskCount = Convert.ToUInt32(ECUHILNode.GetChilds(EElementType.HILCommunicationTask).Count + 
+                  ECUHILNode.GetChilds(EElementType.HILApplicationTask).Count + 1);
                if (m_FTComTaskStaticDeliver == null)
                {
                   taskCount = taskCount + 1;
@@ -1195,7 +1195,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                   }
 
                   m_FTComTaskDynamicFetch = m_torneTecNodeConfigurationSupporter.CreateTask(nodeId,
-                                                                           ETaskType.FIBEXCycleTask,
+                                                                           ETaskType.COMMUNICATION,
                                                                            ECommunciationTaskType.DynamicFetch,
                                                                            FindUniqueTaskShortName(nodeId, "ComTaskDynamicFetch"),
                                                                            false,

@@ -132,13 +132,13 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             IElement signalInstance = (IElement)this.m_ECUNetworkData.GetElement(signalInstanceId);
             IElement ECUPort = (IElement)this.m_ECUNetworkData.GetElement(portId);
             IElement HILEcu = (IElement)this.m_torneTecNodeData.GetElement(nodeId);
-            if (!this.IsReferencedECUElementOk(HILEcu, EElementType.HILNode))
+            if (!this.IsReferencedECUElementOk(HILEcu, EElementType.ECU))
             {
-                throw new IncorrectElementTypeException(nodeId, EElementType.HILNode);
+                throw new IncorrectElementTypeException(nodeId, EElementType.ECU);
             }
-            if (!this.IsReferencedECUElementOk(signalInstance, EElementType.SignalInstance))
+            if (!this.IsReferencedECUElementOk(signalInstance, EElementType.ECUSignalInstance))
             {
-                throw new IncorrectElementTypeException(signalInstanceId, EElementType.SignalInstance);
+                throw new IncorrectElementTypeException(signalInstanceId, EElementType.ECUSignalInstance);
             }
             if ((!this.IsReferencedECUElementOk(ECUPort, EElementType.OutPort)) &&
                 (!this.IsReferencedECUElementOk(ECUPort, EElementType.InPort)))
@@ -162,13 +162,13 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 }
                 if (result)
                 {
-                    if ((EFrameContentType)(signalInstance.GetParents(EElementType.Frame)[0].GetParameter("FrameContentType").Value) ==
-                        EFrameContentType.Normal ||
-                        (EFrameContentType)(signalInstance.GetParents(EElementType.Frame)[0].GetParameter("FrameContentType").Value) ==
-                        EFrameContentType.XCP)
+                    if ((EFrameContentType)(signalInstance.GetParents(EElementType.ECUFrame)[0].GetParameter("FrameContentType").Value) ==
+                        EFrameContentType.CCP_PRE_CONFIGURED ||
+                        (EFrameContentType)(signalInstance.GetParents(EElementType.ECUFrame)[0].GetParameter("FrameContentType").Value) ==
+                        EFrameContentType.CCP_RUNTIME_CONFIGURED)
                     {
-                        if(!this.CanFrameBeUsed(signalInstance.GetParents(EElementType.Frame)[0],
-                           ECUPort.GetParents(EElementType.HILNode)[0],
+                        if(!this.CanFrameBeUsed(signalInstance.GetParents(EElementType.ECUFrame)[0],
+                           ECUPort.GetParents(EElementType.ECU)[0],
                            ECUPort, true))
                         {
                             result = false;
@@ -197,13 +197,13 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             IElement ECUFrame = (IElement)this.m_ECUNetworkData.GetElement(frameId);
             IElement ECUPort = (IElement)this.m_ECUNetworkData.GetElement(portId);
             IElement HILEcu = (IElement)this.m_torneTecNodeData.GetElement(nodeId);
-            if (!this.IsReferencedECUElementOk(HILEcu, EElementType.HILNode))
+            if (!this.IsReferencedECUElementOk(HILEcu, EElementType.ECU))
             {
-                throw new IncorrectElementTypeException(nodeId, EElementType.HILNode);
+                throw new IncorrectElementTypeException(nodeId, EElementType.ECU);
             }
-            if (!this.IsReferencedECUElementOk(ECUFrame, EElementType.Frame))
+            if (!this.IsReferencedECUElementOk(ECUFrame, EElementType.ECUFrame))
             {
-                throw new IncorrectElementTypeException(frameId, EElementType.Frame);
+                throw new IncorrectElementTypeException(frameId, EElementType.ECUFrame);
             }
             if ((!this.IsReferencedECUElementOk(ECUPort, EElementType.OutPort)) &&
                 (!this.IsReferencedECUElementOk(ECUPort, EElementType.InPort)))
@@ -215,7 +215,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             {
                 result = false;
             }
-            else if(ECUFrame.GetChilds(EElementType.SignalInstance).Count==0)
+            else if(ECUFrame.GetChilds(EElementType.ECUSignalInstance).Count==0)
             {
                 if (this.m_torneTecNodeData.ContainsElement(frameId))
                 {
@@ -228,12 +228,12 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 if (result)
                 {
                     if ((EFrameContentType)ECUFrame.GetParameter("FrameContentType").Value ==
-                        EFrameContentType.Normal ||
+                        EFrameContentType.CCP_PRE_CONFIGURED ||
                         (EFrameContentType)ECUFrame.GetParameter("FrameContentType").Value ==
-                        EFrameContentType.XCP)
+                        EFrameContentType.CCP_RUNTIME_CONFIGURED)
                     {
                         if (!this.CanFrameBeUsed(ECUFrame,
-                           ECUPort.GetParents(EElementType.HILNode)[0],
+                           ECUPort.GetParents(EElementType.ECU)[0],
                            ECUPort, true))
                         {
                             result = false;
@@ -266,13 +266,13 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             IElement signalInstance = (IElement)this.m_ECUNetworkData.GetElement(signalInstanceId);
             IElement ECUPort = (IElement)this.m_ECUNetworkData.GetElement(portId);
             IElement HILEcu = (IElement)this.m_torneTecNodeData.GetElement(nodeId);
-            if (!this.IsReferencedECUElementOk(HILEcu, EElementType.HILNode))
+            if (!this.IsReferencedECUElementOk(HILEcu, EElementType.ECU))
             {
-                throw new IncorrectElementTypeException(nodeId, EElementType.HILNode);
+                throw new IncorrectElementTypeException(nodeId, EElementType.ECU);
             }
-            if (!this.IsReferencedECUElementOk(signalInstance, EElementType.SignalInstance))
+            if (!this.IsReferencedECUElementOk(signalInstance, EElementType.ECUSignalInstance))
             {
-                throw new IncorrectElementTypeException(signalInstanceId, EElementType.SignalInstance);
+                throw new IncorrectElementTypeException(signalInstanceId, EElementType.ECUSignalInstance);
             }
             if ((!this.IsReferencedECUElementOk(ECUPort, EElementType.OutPort)) &&
                 (!this.IsReferencedECUElementOk(ECUPort, EElementType.InPort)))
@@ -294,13 +294,13 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 }
                 if (result)
                 {
-                    if ((EFrameContentType)signalInstance.GetParents(EElementType.Frame)[0].GetParameter("FrameContentType").Value ==
-                        EFrameContentType.Normal ||
-                        (EFrameContentType)signalInstance.GetParents(EElementType.Frame)[0].GetParameter("FrameContentType").Value ==
-                        EFrameContentType.XCP)
+                    if ((EFrameContentType)signalInstance.GetParents(EElementType.ECUFrame)[0].GetParameter("FrameContentType").Value ==
+                        EFrameContentType.CCP_PRE_CONFIGURED ||
+                        (EFrameContentType)signalInstance.GetParents(EElementType.ECUFrame)[0].GetParameter("FrameContentType").Value ==
+                        EFrameContentType.CCP_RUNTIME_CONFIGURED)
                     {
-                        if (!this.CanFrameBeUsed(signalInstance.GetParents(EElementType.Frame)[0],
-                           ECUPort.GetParents(EElementType.HILNode)[0],
+                        if (!this.CanFrameBeUsed(signalInstance.GetParents(EElementType.ECUFrame)[0],
+                           ECUPort.GetParents(EElementType.ECU)[0],
                            ECUPort, false))
                         {
                             result = false;
@@ -329,13 +329,13 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             IElement ECUFrame = (IElement)this.m_ECUNetworkData.GetElement(frameId);
             IElement ECUPort = (IElement)this.m_ECUNetworkData.GetElement(portId);
             IElement HILEcu = (IElement)this.m_torneTecNodeData.GetElement(nodeId);
-            if (!this.IsReferencedECUElementOk(HILEcu, EElementType.HILNode))
+            if (!this.IsReferencedECUElementOk(HILEcu, EElementType.ECU))
             {
-                throw new IncorrectElementTypeException(nodeId, EElementType.HILNode);
+                throw new IncorrectElementTypeException(nodeId, EElementType.ECU);
             }
-            if (!this.IsReferencedECUElementOk(ECUFrame, EElementType.Frame))
+            if (!this.IsReferencedECUElementOk(ECUFrame, EElementType.ECUFrame))
             {
-                throw new IncorrectElementTypeException(frameId, EElementType.Frame);
+                throw new IncorrectElementTypeException(frameId, EElementType.ECUFrame);
             }
             if ((!this.IsReferencedECUElementOk(ECUPort, EElementType.OutPort)) &&
                 (!this.IsReferencedECUElementOk(ECUPort, EElementType.InPort)))
@@ -346,7 +346,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             {
                 result = false;
             }
-            else if(ECUFrame.GetChilds(EElementType.SignalInstance).Count==0)
+            else if(ECUFrame.GetChilds(EElementType.ECUSignalInstance).Count==0)
             {
                 if (this.m_torneTecNodeData.ContainsElement(frameId))
                 {
@@ -359,12 +359,12 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 if (result)
                 {
                     if ((EFrameContentType)ECUFrame.GetParameter("FrameContentType").Value ==
-                        EFrameContentType.Normal ||
+                        EFrameContentType.CCP_PRE_CONFIGURED ||
                         (EFrameContentType)ECUFrame.GetParameter("FrameContentType").Value ==
-                        EFrameContentType.XCP)
+                        EFrameContentType.CCP_RUNTIME_CONFIGURED)
                     {
                         if (!this.CanFrameBeUsed(ECUFrame,
-                           ECUPort.GetParents(EElementType.HILNode)[0],
+                           ECUPort.GetParents(EElementType.ECU)[0],
                            ECUPort, false))
                         {
                             result = false;
@@ -402,8 +402,8 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             {
                 throw new IncorrectElementTypeException(signalInstanceId, EElementType.HILSignalInstance);
             }
-            if ((!this.IsReferencedECUElementOk(task, EElementType.HILReceiveTask)) &&
-                (!this.IsReferencedECUElementOk(task, EElementType.HILSendTask)))
+            if ((!this.IsReferencedECUElementOk(task, EElementType.HILCommunicationTask)) &&
+                (!this.IsReferencedECUElementOk(task, EElementType.HILApplicationTask)))
             {
                 throw new IncorrectElementTypeException();
             }
@@ -412,7 +412,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             {
                 throw new IncorrectElementTypeException();
             }
-            if (HILPort.GetParents(EElementType.HILReceiveTask).Count>0)
+            if (HILPort.GetParents(EElementType.HILCommunicationTask).Count>0)
             {
                 result = false;
             }
@@ -447,8 +447,8 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             {
                 throw new IncorrectElementTypeException(frameId, EElementType.HILFrame);
             }
-            if ((!this.IsReferencedECUElementOk(task, EElementType.HILReceiveTask)) &&
-                (!this.IsReferencedECUElementOk(task, EElementType.HILSendTask)))
+            if ((!this.IsReferencedECUElementOk(task, EElementType.HILCommunicationTask)) &&
+                (!this.IsReferencedECUElementOk(task, EElementType.HILApplicationTask)))
             {
                 throw new IncorrectElementTypeException();
             }
@@ -457,7 +457,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             {
                 throw new IncorrectElementTypeException();
             }
-            if (HILPort.GetParents(EElementType.HILReceiveTask).Count > 0)
+            if (HILPort.GetParents(EElementType.HILCommunicationTask).Count > 0)
             {
                 result = false;
             }
@@ -486,13 +486,13 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             bool result = true;
             IElementSuperUser taskSU = m_torneTecNodeData.GetElement(taskId);
 
-            if ((!this.IsReferencedECUElementOk((IElement)taskSU, EElementType.HILSendTask)) &&
-                (!this.IsReferencedECUElementOk((IElement)taskSU, EElementType.HILUDPReceiveTask))&&
-                (!this.IsReferencedECUElementOk((IElement)taskSU, EElementType.HILReceiveTask)))
+            if ((!this.IsReferencedECUElementOk((IElement)taskSU, EElementType.HILApplicationTask)) &&
+                (!this.IsReferencedECUElementOk((IElement)taskSU, EElementType.HILGroundStateTask))&&
+                (!this.IsReferencedECUElementOk((IElement)taskSU, EElementType.HILCommunicationTask)))
             {
-                throw new IncorrectElementTypeException(taskId, EElementType.HILReceiveTask);
+                throw new IncorrectElementTypeException(taskId, EElementType.HILCommunicationTask);
             }
-            if (taskSU.Type == EElementType.HILUDPReceiveTask)
+            if (taskSU.Type == EElementType.HILGroundStateTask)
             {
                 result = false;
             }
@@ -507,7 +507,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 throw new ElementDoesNotExistException(taskId);
             }
             IElement task = (IElement)this.m_torneTecNodeData.GetElement(taskId);
-            IElement ECU = task.GetParents(EElementType.HILNode)[0];
+            IElement ECU = task.GetParents(EElementType.ECU)[0];
             IElementSuperUser clusterElement
                 = (IElementSuperUser)(this.m_ECUNetworkData.GetRootElement().
                 GetChilds(EElementType.Cluster)[0]);
@@ -517,7 +517,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             uint wcetTemp = (uint)task.GetParameter("WCET").Value;
             uint temp = Convert.ToUInt32(task.GetParameter("Offset").Value, this.formatProvider);
             relevantTimePointsVector.Add(temp);
-            if (task.Type == EElementType.HILSendTask)
+            if (task.Type == EElementType.HILApplicationTask)
             {
                 IList<uint> tempVector = (IList<uint>)(task.GetParameter("OffsetsVector").Value);
                 foreach (uint ui in tempVector)
@@ -527,7 +527,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             }
 
 
-            foreach (IElement tpTask in ECU.GetChilds(EElementType.HILUDPReceiveTask))
+            foreach (IElement tpTask in ECU.GetChilds(EElementType.HILGroundStateTask))
             {
                 if (this.AreTasksOverlapped(tpTask, task)) 
                 {
@@ -544,9 +544,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     }
                 }
             }
-            foreach (IElement rcvTask in ECU.GetChilds(EElementType.HILReceiveTask))
+            foreach (IElement rcvTask in ECU.GetChilds(EElementType.HILCommunicationTask))
             {
-                if (rcvTask.GetParents(EElementType.HILSendTask).Count == 0)
+                if (rcvTask.GetParents(EElementType.HILApplicationTask).Count == 0)
                 {
                     if (this.AreTasksOverlapped(rcvTask, task))
                     {
@@ -564,7 +564,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     }
                 }
             }
-            foreach (IElement sndTask in ECU.GetChilds(EElementType.HILSendTask))
+            foreach (IElement sndTask in ECU.GetChilds(EElementType.HILApplicationTask))
             {
                 if (this.AreTasksOverlapped(sndTask, task)) 
                 {
@@ -643,9 +643,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                         MessagePriority.High, this, (((IParameter)task.GetParameter("ShortName")).Value).ToString());
                 }
             }
-            if (task.Type == EElementType.HILSendTask)
+            if (task.Type == EElementType.HILApplicationTask)
             {
-                foreach (IElement rcvTask in task.GetChilds(EElementType.HILReceiveTask))
+                foreach (IElement rcvTask in task.GetChilds(EElementType.HILCommunicationTask))
                 {
                     if (!this.AreSignalsOfTaskCompatible(rcvTask, fullCheck, silentMode))
                     {
@@ -658,7 +658,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
                 }
             }
-            else if (task.Type == EElementType.HILReceiveTask)
+            else if (task.Type == EElementType.HILCommunicationTask)
             {
                 if (!this.AreSignalsOfTaskCompatible(task, fullCheck, silentMode))
                 {
@@ -681,8 +681,8 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 throw new ElementDoesNotExistException(taskId);
             }
             IElement task = (IElement)this.m_torneTecNodeData.GetElement(taskId);
-            IElement ECU = task.GetParents(EElementType.HILNode)[0];
-            if (task.Type != EElementType.HILUDPReceiveTask)
+            IElement ECU = task.GetParents(EElementType.ECU)[0];
+            if (task.Type != EElementType.HILGroundStateTask)
             {
                 Regex rgx = new Regex("[_a-zA-Z]+[_a-zA-Z0-9]*");
 
@@ -698,7 +698,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             }
             if (result)
             {
-                foreach (IElement sndTask in ECU.GetChilds(EElementType.HILSendTask))
+                foreach (IElement sndTask in ECU.GetChilds(EElementType.HILApplicationTask))
                 {
                     if ((sndTask != task) && (((IParameter)task.GetParameter("ShortName")).Value).ToString() ==
                         (((IParameter)sndTask.GetParameter("ShortName")).Value).ToString())
@@ -711,9 +711,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                         }
                     }
                 }
-                foreach (IElement rcvTask in ECU.GetChilds(EElementType.HILReceiveTask))
+                foreach (IElement rcvTask in ECU.GetChilds(EElementType.HILCommunicationTask))
                 {
-                    if ((rcvTask != task) && rcvTask.GetParents(EElementType.HILSendTask).Count == 0 &&
+                    if ((rcvTask != task) && rcvTask.GetParents(EElementType.HILApplicationTask).Count == 0 &&
                         (((IParameter)task.GetParameter("ShortName")).Value).ToString() ==
                         (((IParameter)rcvTask.GetParameter("ShortName")).Value).ToString())
                     {
@@ -725,7 +725,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                         }
                     }
                 }
-                foreach (IElement udpTask in ECU.GetChilds(EElementType.HILUDPReceiveTask))
+                foreach (IElement udpTask in ECU.GetChilds(EElementType.HILGroundStateTask))
                 {
                     if ((udpTask != task) &&
                         (((IParameter)task.GetParameter("ShortName")).Value).ToString() ==
@@ -755,7 +755,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             }
 
             this.RefreshAfterECUNetworkRead();
-            foreach (IElement task in m_torneTecNodeData.GetElements(EElementType.HILUDPReceiveTask))
+            foreach (IElement task in m_torneTecNodeData.GetElements(EElementType.HILGroundStateTask))
             {
                 if (!this.IsTaskTimingValid(task.Id, false, silentMode))
                 {
@@ -767,9 +767,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 }
             }
             
-            foreach (IElement task in m_torneTecNodeData.GetElements(EElementType.HILReceiveTask))
+            foreach (IElement task in m_torneTecNodeData.GetElements(EElementType.HILCommunicationTask))
             {
-                if (task.GetParents(EElementType.HILSendTask).Count == 0)
+                if (task.GetParents(EElementType.HILApplicationTask).Count == 0)
                 {
                     if (!this.IsTaskTimingValid(task.Id, false, silentMode))
                     {
@@ -782,7 +782,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 }
             }
 
-            foreach (IElement task in m_torneTecNodeData.GetElements(EElementType.HILSendTask))
+            foreach (IElement task in m_torneTecNodeData.GetElements(EElementType.HILApplicationTask))
             {
                 if (!this.IsTaskTimingValid(task.Id, false, silentMode))
                 {
@@ -801,9 +801,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             {
                 result = false;
             }
-            IElement ECU = (IElement)m_torneTecNodeData.GetElements(EElementType.HILNode)[0];
-            uint numberOfTasks = Convert.ToUInt32(ECU.GetChilds(EElementType.HILReceiveTask).Count +
-                ECU.GetChilds(EElementType.HILSendTask).Count + 1 +2, this.formatProvider);
+            IElement ECU = (IElement)m_torneTecNodeData.GetElements(EElementType.ECU)[0];
+            uint numberOfTasks = Convert.ToUInt32(ECU.GetChilds(EElementType.HILCommunicationTask).Count +
+                ECU.GetChilds(EElementType.HILApplicationTask).Count + 1 +2, this.formatProvider);
             if (numberOfTasks > 128)
             {
                 if (!silentMode)
@@ -843,7 +843,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 foreach (IElement HILSignalInstance in m_torneTecNodeData.GetElements(EElementType.HILSignalInstance))
                 {
                     if (!this.IsReferencedECUElementOk((IElement)HILSignalInstance.GetParameter("ECUSignalInstanceRef").Value,
-                        EElementType.SignalInstance))
+                        EElementType.ECUSignalInstance))
                     {
                         inconsistentHILSignalInstRefs = false;
                         if (!silentMode)
@@ -858,7 +858,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 foreach (IElement HILFrame in m_torneTecNodeData.GetElements(EElementType.HILFrame))
                 {
                     if (!this.IsReferencedECUElementOk((IElement)HILFrame.GetParameter("ECUFrameRef").Value,
-                        EElementType.Frame))
+                        EElementType.ECUFrame))
                     {
                         inconsistentHILSignalInstRefs = false;
                         if (!silentMode)
@@ -871,7 +871,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 foreach (IElement HILPort in m_torneTecNodeData.GetElements(EElementType.HILOutPort))
                 {
                     if (!this.IsReferencedECUElementOk((IElement)HILPort.GetParameter("ECURef").Value,
-                        EElementType.HILNode))
+                        EElementType.ECU))
                     {
                         inconsistentHILSignalInstRefs = false;
                         if (!silentMode)
@@ -903,7 +903,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 foreach (IElement HILPort in m_torneTecNodeData.GetElements(EElementType.HILInPort))
                 {
                     if (!this.IsReferencedECUElementOk((IElement)HILPort.GetParameter("ECURef").Value,
-                        EElementType.HILNode))
+                        EElementType.ECU))
                     {
                         inconsistentHILSignalInstRefs = false;
                         if (!silentMode)
@@ -929,7 +929,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     if (m_ECUNetworkData.ContainsElement(XCPMasterNodeIdParameter.Value.ToString()))
                     {
                         if (!this.IsReferencedECUElementOk(
-                            (IElement)m_ECUNetworkData.GetElement(XCPMasterNodeIdParameter.Value.ToString()), EElementType.HILNode))
+                            (IElement)m_ECUNetworkData.GetElement(XCPMasterNodeIdParameter.Value.ToString()), EElementType.ECU))
                         {
                             XCPMasterNodeIdInvalid = true;
                         }
@@ -993,7 +993,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                         if(IsFrameSimulated)
                         {
                             IElement ECU_Frm = (IElement)HILFrm.GetParameter("ECUFrameRef").Value;
-                            foreach (IElement ECUSgnlInst in ECU_Frm.GetChilds(EElementType.SignalInstance))
+                            foreach (IElement ECUSgnlInst in ECU_Frm.GetChilds(EElementType.ECUSignalInstance))
                             {
                                 if(ECUSgnlInst.GetParents(EElementType.InPort).Count>0)
                                 {
@@ -1040,7 +1040,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     {
                         IElement ECUSignalInstance = (IElement)HILSignalInstance.GetParameter("ECUSignalInstanceRef").Value;
                         IElement HILFrame = HILSignalInstance.GetParents(EElementType.HILFrame)[0];
-                        IElement ECUFrame = ECUSignalInstance.GetParents(EElementType.Frame)[0];
+                        IElement ECUFrame = ECUSignalInstance.GetParents(EElementType.ECUFrame)[0];
                         if ((IElement)HILFrame.GetParameter("ECUFrameRef").Value != ECUFrame)
                         {
                             result = false;
@@ -1198,7 +1198,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                         {
                             temp = false;
                         }
-                        if (HILPortECUPort.GetParents(EElementType.HILNode)[0] != HILPortECU)
+                        if (HILPortECUPort.GetParents(EElementType.ECU)[0] != HILPortECU)
                         {
                             temp = false;
                         }
@@ -1222,7 +1222,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                         {
                             temp = false;
                         }
-                        if (HILPortECUPort.GetParents(EElementType.HILNode)[0] != HILPortECU)
+                        if (HILPortECUPort.GetParents(EElementType.ECU)[0] != HILPortECU)
                         {
                             temp = false;
                         }
@@ -1317,7 +1317,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     foreach (IElement HILSignal in m_torneTecNodeData.GetElements(EElementType.HILSignal))
                     {
                         IElement ECUSignal = (IElement)HILSignal.GetParameter("ECUSignalRef").Value;
-                        IElement ECUCompuMethod = ECUSignal.GetChilds(EElementType.CompuMethod)[0];
+                        IElement ECUCompuMethod = ECUSignal.GetChilds(EElementType.ECUCoding)[0];
                         EDataTypes dataType = (EDataTypes)ECUCompuMethod.GetParameter("CodedDataType").Value;
                         uint codedBitLength = Convert.ToUInt32(ECUCompuMethod.GetParameter("CodedBitLength").Value,
                             this.formatProvider);
@@ -1347,7 +1347,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     foreach (IElement HILSignal in m_torneTecNodeData.GetElements(EElementType.HILSignal))
                     {
                         IElement ECUSignal = (IElement)HILSignal.GetParameter("ECUSignalRef").Value;
-                        IElement ECUCompuMethod = ECUSignal.GetChilds(EElementType.CompuMethod)[0];
+                        IElement ECUCompuMethod = ECUSignal.GetChilds(EElementType.ECUCoding)[0];
                         bool invalidValueCorrectness = (bool)ECUCompuMethod.GetParameter("InvalidValueCorrectness").Value;
                         if (HILSignal.GetParameter("ValidityPort").Configurable)
                         {
@@ -1381,7 +1381,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             if (result)
             {
-                foreach (IElement HILTask in m_torneTecNodeData.GetElements(EElementType.HILReceiveTask))
+                foreach (IElement HILTask in m_torneTecNodeData.GetElements(EElementType.HILCommunicationTask))
                 {
                     foreach (IElement HILFrame in HILTask.GetChilds(EElementType.HILFrame))
                     {
@@ -1509,20 +1509,20 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
         internal bool IsPreemptionPresent(IElement Task)
         {
             bool result = false;
-            IElement ECU = m_torneTecNodeData.GetRootElement().GetChilds(EElementType.Cluster)[0].GetChilds(EElementType.HILNode)[0];
+            IElement ECU = m_torneTecNodeData.GetRootElement().GetChilds(EElementType.Cluster)[0].GetChilds(EElementType.ECU)[0];
             IList<IElement> Tasks = new List<IElement>();
-            foreach (IElement HILUDPRecvTask in ECU.GetChilds(EElementType.HILUDPReceiveTask))
+            foreach (IElement HILUDPRecvTask in ECU.GetChilds(EElementType.HILGroundStateTask))
             {
                 Tasks.Add(HILUDPRecvTask);
             }
-            foreach (IElement HILRecvTask in ECU.GetChilds(EElementType.HILReceiveTask))
+            foreach (IElement HILRecvTask in ECU.GetChilds(EElementType.HILCommunicationTask))
             {
-                if (HILRecvTask.GetParents(EElementType.HILSendTask).Count == 0)
+                if (HILRecvTask.GetParents(EElementType.HILApplicationTask).Count == 0)
                 {
                     Tasks.Add(HILRecvTask);
                 }
             }
-            foreach (IElement HILSendTask in ECU.GetChilds(EElementType.HILSendTask))
+            foreach (IElement HILSendTask in ECU.GetChilds(EElementType.HILApplicationTask))
             {
                 Tasks.Add(HILSendTask);
             }
@@ -1541,22 +1541,22 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
         {
             bool result = true;
             IList<uint> relevantTimePointsVector = new List<uint>();
-            IElement ECU = task.GetParents(EElementType.HILNode)[0];
+            IElement ECU = task.GetParents(EElementType.ECU)[0];
             uint WCET = Convert.ToUInt32(task.GetParameter("WCET").Value, this.formatProvider);
             uint HILUDPTasks;
             ESupportedBoardType currentBoardtype = (ESupportedBoardType)(ECU.GetParameter("BoardType").Value);
             HILUDPTasks = Convert.ToUInt32
-                    (ECU.GetChilds(EElementType.HILSendTask).Count + 1,this.formatProvider);
+                    (ECU.GetChilds(EElementType.HILApplicationTask).Count + 1,this.formatProvider);
 
-            foreach (IElement ECUTask in ECU.GetChilds(EElementType.HILReceiveTask))
+            foreach (IElement ECUTask in ECU.GetChilds(EElementType.HILCommunicationTask))
             {
-                if (ECUTask.GetParents(EElementType.HILSendTask).Count == 0)
+                if (ECUTask.GetParents(EElementType.HILApplicationTask).Count == 0)
                 {
                     HILUDPTasks++;
                 }
             }
             relevantTimePointsVector.Add(Convert.ToUInt32(task.GetParameter("Offset").Value, this.formatProvider));
-            if (task.Type == EElementType.HILSendTask)
+            if (task.Type == EElementType.HILApplicationTask)
             {
                 IList<uint> tempVector = (IList<uint>)(task.GetParameter("OffsetsVector").Value);
                 foreach (uint ui in tempVector)
@@ -1591,10 +1591,10 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     }
                 }
             }
-            if (task.Type == EElementType.HILReceiveTask) //Lesetask
+            if (task.Type == EElementType.HILCommunicationTask) //Lesetask
             {
                 ECommunciationTaskType taskType = (ECommunciationTaskType)(task.GetParameter("TaskType").Value);
-                if (taskType == ECommunciationTaskType.Static)
+                if (taskType == ECommunciationTaskType.STANDARD)
                 {
                     foreach (uint timePoint in relevantTimePointsVector)
                     {
@@ -1611,7 +1611,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 }
             }
             //Wizard-Tasks
-            if (task.Type == EElementType.HILReceiveTask)
+            if (task.Type == EElementType.HILCommunicationTask)
             {
                 if (!this.IsWizardTaskValid(task, false))
                 {
@@ -1623,7 +1623,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     result = false;
                 }
             }
-            if (task.Type == EElementType.HILUDPReceiveTask)
+            if (task.Type == EElementType.HILGroundStateTask)
             {
                 foreach (uint timePoint in relevantTimePointsVector)
                 {
@@ -1643,17 +1643,17 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 }
             }
 
-            IElement firstHILUDPRecvTask = ECU.GetChilds(EElementType.HILUDPReceiveTask)[0];
+            IElement firstHILUDPRecvTask = ECU.GetChilds(EElementType.HILGroundStateTask)[0];
             uint gdStaticSlotStart = (uint)firstHILUDPRecvTask.GetParameter("Offset").Value;
             IList<IElement> otherTasks = new List<IElement>();
-            foreach (IElement HILRecvTask in ECU.GetChilds(EElementType.HILReceiveTask))
+            foreach (IElement HILRecvTask in ECU.GetChilds(EElementType.HILCommunicationTask))
             {
-                if (HILRecvTask.GetParents(EElementType.HILSendTask).Count == 0)
+                if (HILRecvTask.GetParents(EElementType.HILApplicationTask).Count == 0)
                 {
                     otherTasks.Add(HILRecvTask);
                 }
             }
-            foreach (IElement HILSndTask in ECU.GetChilds(EElementType.HILSendTask))
+            foreach (IElement HILSndTask in ECU.GetChilds(EElementType.HILApplicationTask))
             {
                 otherTasks.Add(HILSndTask);
             }
@@ -1662,7 +1662,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 relevantTimePointsVector.Clear();
                 relevantTimePointsVector.Add(Convert.ToUInt32
                     (aTask.GetParameter("Offset").Value, this.formatProvider));
-                if (aTask.Type == EElementType.HILSendTask)
+                if (aTask.Type == EElementType.HILApplicationTask)
                 {
                     IList<uint> tempVector = (IList<uint>)(aTask.GetParameter("OffsetsVector").Value);
                     foreach (uint ui in tempVector)
@@ -1706,12 +1706,12 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             bool result = true;
             uint WCET = (uint)((IParameter)task.GetParameter("WCET")).Value;
             uint Offset = (uint)((IParameter)task.GetParameter("Offset")).Value;
-            IElement ECU = task.GetParents(EElementType.HILNode)[0];
-            IElement firstHILUDPRecvTask = ECU.GetChilds(EElementType.HILUDPReceiveTask)[0];
+            IElement ECU = task.GetParents(EElementType.ECU)[0];
+            IElement firstHILUDPRecvTask = ECU.GetChilds(EElementType.HILGroundStateTask)[0];
             uint gdStaticSlotStart = (uint)firstHILUDPRecvTask.GetParameter("Offset").Value;
             uint numberOfHILUDPTasks = Convert.ToUInt32
-                        (ECU.GetChilds(EElementType.HILReceiveTask).Count +
-                        ECU.GetChilds(EElementType.HILSendTask).Count + 1, this.formatProvider);
+                        (ECU.GetChilds(EElementType.HILCommunicationTask).Count +
+                        ECU.GetChilds(EElementType.HILApplicationTask).Count + 1, this.formatProvider);
             ESupportedBoardType taskECUBoardType = (ESupportedBoardType)(ECU.GetParameter("BoardType").Value);
             if (checkPreemption)
             {
@@ -1725,7 +1725,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 switch ((ECommunciationTaskType)(task.GetParameter("TaskType").Value))
                 {
 
-                    case ECommunciationTaskType.PartOfAStaticWizardTask:
+                    case ECommunciationTaskType.DynamicFetch:
                         if (!((Offset + WCET) > this.gdStaticPart - TimingAnalyzer.FreeSpaceBeforeStaticPartEnd(this.gdStaticSlot, this.gdMacrotick)) &&
                             Offset >= TimingAnalyzer.FreeSpaceAfterStaticPartStart(numberOfHILUDPTasks, taskECUBoardType) &&
                             Offset + WCET <= gdStaticSlotStart - TimingAnalyzer.FreeSpaceBeforeGST)
@@ -1737,7 +1737,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                             result = false;
                         }
                         break;
-                    case ECommunciationTaskType.StaticWizardTask:
+                    case ECommunciationTaskType.DynamicDeliver:
                         if (!((Offset + WCET) > this.gdStaticPart - TimingAnalyzer.FreeSpaceBeforeStaticPartEnd(this.gdStaticSlot, this.gdMacrotick)) &&
                             Offset >= TimingAnalyzer.FreeSpaceAfterStaticPartStart(numberOfHILUDPTasks, taskECUBoardType) &&
                             Offset + WCET <= gdStaticSlotStart - TimingAnalyzer.FreeSpaceBeforeGST)
@@ -1749,7 +1749,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                             result = false;
                         }
                         break;
-                    case ECommunciationTaskType.DynamicWizardTask:
+                    case ECommunciationTaskType.StaticDeliver:
                         if (!((Offset + WCET) > this.gdStaticPart + this.gdDynamicPart - TimingAnalyzer.FreeSpaceBeforeDynamicPartEnd) &&
                             !(Offset < this.gdStaticPart + TimingAnalyzer.FreeSpaceAfterDynamicPartStart(this.gdStaticSlot, this.gdMacrotick)) &&
                             (Offset + WCET) <= gdStaticSlotStart - TimingAnalyzer.FreeSpaceBeforeGST)
@@ -1761,7 +1761,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                             result = false;
                         }
                         break;
-                    case ECommunciationTaskType.PartOfADynamicWizardTask:
+                    case ECommunciationTaskType.StaticFetch:
                         if (!((Offset + WCET) > this.gdStaticPart + this.gdDynamicPart - TimingAnalyzer.FreeSpaceBeforeDynamicPartEnd) &&
                             !(Offset < this.gdStaticPart + TimingAnalyzer.FreeSpaceAfterDynamicPartStart(this.gdStaticSlot, this.gdMacrotick)) &&
                             (Offset + WCET) <= gdStaticSlotStart - TimingAnalyzer.FreeSpaceBeforeGST)
@@ -1791,17 +1791,17 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
         internal void ReportSignalInstanceOfTooBigPayloadFrame(IElement HILSignalInstance)
         {
-            IElement HILEcu = (IElement)m_torneTecNodeData.GetElements(EElementType.HILNode)[0];
+            IElement HILEcu = (IElement)m_torneTecNodeData.GetElements(EElementType.ECU)[0];
             IElement frame = HILSignalInstance.GetParents(EElementType.HILFrame)[0];
             ESupportedCCType activeCCType = (ESupportedCCType)(HILEcu.GetParameter("CCType").Value);
             IElement ECUSigInst = (IElement)HILSignalInstance.GetParameter("ECUSignalInstanceRef").Value;
             IElement ECUSig = ECUSigInst.GetParents(EElementType.ECUSignal)[0];
-            IElement CompuM = ECUSig.GetChilds(EElementType.CompuMethod)[0];
+            IElement CompuM = ECUSig.GetChilds(EElementType.ECUCoding)[0];
             IElement ECUFrm = (IElement)frame.GetParameter("ECUFrameRef").Value;
             bool simulatedPayloadTooBig = false;
             bool monitoredPayloadTooBig = false;
             
-            foreach (IElement ECUFrmPDU in ECUFrm.GetChilds(EElementType.LPDU))
+            foreach (IElement ECUFrmPDU in ECUFrm.GetChilds(EElementType.ECUAbsolutelyScheduledTiming))
             {
                 int endBitPosition = 0;
                 int updateBitPosition = 0;
@@ -1818,7 +1818,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 endBitPosition = endBitPosition + bitPosition + codedBitLength;
                 switch (activeCCType)
                 {
-                    case ESupportedCCType.PPC:
+                    case ESupportedCCType.MFR4300:
                         if (endBitPosition > MFR4300Memory.MaxFramePayload * 8)
                         {
                             simulatedPayloadTooBig = true;
@@ -1828,7 +1828,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                             monitoredPayloadTooBig = true;
                         }
                         break;
-                    case ESupportedCCType.DS1006:
+                    case ESupportedCCType.MFR4302:
                         if (endBitPosition > MFR4300Memory.MaxFramePayload * 8)
                         {
                             simulatedPayloadTooBig = true;
@@ -1838,7 +1838,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                             monitoredPayloadTooBig = true;
                         }
                         break;
-                    case ESupportedCCType.MPC555:
+                    case ESupportedCCType.MFR4200:
                         if (endBitPosition > MFR4200Memory.MaxFramePayload * 8)
                         {
                             simulatedPayloadTooBig = true;
@@ -1875,14 +1875,14 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
         internal void ReportSignalsOfTooBigPayloadFrame(IElement HILFrame)
         {
-            IElement HILEcu = (IElement)m_torneTecNodeData.GetElements(EElementType.HILNode)[0];
+            IElement HILEcu = (IElement)m_torneTecNodeData.GetElements(EElementType.ECU)[0];
             ESupportedCCType activeCCType = (ESupportedCCType)(HILEcu.GetParameter("CCType").Value);
             foreach (IElement HILFrameSignal in HILFrame.GetChilds(EElementType.HILSignalInstance))
             {
                 bool signalMonitored=false;
                 foreach (IElement monitored in HILFrameSignal.GetParents(EElementType.HILOutPort))
                 {
-                    if (monitored.GetParents(EElementType.HILReceiveTask).Count > 0)
+                    if (monitored.GetParents(EElementType.HILCommunicationTask).Count > 0)
                     {
                         signalMonitored = true;
                         break;
@@ -1892,7 +1892,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 {
                     foreach (IElement monitored in HILFrameSignal.GetParents(EElementType.HILInPort))
                     {
-                        if (monitored.GetParents(EElementType.HILReceiveTask).Count > 0)
+                        if (monitored.GetParents(EElementType.HILCommunicationTask).Count > 0)
                         {
                             signalMonitored = true;
                             break;
@@ -1908,7 +1908,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
         internal bool CheckCompatibilityOfFramePayloadLength(IElement HILFrame)
         {
-            IElement HILEcu = (IElement)m_torneTecNodeData.GetElements(EElementType.HILNode)[0];
+            IElement HILEcu = (IElement)m_torneTecNodeData.GetElements(EElementType.ECU)[0];
             ESupportedCCType activeCCType = (ESupportedCCType)(HILEcu.GetParameter("CCType").Value);
             bool result = true;
             IList<IElement> lpdus = HILFrame.GetParents(EElementType.HILLPDU);
@@ -1918,19 +1918,19 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 int payloadLength = Convert.ToInt32(ECU_Frm.GetParameter("PayloadLength").Value);
                 switch (activeCCType)
                 {
-                    case ESupportedCCType.PPC:
+                    case ESupportedCCType.MFR4300:
                         if (payloadLength > MFR4300Memory.MaxFramePayload)
                         {
                             result = false;
                         }
                         break;
-                    case ESupportedCCType.DS1006:
+                    case ESupportedCCType.MFR4302:
                         if (payloadLength > MFR4300Memory.MaxFramePayload)
                         {
                             result = false;
                         }
                         break;
-                    case ESupportedCCType.MPC555:
+                    case ESupportedCCType.MFR4200:
                         if (payloadLength > MFR4200Memory.MaxFramePayload)
                         {
                             result = false;
@@ -1960,7 +1960,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             IElementSuperUser HILSignalInstance = this.m_torneTecNodeData.GetElement(signalInstanceId);
             IElement ECUPort = (IElement)this.m_ECUNetworkData.GetElement(ECUPortId);
             IList<IElement> HILPorts;
-            IElement ECU = ECUPort.GetParents(EElementType.HILNode)[0]; 
+            IElement ECU = ECUPort.GetParents(EElementType.ECU)[0]; 
             
             HILPorts = HILSignalInstance.GetParents(EElementType.HILInPort);
             if ((IsSimulated) && (HILPorts.Count > 0))
@@ -2020,7 +2020,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             IElementSuperUser HILFrame = this.m_torneTecNodeData.GetElement(frameId);
             IElement ECUPort = (IElement)this.m_ECUNetworkData.GetElement(ECUPortId);
             IList<IElement> HILPorts;
-            IElement ECU = ECUPort.GetParents(EElementType.HILNode)[0];
+            IElement ECU = ECUPort.GetParents(EElementType.ECU)[0];
 
             HILPorts = HILFrame.GetParents(EElementType.HILInPort);
             if ((IsSimulated) && (HILPorts.Count > 0))
@@ -2087,7 +2087,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             int signalBaseCycle = (int)Task.GetParameter("BaseCycle").Value;
             int signalCycleRepetition = (int)Task.GetParameter("CycleRepetition").Value;
             uint WCET = (uint)Task.GetParameter("WCET").Value;
-            if (Task.Type == EElementType.HILSendTask)
+            if (Task.Type == EElementType.HILApplicationTask)
             {
                 relevantTimePointsVector.Add(Convert.ToUInt32(
                               ((IElement)Task).GetParameter("Offset").Value, this.formatProvider));
@@ -2097,14 +2097,14 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 {
                     relevantTimePointsVector.Add(ui);
                 }
-                foreach (IElement HILRecvTask in Task.GetChilds(EElementType.HILReceiveTask))
+                foreach (IElement HILRecvTask in Task.GetChilds(EElementType.HILCommunicationTask))
                 {
                     WCET = WCET + (uint)(HILRecvTask.GetParameter("WCET").Value);
                 }
             }
-            else if(Task.GetParents(EElementType.HILSendTask).Count>0)
+            else if(Task.GetParents(EElementType.HILApplicationTask).Count>0)
             {
-                IElement snd = Task.GetParents(EElementType.HILSendTask)[0];
+                IElement snd = Task.GetParents(EElementType.HILApplicationTask)[0];
                 relevantTimePointsVector.Add(Convert.ToUInt32(snd.GetParameter("Offset").Value, this.formatProvider));
 
                 IList<uint> tempVector = (IList<uint>)(snd.GetParameter("OffsetsVector").Value);
@@ -2129,7 +2129,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 signalInstanceStartTime = (uint)relevantTimePointsVector[relevantTimePointsVector.Count - 1];
             }
     
-            foreach (IElement ECUFrm in ECUFrame.GetParents(EElementType.FrameTriggering))
+            foreach (IElement ECUFrm in ECUFrame.GetParents(EElementType.ECULPDU))
             {
                 uint frameStart = Convert.ToUInt32(ECUFrm.GetParameter("Offset").Value, this.formatProvider);
                 frameBaseCycle = (int)(ECUFrm.GetParameter("BaseCycle").Value);
@@ -2288,7 +2288,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             {
                 signalIsOut = true;
             }
-            if (task.Type == EElementType.HILUDPReceiveTask)
+            if (task.Type == EElementType.HILGroundStateTask)
             {
                 result = false;
             }
@@ -2306,7 +2306,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 {
                     signalStatic = true;
                 }
-                if (task.Type == EElementType.HILSendTask)
+                if (task.Type == EElementType.HILApplicationTask)
                 {
                     if (!signalStatic)
                     {
@@ -2323,9 +2323,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     if (((ECommunciationTaskType)(task.GetParameter("TaskType").Value)
                         == ECommunciationTaskType.Dynamic) ||
                         ((ECommunciationTaskType)(task.GetParameter("TaskType").Value)
-                        == ECommunciationTaskType.DynamicWizardTask) ||
+                        == ECommunciationTaskType.StaticDeliver) ||
                         ((ECommunciationTaskType)(task.GetParameter("TaskType").Value) ==
-                        ECommunciationTaskType.PartOfADynamicWizardTask))
+                        ECommunciationTaskType.StaticFetch))
                     {
                         if (!signalStatic)
                         {
@@ -2363,7 +2363,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             {
                 signalIsOut = true;
             }
-            if (task.Type == EElementType.HILUDPReceiveTask)
+            if (task.Type == EElementType.HILGroundStateTask)
             {
                 result = false;
             }
@@ -2378,7 +2378,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 {
                     signalStatic = true;
                 }
-                if (task.Type == EElementType.HILSendTask)
+                if (task.Type == EElementType.HILApplicationTask)
                 {
                     if (!signalStatic)
                     {
@@ -2395,8 +2395,8 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     if (((ECommunciationTaskType)(task.GetParameter("TaskType").Value) 
                         == ECommunciationTaskType.Dynamic) ||
                         ((ECommunciationTaskType)(task.GetParameter("TaskType").Value)
-                        == ECommunciationTaskType.DynamicWizardTask) || ((ECommunciationTaskType)(task.GetParameter("TaskType").Value) ==
-                        ECommunciationTaskType.PartOfADynamicWizardTask))
+                        == ECommunciationTaskType.StaticDeliver) || ((ECommunciationTaskType)(task.GetParameter("TaskType").Value) ==
+                        ECommunciationTaskType.StaticFetch))
                     {
                         if (!signalStatic)
                         {
@@ -2431,7 +2431,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             IList<uint> Offsets2 = new List<uint>();
             uint WCET2 = (uint)Task2.GetParameter("WCET").Value;
             Offsets1.Add(Convert.ToUInt32(Task1.GetParameter("Offset").Value, this.formatProvider));
-            if (Task1.Type == EElementType.HILSendTask)
+            if (Task1.Type == EElementType.HILApplicationTask)
             {
                 IList<uint> tempVector = (IList<uint>)(Task1.GetParameter("OffsetsVector").Value);
                 foreach (uint ui in tempVector)
@@ -2440,7 +2440,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 }
             }
             Offsets2.Add(Convert.ToUInt32(Task2.GetParameter("Offset").Value, this.formatProvider));
-            if (Task2.Type == EElementType.HILSendTask)
+            if (Task2.Type == EElementType.HILApplicationTask)
             {
                 IList<uint> tempVector = (IList<uint>)(Task2.GetParameter("OffsetsVector").Value);
                 foreach (uint ui in tempVector)
@@ -2537,7 +2537,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             ulong newVarMotorolaUInt64Checker;
             switch (dataType)
             {
-                case EDataTypes.FLOAT32:
+                case EDataTypes.Float:
                     result = Single.TryParse(value, System.Globalization.NumberStyles.Float, this.formatProvider, 
                         out newVarSingle);
                     if (codedBitLength != 32)
@@ -2549,7 +2549,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                         resultObject = newVarSingle;
                     }
                     break;
-                case EDataTypes.FLOAT64:
+                case EDataTypes.Double:
                     result = Double.TryParse(value, System.Globalization.NumberStyles.Float, this.formatProvider, 
                         out newVarDouble);
                     if (codedBitLength != 64)
@@ -2561,7 +2561,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                         resultObject = newVarDouble;
                     }
                     break;
-                case EDataTypes.SIGNED16:
+                case EDataTypes.SInt16:
                     newVarInt16 = 0;
 
                     result = Int16.TryParse(value, System.Globalization.NumberStyles.Float, this.formatProvider, out newVarInt16);
@@ -2595,7 +2595,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                         resultObject = newVarInt16;
                     }
                     break;
-                case EDataTypes.SIGNED32:
+                case EDataTypes.SInt32:
                     newVarInt32 = 0;
 
                     result = Int32.TryParse(value, System.Globalization.NumberStyles.Float, this.formatProvider, out newVarInt32);
@@ -2629,7 +2629,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                         resultObject = newVarInt32;
                     }
                     break;
-                case EDataTypes.SIGNED64:
+                case EDataTypes.SInt64:
                     newVarInt64 = 0;
 
                     result = Int64.TryParse(value, System.Globalization.NumberStyles.Float, this.formatProvider, 
@@ -2667,7 +2667,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                         resultObject = newVarInt64;
                     }
                     break;
-                case EDataTypes.SIGNED8:
+                case EDataTypes.SInt8:
                     newVarSbyte = 0;
 
                     result = SByte.TryParse(value, System.Globalization.NumberStyles.Float, this.formatProvider, 
@@ -2701,7 +2701,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                         resultObject = newVarSbyte;
                     }
                     break;
-                case EDataTypes.UNSIGNED16:
+                case EDataTypes.UInt16:
                     newVarUint16 = 0;
 
                     result = UInt16.TryParse(value, System.Globalization.NumberStyles.Float, this.formatProvider, 
@@ -2725,7 +2725,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                         resultObject = newVarUint16;
                     }
                     break;
-                case EDataTypes.UNSIGNED32:
+                case EDataTypes.UInt32:
                     newVarUint32 = 0;
 
                     result = UInt32.TryParse(value, System.Globalization.NumberStyles.Float, this.formatProvider, 
@@ -2748,7 +2748,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                         resultObject = newVarUint32;
                     }
                     break;
-                case EDataTypes.UNSIGNED64:
+                case EDataTypes.UInt64:
                     result = UInt64.TryParse(value, System.Globalization.NumberStyles.Float, this.formatProvider, 
                         out newVarUInt64);
                     if ((codedBitLength > 64) || (codedBitLength <= 0))
@@ -2772,7 +2772,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                         resultObject = newVarUInt64;
                     }
                     break;
-                case EDataTypes.UNSIGNED8:
+                case EDataTypes.UInt8:
                     newVarByte = 0;
 
                     result = Byte.TryParse(value, System.Globalization.NumberStyles.Float, this.formatProvider, 
@@ -2880,8 +2880,8 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             object XCPMasterId;
             XCPMasterId = this.m_torneTecNodeData.GetElements(EElementType.Cluster)[0].GetParameter("XCPMasterNodeId").Value;
             frameContent = (EFrameContentType)ECUFrame.GetParameter("FrameContentType").Value;
-            if ((frameContent != EFrameContentType.Normal) &&
-                (frameContent != EFrameContentType.XCP))
+            if ((frameContent != EFrameContentType.CCP_PRE_CONFIGURED) &&
+                (frameContent != EFrameContentType.CCP_RUNTIME_CONFIGURED))
             {
                 result = true;
             }
@@ -2933,7 +2933,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     }
                     else //XCPMaster not available
                     {
-                        if (frameContent == EFrameContentType.Normal)
+                        if (frameContent == EFrameContentType.CCP_PRE_CONFIGURED)
                         {
                             result = true;
                         }
@@ -2941,7 +2941,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 }
                 else //Monitoring
                 {
-                    if (!XCPMasterNodeIsAvailable && (frameContent == EFrameContentType.Normal))
+                    if (!XCPMasterNodeIsAvailable && (frameContent == EFrameContentType.CCP_PRE_CONFIGURED))
                     {
                         result = true;
                     }

@@ -189,6 +189,9 @@ namespace torneTec.FlexRayMM.MessageManager.Interfaces
         mlECUNetworkReader_FIBEXParser_ByteLength,
         mlECUNetworkReader_FIBEXParser_CommunicationIdNotExist,
         mlECUNetworkReader_FIBEXParser_FrameNotExistWithTiming,
-        mlECUNetworkReader_FIBEXParser_NullObject
+        mlECUNetworkReader_FIBEXParser_NullObject,
+        torneTecNodeFrameCannotBeAssigned,
+        torneTecNodeTimingGapInvalid01,
+        torneTecNodeTimingGapInvalid02
     }
 }

@@ -118,11 +118,11 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
 
 
-            if (this.m_torneTecNodeData.GetElement(nodeId).Type != torneTec.FlexRayMM.DataManager.Interfaces.EElementType.torneTecNode)
+            if (this.m_torneTecNodeData.GetElement(nodeId).Type != torneTec.FlexRayMM.DataManager.Interfaces.EElementType.ECU)
 
             {
 
-                throw new torneTec.FlexRayMM.DataManager.Interfaces.IncorrectElementTypeException(nodeId, torneTec.FlexRayMM.DataManager.Interfaces.EElementType.torneTecNode);
+                throw new torneTec.FlexRayMM.DataManager.Interfaces.IncorrectElementTypeException(nodeId, torneTec.FlexRayMM.DataManager.Interfaces.EElementType.ECU);
 
             }
 
@@ -132,7 +132,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
 
 
-            torneTec.FlexRayMM.DataManager.Interfaces.ESupportedBoardType BoardType = (torneTec.FlexRayMM.DataManager.Interfaces.ESupportedBoardType)torneTecNode.GetParameter("BoardType").Value;
+            torneTec.FlexRayMM.DataManager.Interfaces.ESupportedIOBoardType BoardType = (torneTec.FlexRayMM.DataManager.Interfaces.ESupportedIOBoardType)torneTecNode.GetParameter("IOBoardType").Value;
 
             torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType CCType = (torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType)torneTecNode.GetParameter("CCType").Value;
 
@@ -156,7 +156,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
 
 
-            torneTec.FlexRayMM.DataManager.Interfaces.IElement FlexRayNode = torneTecNode.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.ECUNode)[0];
+            torneTec.FlexRayMM.DataManager.Interfaces.IElement FlexRayNode = torneTecNode.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.Cluster)[0];
 
             uint gNumberOfStaticSlots = Convert.ToUInt32(FlexRayNode.GetParameter("gNumberOfStaticSlots").Value, formatProvider);
 
@@ -208,7 +208,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
 
 
-                    torneTec.FlexRayMM.DataManager.Interfaces.IElement buffer = this.m_torneTecNodeData.CreateElement("OutBuffer_" + CCMembershipValue + "_" + LPDU.Id, torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILLCMsgBuffer) as torneTec.FlexRayMM.DataManager.Interfaces.IElement;
+                    torneTec.FlexRayMM.DataManager.Interfaces.IElement buffer = this.m_torneTecNodeData.CreateElement("OutBuffer_" + CCMembershipValue + "_" + LPDU.Id, torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILCCBuffer) as torneTec.FlexRayMM.DataManager.Interfaces.IElement;
 
 
 
@@ -264,7 +264,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
 
 
-                        torneTec.FlexRayMM.DataManager.Interfaces.IElement buffer = this.m_torneTecNodeData.CreateElement("InBuffer_" + CCMembershipValue + "_" + LPDU.Id, torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILLCMsgBuffer) as torneTec.FlexRayMM.DataManager.Interfaces.IElement;
+                        torneTec.FlexRayMM.DataManager.Interfaces.IElement buffer = this.m_torneTecNodeData.CreateElement("InBuffer_" + CCMembershipValue + "_" + LPDU.Id, torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILCCBuffer) as torneTec.FlexRayMM.DataManager.Interfaces.IElement;
 
 
 
@@ -308,7 +308,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
                     CCType == torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.PFR4310 ||
 
-                    CCType == torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.MFR4300v11FPGA)
+                    CCType == torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.FPGAv11)
 
                 {
 
@@ -588,7 +588,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
 
 
-                case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.MFR4300v11FPGA:
+                case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.FPGAv11:
 
                     this.ParametrizeCCBuffersMFR4300(nodeId);
 
@@ -620,7 +620,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
 
 
-            foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement CC in this.m_torneTecNodeData.GetElements(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILCC))
+            foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement CC in this.m_torneTecNodeData.GetElements(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.CommunicationController))
 
             {
 
@@ -644,7 +644,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
 
 
-                    case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.MFR4300v11FPGA:
+                    case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.FPGAv11:
 
                         CC.GetParameter("TerminationMode").Value = 0u;
 
@@ -672,7 +672,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
                 if (CCType == torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.MFR4300
 
-                    || CCType == torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.MFR4300v11FPGA)
+                    || CCType == torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.FPGAv11)
 
                 {
 
@@ -692,7 +692,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
                     uint BufferNumber;
 
-                    foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement Buffer in CC.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILLCMsgBuffer))
+                    foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement Buffer in CC.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILCCBuffer))
 
                     {
 
@@ -798,7 +798,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
                     int bufferNumber_int = 0;
 
-                    foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement buff in CC.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILLCMsgBuffer))
+                    foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement buff in CC.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILCCBuffer))
 
                     {
 
@@ -870,17 +870,17 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
 
 
-            torneTec.FlexRayMM.DataManager.Interfaces.IElement ECU = torneTecNode.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.ECUNode)[0];
+            torneTec.FlexRayMM.DataManager.Interfaces.IElement ECU = torneTecNode.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.Cluster)[0];
 
             uint gNumberOfStaticSlots = Convert.ToUInt32(ECU.GetParameter("gNumberOfStaticSlots").Value, formatProvider);
 
 
 
-            foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement CC in torneTecNode.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILCC))
+            foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement CC in torneTecNode.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.CommunicationController))
 
             {
 
-                foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement Buffer in CC.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILLCMsgBuffer))
+                foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement Buffer in CC.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILCCBuffer))
 
                 {
 
@@ -1006,7 +1006,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
         {
 
-            foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement ECUFrame in this.m_torneTecNodeData.GetElements(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILLCMsgBuffer))
+            foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement ECUFrame in this.m_torneTecNodeData.GetElements(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILCCBuffer))
 
             {
 
@@ -1026,7 +1026,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
                         {
 
-                            if ((torneTec.FlexRayMM.DataManager.Interfaces.EFlexRayKeySlotType)ECULPDU.GetParameter("FlexRayKeyFrameType").Value != torneTec.FlexRayMM.DataManager.Interfaces.EFlexRayKeySlotType.NoKeySlot)
+                            if ((torneTec.FlexRayMM.DataManager.Interfaces.EFlexRayKeySlotType)ECULPDU.GetParameter("FlexRayKeyFrameType").Value != torneTec.FlexRayMM.DataManager.Interfaces.EFlexRayKeySlotType.Null)
 
                             {
 
@@ -1076,7 +1076,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
                         {
 
-                            if ((torneTec.FlexRayMM.DataManager.Interfaces.EFlexRayKeySlotType)HILLPDU.GetParameter("FlexRayKeyFrameType").Value != torneTec.FlexRayMM.DataManager.Interfaces.EFlexRayKeySlotType.NoKeySlot)
+                            if ((torneTec.FlexRayMM.DataManager.Interfaces.EFlexRayKeySlotType)HILLPDU.GetParameter("FlexRayKeyFrameType").Value != torneTec.FlexRayMM.DataManager.Interfaces.EFlexRayKeySlotType.Null)
 
                             {
 
@@ -1132,7 +1132,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             {
 
-                relatedFibexFrameTriggeringsCollection = LPDU.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.FMFrameTriggering);
+                relatedFibexFrameTriggeringsCollection = LPDU.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILInPort);
 
             }
 
@@ -1140,7 +1140,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             {
 
-                relatedFibexFrameTriggeringsCollection = LPDU.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.FMPDUTriggering);
+                relatedFibexFrameTriggeringsCollection = LPDU.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILOutPort);
 
             }
 
@@ -1476,7 +1476,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             // store reference to ECU
 
-            torneTec.FlexRayMM.DataManager.Interfaces.IElement FlexRayNode = torneTecNode.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.ECUNode)[0];
+            torneTec.FlexRayMM.DataManager.Interfaces.IElement FlexRayNode = torneTecNode.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.Cluster)[0];
 
 
 
@@ -1524,7 +1524,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             // dereference and parametrize buffer frame type - static/dynamic etc.
 
-            Buffer.GetParameter("FrameTriggeringType").Value = ((torneTec.FlexRayMM.DataManager.Interfaces.IElement)ECULPDU.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.FMFrame)[0]).GetParameter("FrameTriggeringType").Value;
+            Buffer.GetParameter("FrameTriggeringType").Value = ((torneTec.FlexRayMM.DataManager.Interfaces.IElement)ECULPDU.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.ECUFrame)[0]).GetParameter("FrameTriggeringType").Value;
 
 
 
@@ -1581,7 +1581,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
 
 
-        private void AssignBuffersToCC(string nodeId, IList<torneTec.FlexRayMM.DataManager.Interfaces.IElement> BuffersToBeAssigned, out torneTec.FlexRayMM.DataManager.Interfaces.IElement CC, torneTec.FlexRayMM.DataManager.Interfaces.ESupportedBoardType BoardType, torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType CCType)
+        private void AssignBuffersToCC(string nodeId, IList<torneTec.FlexRayMM.DataManager.Interfaces.IElement> BuffersToBeAssigned, out torneTec.FlexRayMM.DataManager.Interfaces.IElement CC, torneTec.FlexRayMM.DataManager.Interfaces.ESupportedIOBoardType BoardType, torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType CCType)
 
         {
 
@@ -1589,7 +1589,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
 
 
-            torneTec.FlexRayMM.DataManager.Interfaces.IElement flexRayChannel = this.m_torneTecNodeData.GetElements(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.FlexRayChannel)[0] as torneTec.FlexRayMM.DataManager.Interfaces.IElement;
+            torneTec.FlexRayMM.DataManager.Interfaces.IElement flexRayChannel = this.m_torneTecNodeData.GetElements(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.Channel)[0] as torneTec.FlexRayMM.DataManager.Interfaces.IElement;
 
 
 
@@ -1617,7 +1617,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
 
 
-                case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.MFR4300v11FPGA:
+                case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.FPGAv11:
 
                     BufferCountProCC = Convert.ToUInt32(MFR4300Memory.FPGAv11BuffersCount, formatProvider);
 
@@ -1705,13 +1705,13 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
                     if ((torneTec.FlexRayMM.DataManager.Interfaces.EBufferDirection)buffer.GetParameter("BufferDirection").Value == torneTec.FlexRayMM.DataManager.Interfaces.EBufferDirection.Out)
                     {
-                        if ((torneTec.FlexRayMM.DataManager.Interfaces.EFlexRayKeySlotType)HILLPDU.GetParameter("FlexRayKeyFrameType").Value == torneTec.FlexRayMM.DataManager.Interfaces.EFlexRayKeySlotType.StartupFrame)
+                        if ((torneTec.FlexRayMM.DataManager.Interfaces.EFlexRayKeySlotType)HILLPDU.GetParameter("FlexRayKeyFrameType").Value == torneTec.FlexRayMM.DataManager.Interfaces.EFlexRayKeySlotType.Startup)
                         {
                             CC.GetParameter("pKeySlotId").Value = Convert.ToUInt32(ECULPDU.GetParameter("SlotId").Value, formatProvider);
                             CC.GetParameter("pKeySlotUsedForSync").Value = true;
                             CC.GetParameter("pKeySlotUsedForStartup").Value = true;
                         }
-                        else if ((torneTec.FlexRayMM.DataManager.Interfaces.EFlexRayKeySlotType)HILLPDU.GetParameter("FlexRayKeyFrameType").Value == torneTec.FlexRayMM.DataManager.Interfaces.EFlexRayKeySlotType.SyncFrame)
+                        else if ((torneTec.FlexRayMM.DataManager.Interfaces.EFlexRayKeySlotType)HILLPDU.GetParameter("FlexRayKeyFrameType").Value == torneTec.FlexRayMM.DataManager.Interfaces.EFlexRayKeySlotType.Sync)
                         {
                             CC.GetParameter("pKeySlotId").Value = Convert.ToUInt32(ECULPDU.GetParameter("SlotId").Value, formatProvider);
                             CC.GetParameter("pKeySlotUsedForSync").Value = true;
@@ -1744,7 +1744,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             CC.GetParameter("pPayloadLengthDynMax").Value = Convert.ToUInt32(maxPayloadLength, formatProvider);
             if (maxPayloadLength > 0)
             {
-                torneTec.FlexRayMM.DataManager.Interfaces.IElement fleayRayNode = CC.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.FlexRayChannel)[0].GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.ECUNode)[0];
+                torneTec.FlexRayMM.DataManager.Interfaces.IElement fleayRayNode = CC.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.Channel)[0].GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.Cluster)[0];
 
                 uint gNumberOfMinislots = Convert.ToUInt32(fleayRayNode.GetParameter("gNumberOfMinislots").Value, formatProvider);
                 double pdMaxDrift = 0.0015;
@@ -1782,7 +1782,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             uint BufferCountProCC,
 
-            torneTec.FlexRayMM.DataManager.Interfaces.ESupportedBoardType HILBoardType
+            torneTec.FlexRayMM.DataManager.Interfaces.ESupportedIOBoardType HILBoardType
 
             )
 
@@ -1792,17 +1792,17 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             // zjisteni indexu budouciho CC - " pocet CC v node ++" = " index budouciho CCMu"
 
-            int currentCCCount = this.m_torneTecNodeData.GetElements(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILCC).Count;
+            int currentCCCount = this.m_torneTecNodeData.GetElements(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.CommunicationController).Count;
 
 
 
             // vytvoreni CCka v souladu s ECU
 
-            torneTec.FlexRayMM.DataManager.Interfaces.IElement ccMu = this.m_torneTecNodeData.CreateElement(System.Guid.NewGuid().ToString(), torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILCC) as torneTec.FlexRayMM.DataManager.Interfaces.IElement;
+            torneTec.FlexRayMM.DataManager.Interfaces.IElement ccMu = this.m_torneTecNodeData.CreateElement(System.Guid.NewGuid().ToString(), torneTec.FlexRayMM.DataManager.Interfaces.EElementType.CommunicationController) as torneTec.FlexRayMM.DataManager.Interfaces.IElement;
 
 
 
-            foreach (torneTec.FlexRayMM.DataManager.Interfaces.IParameter currentECUParameter in this.m_ECUNetworkData.GetElements(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILCC)[0].GetParameters().Values)
+            foreach (torneTec.FlexRayMM.DataManager.Interfaces.IParameter currentECUParameter in this.m_ECUNetworkData.GetElements(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.CommunicationController)[0].GetParameters().Values)
 
             {
 
@@ -1838,7 +1838,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             {
 
-                case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedBoardType.DS2855A1:
+                case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedIOBoardType.DS2855A1:
 
                     boardNumberOfCC = 4;
 
@@ -1848,7 +1848,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
 
 
-                case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedBoardType.DS2855A2:
+                case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedIOBoardType.DS2855A2:
 
                     boardNumberOfCC = 4;
 
@@ -1858,7 +1858,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
 
 
-                case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedBoardType.DS2210:
+                case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedIOBoardType.DS2210:
 
                     boardNumberOfCC = 2;
 
@@ -1932,9 +1932,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
         {
 
-            torneTec.FlexRayMM.DataManager.Interfaces.IElement[] buffer = new torneTec.FlexRayMM.DataManager.Interfaces.IElement[this.m_torneTecNodeData.GetElements(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILCC).Count];
+            torneTec.FlexRayMM.DataManager.InternalData.Interfaces.IElementSuperUser[] buffer = new torneTec.FlexRayMM.DataManager.InternalData.Interfaces.IElementSuperUser[this.m_torneTecNodeData.GetElements(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.CommunicationController).Count];
 
-            this.m_torneTecNodeData.GetElements(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILCC).CopyTo(buffer, 0);
+            this.m_torneTecNodeData.GetElements(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.CommunicationController).CopyTo(buffer, 0);
 
             foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement item in buffer)
 
@@ -1954,9 +1954,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             // Buffers
 
-            torneTec.FlexRayMM.DataManager.Interfaces.IElement[] tempArray = new torneTec.FlexRayMM.DataManager.Interfaces.IElement[this.m_torneTecNodeData.GetElements(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILLCMsgBuffer).Count];
+            torneTec.FlexRayMM.DataManager.InternalData.Interfaces.IElementSuperUser[] tempArray = new torneTec.FlexRayMM.DataManager.InternalData.Interfaces.IElementSuperUser[this.m_torneTecNodeData.GetElements(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILCCBuffer).Count];
 
-            this.m_torneTecNodeData.GetElements(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILLCMsgBuffer).CopyTo(tempArray, 0);
+            this.m_torneTecNodeData.GetElements(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILCCBuffer).CopyTo(tempArray, 0);
 
 
 
@@ -2044,7 +2044,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
                     bool conditionB = !(((torneTec.FlexRayMM.DataManager.Interfaces.EFlexRayKeySlotType)HILLPDU.GetParameter("FlexRayKeyFrameType").Value) ==
 
-                        torneTec.FlexRayMM.DataManager.Interfaces.EFlexRayKeySlotType.NoKeySlot);
+                        torneTec.FlexRayMM.DataManager.Interfaces.EFlexRayKeySlotType.Null);
 
 
 
@@ -2090,7 +2090,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
                     bool conditionB = !(((torneTec.FlexRayMM.DataManager.Interfaces.EFlexRayKeySlotType)HILLPDU.GetParameter("FlexRayKeyFrameType").Value) ==
 
-                        torneTec.FlexRayMM.DataManager.Interfaces.EFlexRayKeySlotType.NoKeySlot);
+                        torneTec.FlexRayMM.DataManager.Interfaces.EFlexRayKeySlotType.Null);
 
 
 
@@ -2120,11 +2120,11 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
 
 
-            if (this.m_torneTecNodeData.GetElements(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.ECUNode)[0].GetParameter("XCPMasterNodeId").Value != null &&
+            if (this.m_torneTecNodeData.GetElements(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.Cluster)[0].GetParameter("XCPMasterNodeId").Value != null &&
 
-                ((torneTec.FlexRayMM.DataManager.Interfaces.EFrameContentType)ECULPDU.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.FMFrame)[0].GetParameter("FrameContentType").Value) ==
+                ((torneTec.FlexRayMM.DataManager.Interfaces.EFrameContentType)ECULPDU.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.ECUFrame)[0].GetParameter("FrameContentType").Value) ==
 
-                torneTec.FlexRayMM.DataManager.Interfaces.EFrameContentType.PDU_Header_5) // XCP
+                torneTec.FlexRayMM.DataManager.Interfaces.EFrameContentType.CCP_RUNTIME_CONFIGURED) // XCP
 
             {
 
@@ -2142,11 +2142,11 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
         {
 
-            foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement CC in this.m_torneTecNodeData.GetElements(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILCC))
+            foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement CC in this.m_torneTecNodeData.GetElements(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.CommunicationController))
 
             {
 
-                foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement Buffer in CC.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILLCMsgBuffer))
+                foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement Buffer in CC.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILCCBuffer))
 
                 {
 
@@ -2160,7 +2160,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
 
 
-                        if (LPDU.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.FMFrameTriggering).Count > 0)
+                        if (LPDU.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILInPort).Count > 0)
 
                         {
 
@@ -2202,21 +2202,21 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             torneTec.FlexRayMM.DataManager.Interfaces.IElement tornetecNode = this.m_torneTecNodeData.GetElement(nodeId) as torneTec.FlexRayMM.DataManager.Interfaces.IElement;
 
-            torneTec.FlexRayMM.DataManager.Interfaces.IElement flexRayNode = tornetecNode.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.ECUNode)[0];
+            torneTec.FlexRayMM.DataManager.Interfaces.IElement flexRayNode = tornetecNode.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.Cluster)[0];
 
 
 
             uint bufferNumber = 0;
 
-            foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement cc in tornetecNode.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILCC))
+            foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement cc in tornetecNode.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.CommunicationController))
 
             {
 
-                torneTec.FlexRayMM.DataManager.Interfaces.IElement flexRayChannel = cc.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.FlexRayChannel)[0];
+                torneTec.FlexRayMM.DataManager.Interfaces.IElement flexRayChannel = cc.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.Channel)[0];
 
 
 
-                foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement buff in cc.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILLCMsgBuffer))
+                foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement buff in cc.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILCCBuffer))
 
                 {
 
@@ -2254,19 +2254,19 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             torneTec.FlexRayMM.DataManager.Interfaces.IElement tornetecNode = this.m_torneTecNodeData.GetElement(nodeId) as torneTec.FlexRayMM.DataManager.Interfaces.IElement;
 
-            torneTec.FlexRayMM.DataManager.Interfaces.IElement flexRayNode = tornetecNode.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.ECUNode)[0];
+            torneTec.FlexRayMM.DataManager.Interfaces.IElement flexRayNode = tornetecNode.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.Cluster)[0];
 
 
 
-            foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement cc in tornetecNode.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILCC))
+            foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement cc in tornetecNode.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.CommunicationController))
 
             {
 
-                torneTec.FlexRayMM.DataManager.Interfaces.IElement flexRayChannel = cc.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.FlexRayChannel)[0];
+                torneTec.FlexRayMM.DataManager.Interfaces.IElement flexRayChannel = cc.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.Channel)[0];
 
 
 
-                foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement buff in cc.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILLCMsgBuffer))
+                foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement buff in cc.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILCCBuffer))
 
                 {
 
@@ -2298,19 +2298,19 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             torneTec.FlexRayMM.DataManager.Interfaces.IElement tornetecNode = this.m_torneTecNodeData.GetElement(nodeId) as torneTec.FlexRayMM.DataManager.Interfaces.IElement;
 
-            torneTec.FlexRayMM.DataManager.Interfaces.IElement flexRayNode = tornetecNode.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.ECUNode)[0];
+            torneTec.FlexRayMM.DataManager.Interfaces.IElement flexRayNode = tornetecNode.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.Cluster)[0];
 
 
 
-            foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement cc in tornetecNode.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILCC))
+            foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement cc in tornetecNode.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.CommunicationController))
 
             {
 
-                torneTec.FlexRayMM.DataManager.Interfaces.IElement flexRayChannel = cc.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.FlexRayChannel)[0];
+                torneTec.FlexRayMM.DataManager.Interfaces.IElement flexRayChannel = cc.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.Channel)[0];
 
 
 
-                foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement buff in cc.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILLCMsgBuffer))
+                foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement buff in cc.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILCCBuffer))
 
                 {
 

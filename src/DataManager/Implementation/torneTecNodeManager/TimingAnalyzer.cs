@@ -139,13 +139,13 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             switch (task.Type)
             {
-                case EElementType.AppTask:
+                case EElementType.HILApplicationTask:
                     computationTime = AppTaskWCETEstimation(task, boardType, IOBoardType, CCType);
                     break;
-                case EElementType.GSTTask:
+                case EElementType.HILGroundStateTask:
                     computationTime = GSTTaskWCETEstimation(task, 0, boardType);
                     break;
-                case EElementType.ComTask:
+                case EElementType.HILCommunicationTask:
                     computationTime = ComTaskWCETEstimation(task, boardType, IOBoardType, CCType);
                     break;
                 default:
@@ -187,7 +187,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             double userDefinedWCET = System.Convert.ToDouble(task.GetParameter("WCETAdjustmentFactor").Value, formatProvider);
 
             uint computationTime = functionWCET;
-            IList<IElement> tasks = task.GetChilds(EElementType.ComTask);
+            IList<IElement> tasks = task.GetChilds(EElementType.HILCommunicationTask);
             foreach (IElement element in tasks)
             {
                 computationTime += ComTaskWCETEstimation(element, boardType, IOBoardType, CCType);
@@ -251,11 +251,11 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
         {
             uint computationTime = 0;
 
-            IElement parentTask = task.GetParents(EElementType.Partition)[0];
-            uint taskCount = (uint)(parentTask.GetChilds(EElementType.ComTask).Count + parentTask.GetChilds(EElementType.AppTask).Count + parentTask.GetChilds(EElementType.GSTTask).Count);
-            foreach (IElement element in parentTask.GetChilds(EElementType.AppTask))
+            IElement parentTask = task.GetParents(EElementType.ECU)[0];
+            uint taskCount = (uint)(parentTask.GetChilds(EElementType.HILCommunicationTask).Count + parentTask.GetChilds(EElementType.HILApplicationTask).Count + parentTask.GetChilds(EElementType.HILGroundStateTask).Count);
+            foreach (IElement element in parentTask.GetChilds(EElementType.HILApplicationTask))
             {
-                taskCount -= (uint)element.GetChilds(EElementType.ComTask).Count;
+                taskCount -= (uint)element.GetChilds(EElementType.HILCommunicationTask).Count;
             }
 
             computationTime = GSTWCETCalculation(task, taskCount, boardType);
@@ -290,7 +290,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     BlockAccessTimeOffsetOf16BitRead = DS1005Timing.BlockRX16bitAccessTimeOffset(IOBoardType, CCType);
                     SignalRXFactor = DS1005Timing.RXSignalFactor;
                     SignalRXOffset = DS1005Timing.RXSignalOffset;
-                    if (frameTriggeringType == EFrameTriggeringType.STATIC)
+                    if (frameTriggeringType == EFrameTriggeringType.Static)
                     {
                         FrameOverhead = DS1005Timing.StaticRXFrameOverhead(IOBoardType, CCType, XCPFrame);
                         FrameUnpackOverhead = DS1005Timing.StaticRXFrameUnpackOverhead;
@@ -306,7 +306,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     BlockAccessTimeOffsetOf16BitRead = DS1006Timing.BlockRX16bitAccessTimeOffset(IOBoardType, CCType);
                     SignalRXFactor = DS1006Timing.RXSignalFactor;
                     SignalRXOffset = DS1006Timing.RXSignalOffset;
-                    if (frameTriggeringType == EFrameTriggeringType.STATIC)
+                    if (frameTriggeringType == EFrameTriggeringType.Static)
                     {
                         FrameOverhead = DS1006Timing.StaticRXFrameOverhead(IOBoardType, CCType, XCPFrame);
                         FrameUnpackOverhead = DS1006Timing.StaticRXFrameUnpackOverhead;
@@ -322,7 +322,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     BlockAccessTimeOffsetOf16BitRead = DS1401Timing.BlockRX16bitAccessTimeOffset(IOBoardType, CCType);
                     SignalRXFactor = DS1401Timing.RXSignalFactor;
                     SignalRXOffset = DS1401Timing.RXSignalOffset;
-                    if (frameTriggeringType == EFrameTriggeringType.STATIC)
+                    if (frameTriggeringType == EFrameTriggeringType.Static)
                     {
                         FrameOverhead = DS1401Timing.StaticRXFrameOverhead(IOBoardType, CCType, XCPFrame);
                         FrameUnpackOverhead = DS1401Timing.StaticRXFrameUnpackOverhead;
@@ -338,7 +338,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     BlockAccessTimeOffsetOf16BitRead = DS1005Timing.BlockRX16bitAccessTimeOffset(IOBoardType, CCType);
                     SignalRXFactor = DS1005Timing.RXSignalFactor;
                     SignalRXOffset = DS1005Timing.RXSignalOffset;
-                    if (frameTriggeringType == EFrameTriggeringType.STATIC)
+                    if (frameTriggeringType == EFrameTriggeringType.Static)
                     {
                         FrameOverhead = DS1005Timing.StaticRXFrameOverhead(IOBoardType, CCType, XCPFrame);
                         FrameUnpackOverhead = DS1005Timing.StaticRXFrameUnpackOverhead;
@@ -392,7 +392,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     BlockAccessTimeOffsetOf16BitRead = DS1005Timing.BlockTX16bitAccessTimeOffset(IOBoardType, CCType);
                     SignalTXFactor = DS1005Timing.TXSignalFactor;
                     SignalTXOffset = DS1005Timing.TXSignalOffset;
-                    if (frameTriggeringType == EFrameTriggeringType.STATIC)
+                    if (frameTriggeringType == EFrameTriggeringType.Static)
                     {
                         FrameOverhead = DS1005Timing.StaticTXFrameOverhead(IOBoardType, CCType, XCPFrame);
                         FramePackOverhead = DS1005Timing.StaticTXFramePackOverhead;
@@ -408,7 +408,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     BlockAccessTimeOffsetOf16BitRead = DS1006Timing.BlockTX16bitAccessTimeOffset(IOBoardType, CCType);
                     SignalTXFactor = DS1006Timing.TXSignalFactor;
                     SignalTXOffset = DS1006Timing.TXSignalOffset;
-                    if (frameTriggeringType == EFrameTriggeringType.STATIC)
+                    if (frameTriggeringType == EFrameTriggeringType.Static)
                     {
                         FrameOverhead = DS1006Timing.StaticTXFrameOverhead(IOBoardType, CCType, XCPFrame);
                         FramePackOverhead = DS1006Timing.StaticTXFramePackOverhead;
@@ -424,7 +424,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     BlockAccessTimeOffsetOf16BitRead = DS1401Timing.BlockTX16bitAccessTimeOffset(IOBoardType, CCType);
                     SignalTXFactor = DS1401Timing.TXSignalFactor;
                     SignalTXOffset = DS1401Timing.TXSignalOffset;
-                    if (frameTriggeringType == EFrameTriggeringType.STATIC)
+                    if (frameTriggeringType == EFrameTriggeringType.Static)
                     {
                         FrameOverhead = DS1401Timing.StaticTXFrameOverhead(IOBoardType, CCType, XCPFrame);
                         FramePackOverhead = DS1401Timing.StaticTXFramePackOverhead;
@@ -440,7 +440,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     BlockAccessTimeOffsetOf16BitRead = DS1005Timing.BlockTX16bitAccessTimeOffset(IOBoardType, CCType);
                     SignalTXFactor = DS1005Timing.TXSignalFactor;
                     SignalTXOffset = DS1005Timing.TXSignalOffset;
-                    if (frameTriggeringType == EFrameTriggeringType.STATIC)
+                    if (frameTriggeringType == EFrameTriggeringType.Static)
                     {
                         FrameOverhead = DS1005Timing.StaticTXFrameOverhead(IOBoardType, CCType, XCPFrame);
                         FramePackOverhead = DS1005Timing.StaticTXFramePackOverhead;
@@ -468,9 +468,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
         {
             bool result = false;
 
-            foreach (IElement LPDU in HILFrame.GetParents(EElementType.OutputHILLPDU))
+            foreach (IElement LPDU in HILFrame.GetParents(EElementType.HILOutPort))
             {
-                if (LPDU.GetParents(EElementType.ComTask).Count > 0)
+                if (LPDU.GetParents(EElementType.HILCommunicationTask).Count > 0)
                 {
                     result = true;
                     break;
@@ -500,9 +500,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             bool LPDUIsXCPAndForXCPRuntime = IsLPDUXCPRuntimeConfiguredAndIsUsedForXCP(task, HILPDU);
 
 
-            foreach (IElement HILFrame in HILPDU.GetParents(EElementType.OutputHILLPDU))
+            foreach (IElement HILFrame in HILPDU.GetParents(EElementType.HILOutPort))
             {
-                IList<IElement> OutputTasks = HILFrame.GetParents(EElementType.ComTask);
+                IList<IElement> OutputTasks = HILFrame.GetParents(EElementType.HILCommunicationTask);
                 if (OutputTasks.Count > 0)
                 {
                     if (inputFrameAreCCsComplete == false)
@@ -519,9 +519,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 }
             }
 
-            foreach (IElement HILFrame in HILPDU.GetParents(EElementType.InputHILLPDU))
+            foreach (IElement HILFrame in HILPDU.GetParents(EElementType.HILInPort))
             {
-                IList<IElement> InputTasks = HILFrame.GetParents(EElementType.ComTask);
+                IList<IElement> InputTasks = HILFrame.GetParents(EElementType.HILCommunicationTask);
                 if (InputTasks.Count > 0)
                 {
                     if (InputTasks.Contains(task))
@@ -678,7 +678,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 case ESupportedCCType.MFR4200:
                     CCMaximumNumberOfBytes = MFR4200Memory.MaxFramePayload;
                     break;
-                case ESupportedCCType.ERAY:
+                case ESupportedCCType.ERay:
                     CCMaximumNumberOfBytes = ERayMemory.MaxFramePayload;
                     break;
                 default:
@@ -686,7 +686,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     break;
             }
 
-            foreach (IElement element in task.GetChilds(EElementType.LocalLPDU))
+            foreach (IElement element in task.GetChilds(EElementType.HILLPDU))
             {
                 HILPDU = (IElement)element.GetParameter("ECULPDURef").Value;
                 BaseCycle = System.Convert.ToUInt32(HILPDU.GetParameter("BaseCycle").Value, formatProvider);
@@ -696,16 +696,16 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 XCPFrame = IsXCPFrameUsedForXCP(task, element);
 
                 numberOfChannels = 0;
-                foreach (IElement chanel in HILPDU.GetChilds(EElementType.ChannelSlotAssignment))
+                foreach (IElement chanel in HILPDU.GetChilds(EElementType.ECUFrame))
                 {
                     numberOfWordsOfIndicatedFrames = 0;
                     numberOfIndicatedFrames = 0;
 
-                    foreach (IElement HILFrame in chanel.GetChilds(EElementType.FrameAsset))
+                    foreach (IElement HILFrame in chanel.GetChilds(EElementType.ECUFrameMultiplexer))
                     {
-                        foreach (IElement HILLFrame in HILFrame.GetChilds(EElementType.HILFrameInstance))
+                        foreach (IElement HILLFrame in HILFrame.GetChilds(EElementType.ECUSubFrame))
                         {
-                            tempCounter = HILLFrame.GetChilds(EElementType.HILSignal).Count;
+                            tempCounter = HILLFrame.GetChilds(EElementType.ECUSignalInstance).Count;
                             numberOfWordsOfIndicatedFrames = numberOfWordsOfIndicatedFrames + tempCounter;
                             if (tempCounter > numberOfIndicatedFrames)
                             {
@@ -714,7 +714,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                         }
                     }
 
-                    tempCounter = chanel.GetChilds(EElementType.HILSignal).Count - numberOfWordsOfIndicatedFrames;
+                    tempCounter = chanel.GetChilds(EElementType.ECUSignalInstance).Count - numberOfWordsOfIndicatedFrames;
                     numberOfIndicatedFrames = numberOfIndicatedFrames + tempCounter;
                     numberOfChannels++;
                 }
@@ -727,13 +727,13 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     MaximumPayloadLength = CCMaximumNumberOfBytes;
                 }
 
-                frameTriggeringType = (EFrameTriggeringType)(object)HILPDU.GetChilds(EElementType.ChannelSlotAssignment)[0].GetParameter("FrameTriggeringType").Value;
+                frameTriggeringType = (EFrameTriggeringType)(object)HILPDU.GetChilds(EElementType.ECUFrame)[0].GetParameter("FrameTriggeringType").Value;
 
                 if (TaskVSFrameDirection != EFrameVSTaskDirection.TX && TaskVSFrameDirection != EFrameVSTaskDirection.NOT_CONNECTED)
                 {
-                    if (element.GetChilds(EElementType.LPDUPayloadManipulators)[0].GetParameter("IsRXPayloadLengthManipulable").Value != null)
+                    if (element.GetChilds(EElementType.HILFrame)[0].GetParameter("IsRXPayloadLengthManipulable").Value != null)
                     {
-                        ConsiderPayload = (bool)element.GetChilds(EElementType.LPDUPayloadManipulators)[0].GetParameter("IsRXPayloadLengthManipulable").Value;
+                        ConsiderPayload = (bool)element.GetChilds(EElementType.HILFrame)[0].GetParameter("IsRXPayloadLengthManipulable").Value;
                     }
                 }
 
@@ -845,7 +845,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             switch (taskType)
             {
-                case EElementType.GSTTask:
+                case EElementType.HILGroundStateTask:
                     initialTaskOffset = GSTTaskInitialOffsetCalculation(gdCycle, gdMacrotick, boardType);
                     break;
                 default:
@@ -880,12 +880,12 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             bool IsXCPRuntimeLPDU = false;
 
             IElement usedLPDU = (IElement)HILLPDU.GetParameter("ECULPDURef").Value;
-            IElement localPartition = task.GetParents(EElementType.Partition)[0].GetParents(EElementType.Node)[0] as IElement;
+            IElement localPartition = task.GetParents(EElementType.ECU)[0].GetParents(EElementType.Cluster)[0] as IElement;
 
             if (localPartition.GetParameter("XCPMasterNodeId").Value != null)
             {
-                EFrameContentType usedFrameType = (EFrameContentType)(object)usedLPDU.GetChilds(EElementType.ChannelSlotAssignment)[0].GetParameter("FrameContentType").Value;
-                if (usedFrameType == EFrameContentType.STIM)
+                EFrameContentType usedFrameType = (EFrameContentType)(object)usedLPDU.GetChilds(EElementType.ECUFrame)[0].GetParameter("FrameContentType").Value;
+                if (usedFrameType == EFrameContentType.CCP_RUNTIME_CONFIGURED)
                 {
                     IsXCPRuntimeLPDU = true;
                 }
@@ -899,12 +899,12 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             bool IsXCPFrameForXCP = false;
 
             IElement usedLPDU = (IElement)HILLPDU.GetParameter("ECULPDURef").Value;
-            IElement localPartition = task.GetParents(EElementType.Partition)[0].GetParents(EElementType.Node)[0] as IElement;
+            IElement localPartition = task.GetParents(EElementType.ECU)[0].GetParents(EElementType.Cluster)[0] as IElement;
 
             if (localPartition.GetParameter("XCPMasterNodeId").Value != null)
             {
-                EFrameContentType usedFrameType = (EFrameContentType)(object)usedLPDU.GetChilds(EElementType.ChannelSlotAssignment)[0].GetParameter("FrameContentType").Value;
-                if ( usedFrameType == EFrameContentType.STIM || usedFrameType == EFrameContentType.PAKT)
+                EFrameContentType usedFrameType = (EFrameContentType)(object)usedLPDU.GetChilds(EElementType.ECUFrame)[0].GetParameter("FrameContentType").Value;
+                if ( usedFrameType == EFrameContentType.CCP_RUNTIME_CONFIGURED || usedFrameType == EFrameContentType.CCP_PRE_CONFIGURED)
                 {
                     IsXCPFrameForXCP = true;
                 }

@@ -2,16 +2,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using torneTec.FlexRayMM.DataManager.DataSupporting;
-using torneTec.FlexRayMM.DataManager.Exceptions;
 using torneTec.FlexRayMM.DataManager.Interfaces;
-using torneTec.FlexRayMM.DataManager.Interfaces.Exceptions;
 using torneTec.FlexRayMM.DataManager.InternalData;
 using torneTec.FlexRayMM.DataManager.InternalData.Interfaces;
-using torneTec.FlexRayMM.DataManager.Managers.ECUNetworkMgr;
-using torneTec.FlexRayMM.DataManager.Marshalling;
 using torneTec.FlexRayMM.MessageManager.Interfaces;
-using torneTec.FlexRayMM.DataManager.Supporters;
 
 namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 {
@@ -40,7 +34,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             ECUFrame = m_ECUNetworkData.GetElement(frameId);
 
             // wenn der PDU noch nicht in der HIL Konfiguration ist
-            if(ECUFrame.GetChilds(EElementType.FrameTriggering).Count == 0)
+            if(ECUFrame.GetChilds(EElementType.ECUSignalInstance).Count == 0)
             {
                 // den Port aus der ECU Konfiguration holen
                 ECUPortInst = m_ECUNetworkData.GetElement(ECUPortId);
@@ -48,9 +42,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 // wird unterschiedlich konfiguriert.
                 // zusätzlich macht es natürlich auch einen Unterschied 
                 // ob das Signal überwacht oder simuliert werden soll
-                if (ECUPortInst.Type == EElementType.ECUPort || !IsSimulated)
+                if (ECUPortInst.Type == EElementType.InPort || !IsSimulated)
                 {
-                    HILPDUInst = m_torneTecNodeData.CreateElement(System.Guid.NewGuid().ToString(), EElementType.HILPortInst);
+                    HILPDUInst = m_torneTecNodeData.CreateElement(System.Guid.NewGuid().ToString(), EElementType.HILInPort);
                     ((Parameter)HILPDUInst.GetParameter("SLBlockGeneration")).Configurable = true;
                     HILPDUInst.GetParameter("SLBlockGeneration").Value = false;    // RxSignal 
                     ((Parameter)HILPDUInst.GetParameter("ReadStatusPort")).Configurable = true;
@@ -58,7 +52,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 }
                 else
                 {
-                    HILPDUInst = m_torneTecNodeData.CreateElement(System.Guid.NewGuid().ToString(), EElementType.HILPortInstIn);
+                    HILPDUInst = m_torneTecNodeData.CreateElement(System.Guid.NewGuid().ToString(), EElementType.HILOutPort);
                     ((Parameter)HILPDUInst.GetParameter("SLBlockGeneration")).Configurable = true;
                     HILPDUInst.GetParameter("SLBlockGeneration").Value = true;    // TxSignal 
                 }
@@ -81,9 +75,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 
                 if (!m_torneTecNodeData.ContainsElement(ECUFrame.Id))
                 {
-                    PDUType = EFlexRayKeySlotType.NON_STARTUP;
+                    PDUType = EFlexRayKeySlotType.Null;
                     TYPFound = false;
-                    foreach (IElement port in m_torneTecNodeData.GetElement(nodeId).GetChilds(EElementType.HILPortInstIn))
+                    foreach (IElement port in m_torneTecNodeData.GetElement(nodeId).GetChilds(EElementType.HILOutPort))
                     {
                         foreach (IElement existingFrame in port.GetChilds(EElementType.HILFrame))
                         {
@@ -110,12 +104,12 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                         this.ConfigureFlexRayPDUType(ECUFrame, hilFrame);
                     }
                     
-                    foreach (IElement signal in ECUFrame.GetParents(EElementType.ECULPDUInst))
+                    foreach (IElement signal in ECUFrame.GetParents(EElementType.ECULPDU))
                     {
                         if (!m_torneTecNodeData.ContainsElement(signal.Id))
                         {
                             IElementSuperUser signalInst;
-                            signalInst = m_torneTecNodeData.CreateElement(signal.Id, EElementType.HILLPDUInst);
+                            signalInst = m_torneTecNodeData.CreateElement(signal.Id, EElementType.HILLPDU);
                             signalInst.GetParameter("ShortName").Value = signal.GetParameter("ShortName").Value;
                             signalInst.GetParameter("ECULPDUId").Value = signal.Id;
                             signalInst.GetParameter("ECULPDURef").Value = signal;
@@ -148,7 +142,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
                 m_torneTecNodeData.ConnectElements(HILPDUInst.Id, hilFrame.Id);
                 IElementSuperUser elLPDUInst;
-                foreach (IElement ULPDUInst in ECUFrame.GetParents(EElementType.ECULPDUInst))
+                foreach (IElement ULPDUInst in ECUFrame.GetParents(EElementType.ECULPDU))
                 {
                     elLPDUInst = m_torneTecNodeData.GetElement(ULPDUInst.Id);
                     m_torneTecNodeData.ConnectElements(HILPDUInst.Id, elLPDUInst.Id);
@@ -162,24 +156,24 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
         {
             if ((bool)ECUFrame.GetParameter("IsSyncFrame").Value && (bool)ECUFrame.GetParameter("IsStartUpFrame").Value)
             {
-                HILPDU.GetParameter("FlexRayKeyFrameType").Value = EFlexRayKeySlotType.STARTUP;
+                HILPDU.GetParameter("FlexRayKeyFrameType").Value = EFlexRayKeySlotType.Startup;
             }
             else
             {
                 if ((bool)ECUFrame.GetParameter("IsSyncFrame").Value)
                 {
-                    HILPDU.GetParameter("FlexRayKeyFrameType").Value = EFlexRayKeySlotType.SYNCFRAME;
+                    HILPDU.GetParameter("FlexRayKeyFrameType").Value = EFlexRayKeySlotType.Sync;
                 }
                 else
                 {
-                    HILPDU.GetParameter("FlexRayKeyFrameType").Value = EFlexRayKeySlotType.NON_STARTUP;
+                    HILPDU.GetParameter("FlexRayKeyFrameType").Value = EFlexRayKeySlotType.Null;
                 }
             }
             uint StatSlotCount = Convert.ToUInt32(m_torneTecNodeData.GetRootElement().GetChilds(EElementType.Cluster)[0].GetParameter("gNumberOfStaticSlots").Value, this.formatProvider);
             uint SlotID = Convert.ToUInt32(ECUFrame.GetParameter("SlotId").Value, this.formatProvider);
             if (SlotID <= StatSlotCount)
             {
-                if ((EFrameContentType)ECUFrame.GetParameter("FrameContentType").Value != EFrameContentType.NotSpecified)
+                if ((EFrameContentType)ECUFrame.GetParameter("FrameContentType").Value != EFrameContentType.Undefined)
                 {
                     ((Parameter)HILPDU.GetParameter("FlexRayKeyFrameType")).Configurable = true;
                 }
@@ -200,19 +194,19 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             // immer nur einmal in einem Port vorhanden ist
             IElement task;
             IElementSuperUser Frame = (IElementSuperUser)signalInstance.GetParents(EElementType.HILFrame)[0];
-            IElementSuperUser aNode = (IElementSuperUser)signalInstance.GetParents(EElementType.HILNode)[0];            
+            IElementSuperUser aNode = (IElementSuperUser)signalInstance.GetParents(EElementType.HILSignal)[0];            
 
             // speicher den PDUInst
             IList<IElement> parents = new List<IElement>();
-            foreach (IElement lpduInst in Frame.GetParents(EElementType.HILLPDUInst))
+            foreach (IElement lpduInst in Frame.GetParents(EElementType.HILLPDU))
             {
                 parents.Add(lpduInst);
             }
 
             // feststellen ob bei der Signal Instanz eine Task vorhanden ist
-            if (HILPort.GetParents(EElementType.ComTask).Count > 0)
+            if (HILPort.GetParents(EElementType.HILCommunicationTask).Count > 0)
             {
-                task = HILPort.GetParents(EElementType.ComTask)[0];
+                task = HILPort.GetParents(EElementType.HILCommunicationTask)[0];
             }
             else
             {
@@ -221,7 +215,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             if (task != null)
             {
                 this.RemoveSignalFromTask(task.Id, signalInstance.Id, HILPort.Id);
-                if (HILPort.GetParents(EElementType.ComTask).Contains(task))
+                if (HILPort.GetParents(EElementType.HILCommunicationTask).Contains(task))
                 {
                     return;
                 }
@@ -232,7 +226,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             if (m_torneTecNodeData.ContainsElement(HILPort.Id))
             {
                 EFrameDirection PortDirection;
-                if (HILPort.Type == EElementType.HILPortInst)
+                if (HILPort.Type == EElementType.HILInPort)
                 {
                     PortDirection = EFrameDirection.RX;
                 }
@@ -245,7 +239,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
                 if (PortDirection == EFrameDirection.RX)
                 {                    
-                    if (Frame.GetParents(EElementType.HILPortInst).Count == 0)
+                    if (Frame.GetParents(EElementType.HILInPort).Count == 0)
                     {
                         ((Parameter)Frame.GetParameter("RXCRCAlgorithmId")).Configurable = false;
                         ((Parameter)Frame.GetParameter("RXCRCCalculationEnabled")).Configurable = false;
@@ -254,7 +248,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 }
                 else
                 {
-                    if (Frame.GetParents(EElementType.HILPortInstIn).Count == 0)
+                    if (Frame.GetParents(EElementType.HILOutPort).Count == 0)
                     {
                         ((Parameter)Frame.GetParameter("TXCRCAlgorithmId")).Configurable = false;
                         ((Parameter)Frame.GetParameter("TXCRCCalculationEnabled")).Configurable = false;
@@ -265,7 +259,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
 
             // wenn keine Port Instanzen an der Signalinstanz hängen wird die Signalinstanz entfernt
-            if (signalInstance.GetParents(EElementType.HILPortInst).Count == 0 && signalInstance.GetParents(EElementType.HILPortInstIn).Count == 0)
+            if (signalInstance.GetParents(EElementType.HILInPort).Count == 0 && signalInstance.GetParents(EElementType.HILOutPort).Count == 0)
             {
                 if (m_torneTecNodeData.ContainsElement(signalInstance.Id))
                 {
@@ -275,11 +269,11 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             // wenn an dem HIL PDU kein Signal mehr hängt wird er entfernt
             // für alle parent Tasks muss die Belastung neu berechnet werden
-            if (Frame.GetChilds(EElementType.HILSignalInst).Count == 0)
+            if (Frame.GetChilds(EElementType.HILSignalInstance).Count == 0)
             {
                 if (m_torneTecNodeData.ContainsElement(Frame.Id))
                 {
-                    foreach (IElement aT in Frame.GetParents(EElementType.ComTask))
+                    foreach (IElement aT in Frame.GetParents(EElementType.HILCommunicationTask))
                     {
                         this.UpdateHILFrameDirection(aT, (IElement)Frame);
                         this.RecalculateWCET(aT.Id);
@@ -291,7 +285,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 {
                     if (parent.GetChilds(EElementType.HILFrame).Count == 0)
                     {
-                        foreach (IElement aT in parent.GetParents(EElementType.ComTask))
+                        foreach (IElement aT in parent.GetParents(EElementType.HILCommunicationTask))
                         {
                             this.RecalculateWCET(aT.Id);
                         }
@@ -299,7 +293,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     }
                     else
                     {
-                        foreach (IElement aT in parent.GetParents(EElementType.ComTask))
+                        foreach (IElement aT in parent.GetParents(EElementType.HILCommunicationTask))
                         {
                             this.RecalculateWCET(aT.Id);
                         }
@@ -308,13 +302,13 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             }
             else
             {
-                foreach (IElement aT in Frame.GetParents(EElementType.ComTask))
+                foreach (IElement aT in Frame.GetParents(EElementType.HILCommunicationTask))
                 {
                     this.RecalculateWCET(aT.Id);
                 }
             }
             // wenn der Node keine Signalinstanz mehr hat wird er entfernt
-            if (aNode.GetChilds(EElementType.HILSignalInst).Count == 0)
+            if (aNode.GetChilds(EElementType.HILSignalInstance).Count == 0)
             {
                 if (m_torneTecNodeData.ContainsElement(aNode.Id))
                 {
@@ -329,18 +323,18 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             // speicher den PDUInst
             IList<IElement> parents = new List<IElement>();
-            foreach (IElement lpduInst in frame.GetParents(EElementType.HILLPDUInst))
+            foreach (IElement lpduInst in frame.GetParents(EElementType.HILLPDU))
             {
                 parents.Add(lpduInst);
             }
 
             // wenn der Port noch in der Konfiguration ist und keine Signal Instanz mehr hat wird er enmfernt
-            if (frame.GetChilds(EElementType.HILSignalInst).Count == 0)
+            if (frame.GetChilds(EElementType.HILSignalInstance).Count == 0)
             {
                 // feststellen ob bei der Signal Instanz eine Task vorhanden ist
-                if (HILPort.GetParents(EElementType.ComTask).Count > 0)
+                if (HILPort.GetParents(EElementType.HILCommunicationTask).Count > 0)
                 {
-                    task = HILPort.GetParents(EElementType.ComTask)[0];
+                    task = HILPort.GetParents(EElementType.HILCommunicationTask)[0];
                 }
                 else
                 {
@@ -349,7 +343,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 if (task != null)
                 {
                     this.RemoveFrameFromTask(task.Id, frame.Id, HILPort.Id);
-                    if (HILPort.GetParents(EElementType.ComTask).Contains(task))
+                    if (HILPort.GetParents(EElementType.HILCommunicationTask).Contains(task))
                     {
                         return;
                     }
@@ -361,7 +355,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 }
 
                 // wenn keine Port Instanzen an der Signalinstanz hängen wird die Signalinstanz entfernt
-                if (frame.GetParents(EElementType.HILPortInst).Count == 0 && frame.GetParents(EElementType.HILPortInstIn).Count == 0)
+                if (frame.GetParents(EElementType.HILInPort).Count == 0 && frame.GetParents(EElementType.HILOutPort).Count == 0)
                 {
                     if (m_torneTecNodeData.ContainsElement(frame.Id))
                     {
@@ -375,7 +369,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 {
                     if (parent.GetChilds(EElementType.HILFrame).Count == 0)
                     {
-                        foreach (IElement aT in parent.GetParents(EElementType.ComTask))
+                        foreach (IElement aT in parent.GetParents(EElementType.HILCommunicationTask))
                         {
                             this.RecalculateWCET(aT.Id);
                         }
@@ -383,7 +377,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     }
                     else
                     {
-                        foreach (IElement aT in parent.GetParents(EElementType.ComTask))
+                        foreach (IElement aT in parent.GetParents(EElementType.HILCommunicationTask))
                         {
                             this.RecalculateWCET(aT.Id);
                         }
@@ -396,9 +390,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
         {
             IElementSuperUser correctTask = null; 
 
-            if (task.Type == EElementType.SyncTask)
+            if (task.Type == EElementType.HILApplicationTask)
             {
-                foreach (IElementSuperUser aComTask in task.GetChilds(EElementType.ComTask))
+                foreach (IElementSuperUser aComTask in task.GetChilds(EElementType.HILCommunicationTask))
                 {
                     if (aComTask.GetParameter("ShortName").Value.ToString() == taskName)
                     {
@@ -432,9 +426,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 {
                     ((IDictionary<IElement, EFrameDirection>)task.GetParameter("HILFrameDirection").Value).Add(HILFrame, EFrameDirection.TX);
                     m_torneTecNodeData.ConnectElements(task.Id, HILFrame.Id);
-                    foreach (IElement HILLPDUInst in HILFrame.GetParents(EElementType.HILLPDUInst))
+                    foreach (IElement HILLPDUInst in HILFrame.GetParents(EElementType.HILLPDU))
                     {
-                        if (!task.GetChilds(EElementType.HILLPDUInst).Contains(HILLPDUInst))
+                        if (!task.GetChilds(EElementType.HILLPDU).Contains(HILLPDUInst))
                         {
                             m_torneTecNodeData.ConnectElements(task.Id, HILLPDUInst.Id);
                         }
@@ -460,9 +454,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 {
                     ((IDictionary<IElement, EFrameDirection>)task.GetParameter("HILFrameDirection").Value).Add(HILFrame, EFrameDirection.RX);
                     m_torneTecNodeData.ConnectElements(task.Id, HILFrame.Id);
-                    foreach (IElement HILLPDUInst in HILFrame.GetParents(EElementType.HILLPDUInst))
+                    foreach (IElement HILLPDUInst in HILFrame.GetParents(EElementType.HILLPDU))
                     {
-                        if (!task.GetChilds(EElementType.HILLPDUInst).Contains(HILLPDUInst))
+                        if (!task.GetChilds(EElementType.HILLPDU).Contains(HILLPDUInst))
                         {
                             m_torneTecNodeData.ConnectElements(task.Id, HILLPDUInst.Id);
                         }
@@ -487,14 +481,14 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             bool Tx = false;
             bool Rx = false;
 
-            foreach (IElement StatCont in task.GetChilds(EElementType.HILPortInst))
+            foreach (IElement StatCont in task.GetChilds(EElementType.HILInPort))
             {
                 if (StatCont.GetChilds(EElementType.HILFrame).Contains(HILFrame))
                 {
                     Rx = true;
                 }
             }
-            foreach (IElement DynCont in task.GetChilds(EElementType.HILPortInstIn))
+            foreach (IElement DynCont in task.GetChilds(EElementType.HILOutPort))
             {
                 if (DynCont.GetChilds(EElementType.HILFrame).Contains(HILFrame))
                 {
@@ -529,14 +523,14 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
         {
             
             int ncounter = 0;
-            foreach (IElement cont in task.GetChilds(EElementType.HILPortInst))
+            foreach (IElement cont in task.GetChilds(EElementType.HILInPort))
             {
                 if (cont.GetChilds(EElementType.HILFrame).Contains(HILFrame))
                 {
                     ncounter++;
                 }
             }
-            foreach (IElement cont in task.GetChilds(EElementType.HILPortInstIn))
+            foreach (IElement cont in task.GetChilds(EElementType.HILOutPort))
             {
                 if (cont.GetChilds(EElementType.HILFrame).Contains(HILFrame))
                 {
@@ -551,12 +545,12 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             {
                 m_torneTecNodeData.DisconnectElements(task.Id, HILFrame.Id);
                 // auch alle ULPDUInst die kein andrer Frame im Task nutzt entfernen
-                foreach (IElement HILLPDUInst in HILFrame.GetParents(EElementType.HILLPDUInst))
+                foreach (IElement HILLPDUInst in HILFrame.GetParents(EElementType.HILLPDU))
                 {
                     bool hilLPDUInstUsedByOtherFrame = false;
                     foreach (IElement usedFrame in task.GetChilds(EElementType.HILFrame))
                     {
-                        if (usedFrame.GetParents(EElementType.HILLPDUInst).Contains(HILLPDUInst))
+                        if (usedFrame.GetParents(EElementType.HILLPDU).Contains(HILLPDUInst))
                         {
                             hilLPDUInstUsedByOtherFrame = true;
                             break;
@@ -589,7 +583,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
         /// <param name="GST">The GenerationSettingsTask, where the synctasks are assigned to.</param>
         private void AssignSyncTaskEntryCCodeString(IElement GST)
         {
-            IList<IElement> taskCollection = GST.GetParents(EElementType.ECU)[0].GetChilds(EElementType.SyncTask);
+            IList<IElement> taskCollection = GST.GetParents(EElementType.ECU)[0].GetChilds(EElementType.HILApplicationTask);
             
             IList<string> entryCCodeCollection = (IList<string>)GST.GetParameter("EntryCCode").Value;
             entryCCodeCollection.Clear();
@@ -618,7 +612,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             IList<uint> offsetVector = applTask.GetParameter("OffsetsVector").Value as IList<uint>;
 
             if ((offsetVector != null) && (offsetVector.Count > 0) && 
-                (applTask.GetChilds(EElementType.ComTask).Count > 0))
+                (applTask.GetChilds(EElementType.HILCommunicationTask).Count > 0))
             {
                 return true;
             }
@@ -628,9 +622,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
         private static IElement GetCorrectComTask(IElement applTask, String ShortName)
         {
-            if (applTask.Type == EElementType.SyncTask)
+            if (applTask.Type == EElementType.HILApplicationTask)
             {
-                IList<IElement> comTasks = applTask.GetChilds(EElementType.ComTask);
+                IList<IElement> comTasks = applTask.GetChilds(EElementType.HILCommunicationTask);
                 foreach (IElement comTask in comTasks)
                 {
                     if (comTask.ShortName.Equals(ShortName))

@@ -138,7 +138,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 		public void RemoveTask(string taskId)
 		{
 			if (!m_torneTecNodeConsistencyChecker.CanTaskBeRemoved(taskId))
-				throw new IncorrectElementTypeException(EElementType.Task);
+				throw new IncorrectElementTypeException(EElementType.HILGroundStateTask);
 
 			RemoveTask(taskId, false);
 		}
@@ -279,11 +279,11 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 			ECodedToPhysConversionType conversionType;
 			double N0,N1;
 			
-			foreach (IElement parameter in m_ECUNetworkData.GetElements(EElementType.Parameter))
+			foreach (IElement parameter in m_ECUNetworkData.GetElements(EElementType.ECUCoding))
 			{
 				if (parameter.GetParameter("PhysicalDataType").Value == null)
 				{
-					conversionType = ECodedToPhysConversionType.NotApplicable;
+					conversionType = ECodedToPhysConversionType.Undefined;
 					if (parameter.GetParameter("CodedToPhysConversionType").Value != null)
 						conversionType = (ECodedToPhysConversionType) parameter.GetParameter("CodedToPhysConversionType").Value;
 					switch (conversionType)
@@ -293,7 +293,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 							parameter.GetParameter("IsPhysicalDataTypeUsable").Value = true;
 							parameter.GetParameter("IsPhysicalDataTypeDeduced").Value = true;								
 							break;
-						case ECodedToPhysConversionType.Text:
+						case ECodedToPhysConversionType.TextTable:
 							parameter.GetParameter("PhysicalDataType").Value = parameter.GetParameter("CodedDataType").Value;
 							parameter.GetParameter("IsPhysicalDataTypeUsable").Value = true;
 							parameter.GetParameter("IsPhysicalDataTypeDeduced").Value = true;								
@@ -309,7 +309,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 								((EDataTypes)parameter.GetParameter("CodedDataType").Value!=EDataTypes.UCHAR) &&
 								((EDataTypes)parameter.GetParameter("CodedDataType").Value!=EDataTypes.BOOLEAN) &&
 								((EDataTypes)parameter.GetParameter("CodedDataType").Value!=EDataTypes.BCD) &&
-								((EDataTypes)parameter.GetParameter("CodedDataType").Value!=EDataTypes.ASCII))
+								((EDataTypes)parameter.GetParameter("CodedDataType").Value!=EDataTypes.AsciiString))
 							{
 								if ((N0 != 0) ||
 									(N1 != 1))
@@ -334,7 +334,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
 		public void ClearDeducedPhysicalDataTypes()
 		{
-			foreach (IElement parameter in m_ECUNetworkData.GetElements(EElementType.Parameter))
+			foreach (IElement parameter in m_ECUNetworkData.GetElements(EElementType.ECUCoding))
 			{
 				if ((bool)parameter.GetParameter("IsPhysicalDataTypeDeduced").Value == true)
 				{
@@ -371,9 +371,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 				if (cluster.GetParents(EElementType.Channel).Count > 0)
 				{
 					// Count all the frames associated to the cluster independently from the communication element(Signal Group)
-					foreach (IElement frame in cluster.GetChilds(EElementType.Frame))
+					foreach (IElement frame in cluster.GetChilds(EElementType.HILFrame))
 					{
-						if ((EFlexRayKeySlotType)frame.GetParameter("FlexRayKeyFrameType").Value == EFlexRayKeySlotType.SynchFrame)
+						if ((EFlexRayKeySlotType)frame.GetParameter("FlexRayKeyFrameType").Value == EFlexRayKeySlotType.Sync)
 							numberOfSyncFrames = numberOfSyncFrames + 1;
 					}
 				}
@@ -398,9 +398,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 				if (cluster.GetParents(EElementType.Channel).Count > 0)
 				{
 					// Count all the frames associated to the cluster independently from the communication element(Signal Group)
-					foreach (IElement frame in cluster.GetChilds(EElementType.Frame))
+					foreach (IElement frame in cluster.GetChilds(EElementType.HILFrame))
 					{
-						if ((EFlexRayKeySlotType)frame.GetParameter("FlexRayKeyFrameType").Value == EFlexRayKeySlotType.StartUpSynchFrame)
+						if ((EFlexRayKeySlotType)frame.GetParameter("FlexRayKeyFrameType").Value == EFlexRayKeySlotType.Startup)
 							numberOfStartUpSyncFrames = numberOfStartUpSyncFrames + 1;
 					}
 				}		
@@ -504,18 +504,18 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 				throw new ElementDoesNotExistException(portId);
 			}
 			IElementSuperUser signalInstance = m_torneTecNodeData.GetElement(signalInstanceId);
-			if (!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(m_torneTecNodeData.GetElement(nodeId), EElementType.TORNETECNode))
+			if (!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(m_torneTecNodeData.GetElement(nodeId), EElementType.ECU))
 			{
-				throw new IncorrectElementTypeException(m_torneTecNodeData.GetElement(nodeId).Id, EElementType.TORNETECNode);
+				throw new IncorrectElementTypeException(m_torneTecNodeData.GetElement(nodeId).Id, EElementType.ECU);
 			}
-			if (!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(signalInstance, EElementType.SignalInstance))
+			if (!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(signalInstance, EElementType.HILSignalInstance))
 			{
-				throw new IncorrectElementTypeException(signalInstanceId, EElementType.SignalInstance);
+				throw new IncorrectElementTypeException(signalInstanceId, EElementType.HILSignalInstance);
 			}
-			if ((!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(m_ECUNetworkData.GetElement(portId), EElementType.Port)) &&
-				(!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(m_ECUNetworkData.GetElement(portId), EElementType.Bus)))
+			if ((!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(m_ECUNetworkData.GetElement(portId), EElementType.OutPort)) &&
+				(!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(m_ECUNetworkData.GetElement(portId), EElementType.InPort)))
 			{
-				throw new IncorrectElementTypeException(portId, EElementType.Port);
+				throw new IncorrectElementTypeException(portId, EElementType.OutPort);
 			}
 			IElementSuperUser torneTecPort = m_torneTecNodeConsistencyChecker.DetermineHILPort(signalInstance, portId, true);
 			if (torneTecPort == null)
@@ -546,18 +546,18 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 				throw new ElementDoesNotExistException(portId);
 			}
 			IElementSuperUser frame = m_torneTecNodeData.GetElement(frameId);
-			if (!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(m_torneTecNodeData.GetElement(nodeId), EElementType.TORNETECNode))
+			if (!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(m_torneTecNodeData.GetElement(nodeId), EElementType.ECU))
 			{
-				throw new IncorrectElementTypeException(m_torneTecNodeData.GetElement(nodeId).Id, EElementType.TORNETECNode);
+				throw new IncorrectElementTypeException(m_torneTecNodeData.GetElement(nodeId).Id, EElementType.ECU);
 			}
-			if (!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(frame, EElementType.Frame))
+			if (!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(frame, EElementType.HILFrame))
 			{
-				throw new IncorrectElementTypeException(frameId, EElementType.Frame);
+				throw new IncorrectElementTypeException(frameId, EElementType.HILFrame);
 			}
-			if ((!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(m_ECUNetworkData.GetElement(portId), EElementType.Port)) &&
-				(!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(m_ECUNetworkData.GetElement(portId), EElementType.Bus)))
+			if ((!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(m_ECUNetworkData.GetElement(portId), EElementType.OutPort)) &&
+				(!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(m_ECUNetworkData.GetElement(portId), EElementType.InPort)))
 			{
-				throw new IncorrectElementTypeException(portId, EElementType.Port);
+				throw new IncorrectElementTypeException(portId, EElementType.OutPort);
 			}
 			IElementSuperUser torneTecPort = m_torneTecNodeConsistencyChecker.DetermineHILPort(frame, portId, true);
 			if (torneTecPort == null)
@@ -588,18 +588,18 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 				throw new ElementDoesNotExistException(portId);
 			}
 			IElementSuperUser signalInstance = m_torneTecNodeData.GetElement(signalInstanceId);
-			if (!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(m_torneTecNodeData.GetElement(nodeId), EElementType.TORNETECNode))
+			if (!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(m_torneTecNodeData.GetElement(nodeId), EElementType.ECU))
 			{
-				throw new IncorrectElementTypeException(m_torneTecNodeData.GetElement(nodeId).Id, EElementType.TORNETECNode);
+				throw new IncorrectElementTypeException(m_torneTecNodeData.GetElement(nodeId).Id, EElementType.ECU);
 			}
-			if (!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(signalInstance, EElementType.SignalInstance))
+			if (!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(signalInstance, EElementType.HILSignalInstance))
 			{
-				throw new IncorrectElementTypeException(signalInstanceId, EElementType.SignalInstance);
+				throw new IncorrectElementTypeException(signalInstanceId, EElementType.HILSignalInstance);
 			}
-			if ((!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(m_ECUNetworkData.GetElement(portId), EElementType.Port)) &&
-				(!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(m_ECUNetworkData.GetElement(portId), EElementType.Bus)))
+			if ((!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(m_ECUNetworkData.GetElement(portId), EElementType.OutPort)) &&
+				(!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(m_ECUNetworkData.GetElement(portId), EElementType.InPort)))
 			{
-				throw new IncorrectElementTypeException(portId, EElementType.Port);
+				throw new IncorrectElementTypeException(portId, EElementType.OutPort);
 			}
 			IElementSuperUser torneTecPort = m_torneTecNodeConsistencyChecker.DetermineHILPort(signalInstance, portId, false);
 			if (torneTecPort == null)

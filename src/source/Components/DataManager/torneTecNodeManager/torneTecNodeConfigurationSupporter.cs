@@ -33,7 +33,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             Inter.IElementSuperUser codeSection, port;
             Inter.IElementSuperUser frame;
             
-            IElement board = task.GetParents(EElementType.RTICommunicationBoard)[0];
+            IElement board = task.GetParents(EElementType.ECU)[0];
             ESupportedBoardType boardType = (ESupportedBoardType)board.GetParameter("BoardType").Value;
             ESupportedIOBoardType ioBoardType = (ESupportedIOBoardType)board.GetParameter("IOBoardType").Value;
             ESupportedCCType ccType = (ESupportedCCType)board.GetParameter("CCType").Value;
@@ -53,7 +53,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     throw new ElementDoesNotExistException(portId);
                 }
                 port = this.m_torneTecNodeData.GetElement(portId);
-                if (port.Type == EElementType.OutputPort)
+                if (port.Type == EElementType.HILOutPort)
                 {
                     // Frame will be assigned to an exit code section
                     codeSection = GetCorrectTask("ExitCode", task);
@@ -93,8 +93,8 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     }
                     else
                     {
-                        if ((ECommunciationTaskType)task.GetParameter("TaskType").Value == ECommunciationTaskType.ExchangeCode ||
-                            (ECommunciationTaskType)task.GetParameter("TaskType").Value == ECommunciationTaskType.ExchangeRx)
+                        if ((ECommunciationTaskType)task.GetParameter("TaskType").Value == ECommunciationTaskType.StaticDeliver ||
+                            (ECommunciationTaskType)task.GetParameter("TaskType").Value == ECommunciationTaskType.DynamicDeliver)
                         {
                             if (offsetMemory > (System.Convert.ToInt32((uint)task.GetParameter("WCET").Value, formatProvider) - System.Convert.ToInt32(wcetMemory, formatProvider)))
                             {
@@ -154,15 +154,15 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
                     if (!taskTypeChanged && IsFrameAnInputAndConnectedWithTask(frame))
                     {
-                        foreach (IElement curNode in this.m_torneTecNodeData.GetElements(EElementType.Task))
+                        foreach (IElement curNode in this.m_torneTecNodeData.GetElements(EElementType.HILCommunicationTask))
                         {
                             if (((IDictionary<IElement, EFrameDirection>)curNode.GetParameter("HILFrameDirection").Value).ContainsKey(frame) &&
-                                ((IDictionary<IElement, EFrameDirection>)curNode.GetParameter("HILFrameDirection").Value)[frame] != EFrameDirection.Tx)
+                                ((IDictionary<IElement, EFrameDirection>)curNode.GetParameter("HILFrameDirection").Value)[frame] != EFrameDirection.TX)
                             {
                                 IElement curCodeSection = null;
-                                if (curNode.GetParents(EElementType.CycleStep).Count > 0)
+                                if (curNode.GetParents(EElementType.HILApplicationTask).Count > 0)
                                 {
-                                    curCodeSection = curNode.GetParents(EElementType.CycleStep)[0];
+                                    curCodeSection = curNode.GetParents(EElementType.HILApplicationTask)[0];
                                 }
 
                                 if (curCodeSection != null)
@@ -211,7 +211,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             Inter.IElementSuperUser task = this.m_torneTecNodeData.GetElement(taskId);
             Inter.IElementSuperUser codeSection;
             Inter.IElementSuperUser frame = (Inter.IElementSuperUser)signalInstance.GetParents(EElementType.HILFrame)[0];
-            IElement board = task.GetParents(EElementType.RTICommunicationBoard)[0];
+            IElement board = task.GetParents(EElementType.ECU)[0];
             bool taskTypeChanged;
 
             ESupportedBoardType boardType = (ESupportedBoardType)board.GetParameter("BoardType").Value;
@@ -224,7 +224,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             }
             // Get port of HILSignalInstance
             port = this.m_torneTecNodeData.GetElement(portId);
-            if (port.Type == EElementType.OutputPort)
+            if (port.Type == EElementType.HILOutPort)
             {
                 // SignalInstance is an output signal
                 codeSection = GetCorrectTask("ExitCode", task);
@@ -240,7 +240,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             {
                 throw new System.ArgumentException("Port is not connected with signal instance");
             }
-            if (!port.GetParents(EElementType.Task).Contains(codeSection))
+            if (!port.GetParents(EElementType.HILCommunicationTask).Contains(codeSection))
             {
                 throw new System.ArgumentException("Port is not connected with task");
             }
@@ -257,8 +257,8 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             // If WCET is not corresponding with task, recalculate the wcet
             if (codeSection != task)
             {
-                if (codeSection.GetChilds(EElementType.HILSignalInstanceContainer).Count == 0 &&
-                    codeSection.GetChilds(EElementType.OutputPort).Count == 0)
+                if (codeSection.GetChilds(EElementType.HILInPort).Count == 0 &&
+                    codeSection.GetChilds(EElementType.HILOutPort).Count == 0)
                 {
                     RemoveTask(codeSection.Id, true);
                 }
@@ -271,8 +271,8 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             else
             {
                 task.GetParameter("WCET").Value = TimingAnalyzer.EstimateTaskWCET(task, boardType, ioBoardType, ccType);
-                if ((ECommunciationTaskType)task.GetParameter("TaskType").Value == ECommunciationTaskType.ExchangeCode ||
-                    (ECommunciationTaskType)task.GetParameter("TaskType").Value == ECommunciationTaskType.ExchangeRx)
+                if ((ECommunciationTaskType)task.GetParameter("TaskType").Value == ECommunciationTaskType.StaticDeliver ||
+                    (ECommunciationTaskType)task.GetParameter("TaskType").Value == ECommunciationTaskType.DynamicDeliver)
                 {
                     task.GetParameter("Offset").Value = offsetMemory - (uint)task.GetParameter("WCET").Value + wcetMemory;
                 }
@@ -282,16 +282,16 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             
             if (!taskTypeChanged && IsFrameAnInputAndConnectedWithTask(frame))
             {
-                foreach (IElement curNode in this.m_torneTecNodeData.GetElements(EElementType.Task))
+                foreach (IElement curNode in this.m_torneTecNodeData.GetElements(EElementType.HILCommunicationTask))
                 {
                     if (((IDictionary<IElement, EFrameDirection>)curNode.GetParameter("HILFrameDirection").Value).ContainsKey(frame) &&
-                                ((IDictionary<IElement, EFrameDirection>)curNode.GetParameter("HILFrameDirection").Value)[frame] != EFrameDirection.Tx)
+                                ((IDictionary<IElement, EFrameDirection>)curNode.GetParameter("HILFrameDirection").Value)[frame] != EFrameDirection.TX)
                     {
                         // memorize old values
                         IElement curCodeSection = null;
-                        if (curNode.GetParents(EElementType.CycleStep).Count > 0)
+                        if (curNode.GetParents(EElementType.HILApplicationTask).Count > 0)
                         {
-                            curCodeSection = curNode.GetParents(EElementType.CycleStep)[0];
+                            curCodeSection = curNode.GetParents(EElementType.HILApplicationTask)[0];
                         }
 
                         if (curCodeSection != null)
@@ -327,7 +327,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                             AssignSignalToTask(taskId, signalInstanceId, portId);
                             if (!silentMode)
                                 this.m_SendMessage(__MessageIDListType__.torneTecNodeTimingGapInvalid01, MessageManager.Interfaces.MessagePriority.Error, this,
-                                    signalInstance.GetParents(EElementType.HILSignalGroup)[0].ShortName, task.ShortName);
+                                    signalInstance.GetParents(EElementType.HILSignal)[0].ShortName, task.ShortName);
                         }
                     }                    
                 }
@@ -362,7 +362,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             Inter.IElementSuperUser port;
             Inter.IElementSuperUser task = this.m_torneTecNodeData.GetElement(taskId);
             Inter.IElementSuperUser codeSection;
-            IElement board = task.GetParents(EElementType.RTICommunicationBoard)[0];
+            IElement board = task.GetParents(EElementType.ECU)[0];
 
             ESupportedBoardType boardType = (ESupportedBoardType)board.GetParameter("BoardType").Value;
             ESupportedIOBoardType ioBoardType = (ESupportedIOBoardType)board.GetParameter("IOBoardType").Value;
@@ -375,7 +375,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     throw new ElementDoesNotExistException(portId);
                 }
                 port = this.m_torneTecNodeData.GetElement(portId);
-                if (port.Type == EElementType.OutputPort)
+                if (port.Type == EElementType.HILOutPort)
                 {
                     // Frame is an output frame
                     codeSection = GetCorrectTask("ExitCode", task);
@@ -391,7 +391,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 {
                     throw new System.ArgumentException("Port is not connected with frame");
                 }
-                if (!port.GetParents(EElementType.Task).Contains(codeSection))
+                if (!port.GetParents(EElementType.HILCommunicationTask).Contains(codeSection))
                 {
                     throw new System.ArgumentException("Port is not connected with task");
                 }
@@ -408,8 +408,8 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 // If WCET is not corresponding with task, recalculate the wcet
                 if (codeSection != task)
                 {
-                    if (codeSection.GetChilds(EElementType.HILSignalInstanceContainer).Count == 0 &&
-                        codeSection.GetChilds(EElementType.OutputPort).Count == 0)
+                    if (codeSection.GetChilds(EElementType.HILInPort).Count == 0 &&
+                        codeSection.GetChilds(EElementType.HILOutPort).Count == 0)
                     {
                         RemoveTask(codeSection.Id, true);
                     }
@@ -422,8 +422,8 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 else
                 {
                     task.GetParameter("WCET").Value = TimingAnalyzer.EstimateTaskWCET(task, boardType, ioBoardType, ccType);
-                    if ((ECommunciationTaskType)task.GetParameter("TaskType").Value == ECommunciationTaskType.ExchangeCode ||
-                        (ECommunciationTaskType)task.GetParameter("TaskType").Value == ECommunciationTaskType.ExchangeRx)
+                    if ((ECommunciationTaskType)task.GetParameter("TaskType").Value == ECommunciationTaskType.StaticDeliver ||
+                        (ECommunciationTaskType)task.GetParameter("TaskType").Value == ECommunciationTaskType.DynamicDeliver)
                     {
                         task.GetParameter("Offset").Value = offsetMemory - (uint)task.GetParameter("WCET").Value + wcetMemory;
                     }
@@ -431,16 +431,16 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
                 if (IsFrameAnInputAndConnectedWithTask(frame))
                 {
-                    foreach (IElement curNode in this.m_torneTecNodeData.GetElements(EElementType.Task))
+                    foreach (IElement curNode in this.m_torneTecNodeData.GetElements(EElementType.HILCommunicationTask))
                     {
                         if (((IDictionary<IElement, EFrameDirection>)curNode.GetParameter("HILFrameDirection").Value).ContainsKey(frame) &&
-                                ((IDictionary<IElement, EFrameDirection>)curNode.GetParameter("HILFrameDirection").Value)[frame] != EFrameDirection.Tx)
+                                ((IDictionary<IElement, EFrameDirection>)curNode.GetParameter("HILFrameDirection").Value)[frame] != EFrameDirection.TX)
                         {
                             // memorize old values
                             IElement curCodeSection = null;
-                            if (curNode.GetParents(EElementType.CycleStep).Count > 0)
+                            if (curNode.GetParents(EElementType.HILApplicationTask).Count > 0)
                             {
-                                curCodeSection = curNode.GetParents(EElementType.CycleStep)[0];
+                                curCodeSection = curNode.GetParents(EElementType.HILApplicationTask)[0];
                             }
 
                             if (curCodeSection != null)
@@ -497,15 +497,15 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             IElement[] taskArray;
 
-            foreach (IElement cycleStep in node.GetChilds(EElementType.CycleStep))
+            foreach (IElement cycleStep in node.GetChilds(EElementType.HILApplicationTask))
             {
-                taskArray = new IElement[cycleStep.GetChilds(EElementType.Task).Count];
-                cycleStep.GetChilds(EElementType.Task).CopyTo(taskArray, 0);
+                taskArray = new IElement[cycleStep.GetChilds(EElementType.HILCommunicationTask).Count];
+                cycleStep.GetChilds(EElementType.HILCommunicationTask).CopyTo(taskArray, 0);
 
                 foreach (IElement curTask in taskArray)
                 {
-                    if (curTask.GetChilds(EElementType.HILSignalInstanceContainer).Count == 0 &&
-                        curTask.GetChilds(EElementType.OutputPort).Count == 0)
+                    if (curTask.GetChilds(EElementType.HILInPort).Count == 0 &&
+                        curTask.GetChilds(EElementType.HILOutPort).Count == 0)
                     {
                         RemoveTask(curTask.Id, true);
                     }

@@ -6,7 +6,6 @@ using System.Reflection;
 using BaseItems = torneTec.FlexRayMM.DataManager.Interfaces;
 using BaseItemsInternal = torneTec.FlexRayMM.DataManager.InternalData;
 using torneTecConfigurationParameters = torneTec.FlexRayMM.DataManager.Interfaces.torneTecConfigurationParameters;
-using dSPACEECUNetworkParameters = torneTec.FlexRayMM.DataManager.Interfaces.dSPACEECUNetworkParameters;
 using InternalData = torneTec.FlexRayMM.DataManager.InternalData;
 using ProjectManagerIF = torneTec.FlexRayMM.ProjectManager.Interfaces;
 using MessageManagerIF = torneTec.FlexRayMM.MessageManager.Interfaces;
@@ -22,7 +21,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             bool exist = false;
             
             //restore ECULPDURef references of the FlexRayPDUInstance objects
-            foreach ( BaseItems.IElement FlexRayPDUInstance in m_torneTecNodeData.GetElements( BaseItems.EElementType.FlexRayPDUInstance ) )
+            foreach ( BaseItems.IElement FlexRayPDUInstance in m_torneTecNodeData.GetElements( BaseItems.EElementType.HILLPDU ) )
             {
                 string id = FlexRayPDUInstance.GetParameter( torneTecConfigurationParameters.Id.ECULPDUId ).Value.ToString();
                 if ( !m_ECUNetworkData.ContainsElement( id ) )
@@ -44,7 +43,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             }
 
             //restore ECUFrameRef references of the FlexRayFrameInstance objects
-            foreach ( BaseItems.IElement FlexRayFrameInstance in m_torneTecNodeData.GetElements( BaseItems.EElementType.FlexRayFrameInstance ) )
+            foreach ( BaseItems.IElement FlexRayFrameInstance in m_torneTecNodeData.GetElements( BaseItems.EElementType.HILFrame ) )
             {
                 string id = FlexRayFrameInstance.GetParameter( torneTecConfigurationParameters.Id.ECUFrameId ).Value.ToString();
                 if ( !m_ECUNetworkData.ContainsElement( id ) )
@@ -66,14 +65,14 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             }
             
             //restore ECUSignalInstanceRef  references of the SignalInstance objects
-            foreach ( BaseItems.IElement SignalInstance in m_torneTecNodeData.GetElements( BaseItems.EElementType.SignalInstance ) )
+            foreach ( BaseItems.IElement SignalInstance in m_torneTecNodeData.GetElements( BaseItems.EElementType.HILSignalInstance ) )
             {
                 string id = SignalInstance.GetParameter( torneTecConfigurationParameters.Id.ECUSignalInstanceId ).Value.ToString();
                 if ( !m_ECUNetworkData.ContainsElement( id ) )
                 {
                     if ( !silentMode )
                     {
-                        BaseItems.IElement ECUSignal = SignalInstance.GetParents( BaseItems.EElementType.Signal )[0];
+                        BaseItems.IElement ECUSignal = SignalInstance.GetParents( BaseItems.EElementType.HILSignal )[0];
                         m_SendMessage( MessageManagerIF.MessageIDList.MessageType_28, MessageManagerIF.MessagePriority.Warning, this, ECUSignal.ShortName );
                     }
                     throw new BaseItems.ElementDoesNotExistException( id );
@@ -83,7 +82,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             }
             
             //restore ECUSignalRef  references of the Signal objects
-            foreach ( BaseItems.IElement Signal in m_torneTecNodeData.GetElements( BaseItems.EElementType.Signal ) )
+            foreach ( BaseItems.IElement Signal in m_torneTecNodeData.GetElements( BaseItems.EElementType.HILSignal ) )
             {
                 string id = Signal.GetParameter( torneTecConfigurationParameters.Id.ECUSignalId ).Value.ToString();
                 if ( !m_ECUNetworkData.ContainsElement( id ) )
@@ -106,7 +105,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             }
             
 			//restore ECUPortRef references  of the ECUPorts
-            foreach ( BaseItems.IElement ECUPort in m_torneTecNodeData.GetElements( BaseItems.EElementType.InputPort ) )
+            foreach ( BaseItems.IElement ECUPort in m_torneTecNodeData.GetElements( BaseItems.EElementType.HILInPort ) )
             {
                 string id = ECUPort.GetParameter( torneTecConfigurationParameters.Id.ECUPortId ).Value.ToString();
                 if ( !m_ECUNetworkData.ContainsElement( id ) )
@@ -129,7 +128,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             }
 
             //restore ECUPortRef references  of the ECUPorts
-            foreach ( BaseItems.IElement ECUPort in m_torneTecNodeData.GetElements( BaseItems.EElementType.OutputPort ) )
+            foreach ( BaseItems.IElement ECUPort in m_torneTecNodeData.GetElements( BaseItems.EElementType.HILOutPort ) )
             {
                 string id = ECUPort.GetParameter( torneTecConfigurationParameters.Id.ECUPortId ).Value.ToString();
                 if ( !m_ECUNetworkData.ContainsElement( id ) )
@@ -157,12 +156,12 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
         {
             BaseItems.IElement parent = null;
             BaseItems.IElement grandParent = null;
-            foreach ( BaseItemsInternal.Interfaces.IElementSuperUser HILFrame in m_torneTecNodeData.GetElements( BaseItems.EElementType.FlexRayFrameInstance ) )
+            foreach ( BaseItemsInternal.Interfaces.IElementSuperUser HILFrame in m_torneTecNodeData.GetElements( BaseItems.EElementType.HILFrame ) )
             {
-                if ( HILFrame.GetParents( BaseItems.EElementType.InputPort ).Count > 0 )
-                    parent = HILFrame.GetParents( BaseItems.EElementType.InputPort )[0];
-                if ( HILFrame.GetParents( BaseItems.EElementType.OutputPort ).Count > 0 )
-                    grandParent = HILFrame.GetParents( BaseItems.EElementType.OutputPort )[0];
+                if ( HILFrame.GetParents( BaseItems.EElementType.HILInPort ).Count > 0 )
+                    parent = HILFrame.GetParents( BaseItems.EElementType.HILInPort )[0];
+                if ( HILFrame.GetParents( BaseItems.EElementType.HILOutPort ).Count > 0 )
+                    grandParent = HILFrame.GetParents( BaseItems.EElementType.HILOutPort )[0];
 
                 if ( parent != null )
                     SetPayloadLengthManipulationProperty( HILFrame.Id, parent.Id, true );
@@ -174,9 +173,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
         private bool RecalculateAndCheckTimingGSTWCET( BaseItems.IElement HILNode )
         {
             bool status = false;
-            if ( HILNode.GetChilds( BaseItems.EElementType.CommunicationControllerTiming ).Count > 0 )
+            if ( HILNode.GetChilds( BaseItems.EElementType.HILGroundStateTask ).Count > 0 )
             {
-                BaseItems.IElement CommunicationControllerTiming = HILNode.GetChilds( BaseItems.EElementType.CommunicationControllerTiming )[0];
+                BaseItems.IElement CommunicationControllerTiming = HILNode.GetChilds( BaseItems.EElementType.HILGroundStateTask )[0];
                 RecalculateWCET( CommunicationControllerTiming.Id, true );
                 status = m_torneTecNodeConsistencyChecker.IsTaskTimingValid( CommunicationControllerTiming.Id, false, true );
             }
@@ -188,9 +187,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
         private bool IsFrameAnInputAndConnectedWithTask( BaseItems.IElement HILFrame )
         {
             bool bStatus = false;
-            foreach ( BaseItems.IElement parent in HILFrame.GetParents( BaseItems.EElementType.InputPort ) )
+            foreach ( BaseItems.IElement parent in HILFrame.GetParents( BaseItems.EElementType.HILInPort ) )
             {
-                if ( parent.GetParents( BaseItems.EElementType.CommunicationControllerTimingNode ).Count > 0 )
+                if ( parent.GetParents( BaseItems.EElementType.HILCommunicationTask ).Count > 0 )
                 {
                     bStatus = true;
                     break;
@@ -210,26 +209,26 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             BaseItemsInternal.Interfaces.IElementSuperUser FibexRoot = m_ECUNetworkData.GetRootElement();
 
             //Create TORNETECCluster element and connect to the root
-            BaseItemsInternal.Interfaces.IElementSuperUser TORNETECCluster = torneTecNode.CreateElement( Guid.NewGuid().ToString(), BaseItems.EElementType.FlexRayCluster );
+            BaseItemsInternal.Interfaces.IElementSuperUser TORNETECCluster = torneTecNode.CreateElement( Guid.NewGuid().ToString(), BaseItems.EElementType.Cluster );
             TORNETECCluster.GetParameter( BaseItems.torneTecConfigurationParameters.Id.ShortName ).Value = "torneTecCluster";
             torneTecNode.ConnectElements( torneTecRoot.Id, TORNETECCluster.Id );
             //Set the torneTec dataManger Version number
             torneTecRoot.GetParameter( BaseItems.torneTecConfigurationParameters.Id.DataManagerAssemblyVersion ).Value = Assembly.GetExecutingAssembly().GetName().Version;
 
             //Create torneTecNode element as child of TORNETECCluster element
-            BaseItemsInternal.Interfaces.IElementSuperUser torneTecNodeElement = torneTecNode.CreateElement( Guid.NewGuid().ToString(), BaseItems.EElementType.FlexRayCommunicationController );
+            BaseItemsInternal.Interfaces.IElementSuperUser torneTecNodeElement = torneTecNode.CreateElement( Guid.NewGuid().ToString(), BaseItems.EElementType.ECU );
             torneTecNodeElement.GetParameter( BaseItems.torneTecConfigurationParameters.Id.ShortName ).Value = "torneTecNode";
             torneTecNode.ConnectElements( TORNETECCluster.Id, torneTecNodeElement.Id );
 
             //Set the cluster attributes
-            foreach ( BaseItems.IParameter FibexClusterParameter in FibexRoot.GetChilds( BaseItems.EElementType.FlexRayCluster )[0].GetParameters().Values )
+            foreach ( BaseItems.IParameter FibexClusterParameter in FibexRoot.GetChilds( BaseItems.EElementType.Cluster )[0].GetParameters().Values )
                 TORNETECCluster.GetParameter( FibexClusterParameter.Id ).Value = FibexClusterParameter.Value;
 
             //Copy ECU from the loaded fibex to the new GST element
-            foreach ( BaseItems.IElement ECU in FibexRoot.GetChilds( BaseItems.EElementType.FlexRayCluster )[0].GetChilds( BaseItems.EElementType.FlexRayCommunicationControllers ) )
+            foreach ( BaseItems.IElement ECU in FibexRoot.GetChilds( BaseItems.EElementType.Cluster )[0].GetChilds( BaseItems.EElementType.ECU ) )
             {
                 //Create new ECU element and copy the attributes
-                BaseItemsInternal.Interfaces.IElementSuperUser ECUElement = torneTecNode.CreateElement( Guid.NewGuid().ToString(), BaseItems.EElementType.FlexRayCommunicationControllers );
+                BaseItemsInternal.Interfaces.IElementSuperUser ECUElement = torneTecNode.CreateElement( Guid.NewGuid().ToString(), BaseItems.EElementType.ECU );
                 foreach ( BaseItems.IParameter ECUParameter in ECU.GetParameters().Values )
                     ECUElement.GetParameter( ECUParameter.Id ).Value = ECUParameter.Value;
 
@@ -268,7 +267,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             CreatedSPACENodeGerm( ref TempData, m_ECUNetworkData );
             m_torneTecNodeConsistencyChecker.SetDataStructuresReferences( m_ECUNetworkData, TempData );
             SetDataStructuresReferences( m_ECUNetworkData, TempData );
-            BaseItems.IElement HILNode = m_torneTecNodeData.GetElements( BaseItems.EElementType.FlexRayCommunicationController )[0];
+            BaseItems.IElement HILNode = m_torneTecNodeData.GetElements( BaseItems.EElementType.ECU )[0];
             HILNode.GetParameter( BaseItems.torneTecConfigurationParameters.Id.BoardType ).Value = boardType;
             if ( !CreateGST( HILNode ) )
             {
@@ -294,22 +293,22 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             //Get the different elements            
             ECUSignalInstance = m_ECUNetworkData.GetElement( signalInstanceId );            
-            ECUSignal = (BaseItemsInternal.Interfaces.IElementSuperUser) ECUSignalInstance.GetParents( BaseItems.EElementType.FlexRaySignal )[0];
-            ECUFrame = (BaseItemsInternal.Interfaces.IElementSuperUser) ECUSignalInstance.GetParents( BaseItems.EElementType.FlexRayFrame )[0];
+            ECUSignal = (BaseItemsInternal.Interfaces.IElementSuperUser) ECUSignalInstance.GetParents( BaseItems.EElementType.ECUSignal )[0];
+            ECUFrame = (BaseItemsInternal.Interfaces.IElementSuperUser) ECUSignalInstance.GetParents( BaseItems.EElementType.ECUFrame )[0];
             ECUPort = m_ECUNetworkData.GetElement( ECUPortId );
                                     
             //If the port is a consumer an it is not simulated it must be a monitored port
-            if ( ECUPort.Type == BaseItems.EElementType.ECUInputPort || !IsSimulated )
-                HILPort = m_torneTecNodeData.CreateElement( Guid.NewGuid().ToString(), BaseItems.EElementType.InputPort );                
+            if ( ECUPort.Type == BaseItems.EElementType.InPort || !IsSimulated )
+                HILPort = m_torneTecNodeData.CreateElement( Guid.NewGuid().ToString(), BaseItems.EElementType.HILInPort );                
             else
-                HILPort = m_torneTecNodeData.CreateElement( Guid.NewGuid().ToString(), BaseItems.EElementType.OutputPort );
+                HILPort = m_torneTecNodeData.CreateElement( Guid.NewGuid().ToString(), BaseItems.EElementType.HILOutPort );
             
 
             //Set HIL Port parameters
             HILPort.GetParameter( BaseItems.torneTecConfigurationParameters.Id.ECUPortId ).Value = ECUPort.Id;
             HILPort.GetParameter( BaseItems.torneTecConfigurationParameters.Id.ECUPortRef ).Value = ECUPort;
-            HILPort.GetParameter( BaseItems.torneTecConfigurationParameters.Id.ECUId ).Value = ECUPort.GetParents( BaseItems.EElementType.FlexRayCommunicationController )[0].Id;
-            HILPort.GetParameter( BaseItems.torneTecConfigurationParameters.Id.ECURef ).Value = ECUPort.GetParents( BaseItems.EElementType.FlexRayCommunicationController )[0];
+            HILPort.GetParameter( BaseItems.torneTecConfigurationParameters.Id.ECUId ).Value = ECUPort.GetParents( BaseItems.EElementType.ECU )[0].Id;
+            HILPort.GetParameter( BaseItems.torneTecConfigurationParameters.Id.ECURef ).Value = ECUPort.GetParents( BaseItems.EElementType.ECU )[0];
             HILPort.GetParameter( BaseItems.torneTecConfigurationParameters.Id.IsSimulated ).Value = IsSimulated;
             HILPort.GetParameter( BaseItems.torneTecConfigurationParameters.Id.IsMonitored ).Value = !IsSimulated;
             m_torneTecNodeData.ConnectElements( nodeId, HILPort.Id );
@@ -321,7 +320,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             if ( !m_torneTecNodeData.ContainsElement( ECUSignalInstance.Id ) )
             {
                 //Create both, the signal and signal instance
-                ECUSignalInBD = m_torneTecNodeData.CreateElement( signalInstanceId, BaseItems.EElementType.SignalInstance );
+                ECUSignalInBD = m_torneTecNodeData.CreateElement( signalInstanceId, BaseItems.EElementType.HILSignalInstance );
                 ECUSignalInBD.GetParameter( BaseItems.torneTecConfigurationParameters.Id.ShortName ).Value = ECUSignalInstance.GetParameter( BaseItems.torneTecConfigurationParameters.Id.ShortName ).Value;
                 ECUSignalInBD.GetParameter( BaseItems.torneTecConfigurationParameters.Id.ECUSignalInstanceId ).Value = ECUSignalInstance.Id;
                 ECUSignalInBD.GetParameter( BaseItems.torneTecConfigurationParameters.Id.ECUSignalInstanceRef ).Value = ECUSignalInstance;
@@ -331,11 +330,11 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 if ( !m_torneTecNodeData.ContainsElement( ECUFrame.Id ) )
                 {
                     //Check if the ports that the frame is associated with are simulated or monitored                
-                    BaseItems.EFlexRayKeySlotType flexRayKeySlotType = BaseItems.EFlexRayKeySlotType.NonStartUpFrame;
+                    BaseItems.EFlexRayKeySlotType flexRayKeySlotType = BaseItems.EFlexRayKeySlotType.Null;
                     bool isHILFramePremadeCopy = false;
-                    foreach ( BaseItems.IElement HILPortForFrame in m_torneTecNodeData.GetElement( nodeId ).GetChilds( BaseItems.EElementType.OutputPort ) )
+                    foreach ( BaseItems.IElement HILPortForFrame in m_torneTecNodeData.GetElement( nodeId ).GetChilds( BaseItems.EElementType.HILOutPort ) )
                     {
-                        foreach ( BaseItems.IElement HILFrameFoundForPort in HILPortForFrame.GetChilds( BaseItems.EElementType.FlexRayFrameInstance ) )
+                        foreach ( BaseItems.IElement HILFrameFoundForPort in HILPortForFrame.GetChilds( BaseItems.EElementType.HILFrame ) )
                         {
                             BaseItems.IElement originalFrameForHILFrame = (BaseItems.IElement) HILFrameFoundForPort.GetParameter( BaseItems.torneTecConfigurationParameters.Id.ECUFrameRef ).Value;
                             if ( ((Object) ( ECUFrame.GetParameter(
@@ -353,7 +352,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     }
 
                     //Create the frame parameters                    
-                    HILFrame = m_torneTecNodeData.CreateElement( ECUFrame.Id, BaseItems.EElementType.FlexRayFrameInstance );
+                    HILFrame = m_torneTecNodeData.CreateElement( ECUFrame.Id, BaseItems.EElementType.HILFrame );
                     HILFrame.GetParameter( BaseItems.torneTecConfigurationParameters.Id.ShortName ).Value = ECUFrame.GetParameter( BaseItems.torneTecConfigurationParameters.Id.ShortName ).Value;
                     HILFrame.GetParameter( BaseItems.torneTecConfigurationParameters.Id.ECUFrameId ).Value = ECUFrame.Id;
                     HILFrame.GetParameter( BaseItems.torneTecConfigurationParameters.Id.ECUFrameRef ).Value = ECUFrame;
@@ -364,12 +363,12 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     
                     //Check if the parents PDU exist, If not create and connect the frame, If yes
                     //just connect the frame
-                    foreach ( BaseItems.IElement ECUFramePDU in ECUFrame.GetParents( BaseItems.EElementType.FlexRayPDU ) )
+                    foreach ( BaseItems.IElement ECUFramePDU in ECUFrame.GetParents( BaseItems.EElementType.ECULPDU ) )
                     {
                         if ( !m_torneTecNodeData.ContainsElement( ECUFramePDU.Id ) )
                         {
                             //Create and connect the parent
-                            BaseItemsInternal.Interfaces.IElementSuperUser HILFrameParent = m_torneTecNodeData.CreateElement( ECUFramePDU.Id, BaseItems.EElementType.FlexRayPDUInstance );
+                            BaseItemsInternal.Interfaces.IElementSuperUser HILFrameParent = m_torneTecNodeData.CreateElement( ECUFramePDU.Id, BaseItems.EElementType.HILLPDU );
                             HILFrameParent.GetParameter( BaseItems.torneTecConfigurationParameters.Id.ShortName ).Value = ECUFramePDU.GetParameter( BaseItems.torneTecConfigurationParameters.Id.ShortName ).Value;
                             HILFrameParent.GetParameter( BaseItems.torneTecConfigurationParameters.Id.ECULPDUId ).Value = ECUFramePDU.Id;
                             HILFrameParent.GetParameter( BaseItems.torneTecConfigurationParameters.Id.ECULPDURef ).Value = ECUFramePDU;
@@ -408,7 +407,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 if ( !m_torneTecNodeData.ContainsElement( ECUSignal.Id ) )
                 {
                     //Create and connect the signal to the IL Frame
-                    ECUSignalInBD = m_torneTecNodeData.CreateElement( ECUSignal.Id, BaseItems.EElementType.Signal );
+                    ECUSignalInBD = m_torneTecNodeData.CreateElement( ECUSignal.Id, BaseItems.EElementType.HILSignal );
                     ECUSignalInBD.GetParameter( BaseItems.torneTecConfigurationParameters.Id.ShortName ).Value = ECUSignal.GetParameter( BaseItems.torneTecConfigurationParameters.Id.ShortName ).Value;
                     ECUSignalInBD.GetParameter( BaseItems.torneTecConfigurationParameters.Id.ECUSignalId ).Value = ECUSignal.Id;
                     ECUSignalInBD.GetParameter( BaseItems.torneTecConfigurationParameters.Id.ECUSignalRef ).Value = ECUSignal;
@@ -440,7 +439,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             // Connect the port with the parents
             BaseItemsInternal.Interfaces.IElementSuperUser HILFramePDU;
-            foreach ( BaseItems.IElement ECUFramePDU in ECUFrame.GetParents( BaseItems.EElementType.FlexRayPDU ) )
+            foreach ( BaseItems.IElement ECUFramePDU in ECUFrame.GetParents( BaseItems.EElementType.ECULPDU ) )
             {
                 HILFramePDU = m_torneTecNodeData.GetElement( ECUFramePDU.Id );
                 m_torneTecNodeData.ConnectElements( HILPort.Id, HILFramePDU.Id );

@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Runtime.Remoting;
-using System.Runtime.Remoting.Messaging;
 
 using torneTec.FlexRayMM.DataManager.Interfaces;
 

@@ -174,7 +174,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager {
                         case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.MFR4200:
                             _tmpIf = BlockTX16bitAccessTimeFactor_ds4501_MFR4200;
                             break;
-                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.ds4340:
+                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.DS4340:
                             _tmpIf = BlockTX16bitAccessTimeFactor_ds4501_ds4340;
                             break;
                         case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.FPGAv11:
@@ -190,7 +190,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager {
                     break;
                 case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedIOBoardType.DS4505:
                     switch (CCType) {
-                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.ds4340:
+                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.DS4340:
                             _tmpIf = BlockTX16bitAccessTimeFactor_ds4505_ds4340;
                             break;
                         default:
@@ -213,7 +213,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager {
                         case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.MFR4200:
                             _tmpIf = BlockTX16bitAccessTimeOffset_ds4501_MFR4200;
                             break;
-                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.ds4340:
+                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.DS4340:
                             _tmpIf = BlockTX16bitAccessTimeOffset_ds4501_ds4340;
                             break;
                         case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.FPGAv11:
@@ -229,7 +229,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager {
                     break;
                 case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedIOBoardType.DS4505:
                     switch (CCType) {
-                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.ds4340:
+                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.DS4340:
                             _tmpIf = BlockTX16bitAccessTimeOffset_ds4505_ds4340;
                             break;
                         default:
@@ -252,7 +252,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager {
                         case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.MFR4200:
                             _tmpIf = BlockRX16bitAccessTimeFactor_ds4501_MFR4200;
                             break;
-                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.ds4340:
+                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.DS4340:
                             _tmpIf = BlockRX16bitAccessTimeFactor_ds4501_ds4340;
                             break;
                         case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.FPGAv11:
@@ -268,7 +268,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager {
                     break;
                 case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedIOBoardType.DS4505:
                     switch (CCType) {
-                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.ds4340:
+                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.DS4340:
                             _tmpIf = BlockRX16bitAccessTimeFactor_ds4505_ds4340;
                             break;
                         default:
@@ -291,7 +291,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager {
                         case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.MFR4200:
                             _tmpIf = BlockRX16bitAccessTimeOffset_ds4501_MFR4200;
                             break;
-                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.ds4340:
+                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.DS4340:
                             _tmpIf = BlockRX16bitAccessTimeOffset_ds4501_ds4340;
                             break;
                         case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.FPGAv11:
@@ -307,7 +307,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager {
                     break;
                 case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedIOBoardType.DS4505:
                     switch (CCType) {
-                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.ds4340:
+                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.DS4340:
                             _tmpIf = BlockRX16bitAccessTimeOffset_ds4505_ds4340;
                             break;
                         default:
@@ -334,7 +334,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager {
                                 _tmpIf = StaticTXFrameOverhead_ds4501_MFR4200;
                             }
                             break;
-                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.ds4340:
+                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.DS4340:
                             if (XCPFrame) {
                                 _tmpIf = StaticTX_XCP_FrameOverhead_ds4501_ds4340;
                             } else {
@@ -366,7 +366,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager {
                     break;
                 case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedIOBoardType.DS4505:
                     switch (CCType) {
-                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.ds4340:
+                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.DS4340:
                             if (XCPFrame) {
                                 _tmpIf = StaticTX_XCP_FrameOverhead_ds4505_ds4340;
                             } else {
@@ -405,7 +405,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager {
                                 _tmpIf = StaticRXFrameOverhead_ds4501_MFR4200;
                             }
                             break;
-                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.ds4340:
+                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.DS4340:
                             if (XCPFrame) {
                                 _tmpIf = StaticRX_XCP_FrameOverhead_ds4501_ds4340;
                             } else {
@@ -437,7 +437,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager {
                     break;
                 case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedIOBoardType.DS4505:
                     switch (CCType) {
-                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.ds4340:
+                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.DS4340:
                             if (XCPFrame) {
                                 _tmpIf = StaticRX_XCP_FrameOverhead_ds4505_ds4340;
                             } else {
@@ -476,7 +476,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager {
                                 _tmpIf = DynamicTXFrameOverhead_ds4501_MFR4200;
                             }
                             break;
-                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.ds4340:
+                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.DS4340:
                             if (XCPFrame) {
                                 _tmpIf = DynamicTX_XCP_FrameOverhead_ds4501_ds4340;
                             } else {
@@ -508,7 +508,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager {
                     break;
                 case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedIOBoardType.DS4505:
                     switch (CCType) {
-                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.ds4340:
+                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.DS4340:
                             if (XCPFrame) {
                                 _tmpIf = DynamicTX_XCP_FrameOverhead_ds4505_ds4340;
                             } else {
@@ -551,7 +551,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager {
                                 }
                             }
                             break;
-                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.ds4340:
+                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.DS4340:
                             if (XCPFrame) {
                                 _tmpIf = DynamicRX_XCP_FrameOverhead_ds4501_ds4340;
                             } else {
@@ -599,7 +599,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager {
                     break;
                 case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedIOBoardType.DS4505:
                     switch (CCType) {
-                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.ds4340:
+                        case torneTec.FlexRayMM.DataManager.Interfaces.ESupportedCCType.DS4340:
                             if (XCPFrame) {
                                 _tmpIf = DynamicRX_XCP_FrameOverhead_ds4505_ds4340;
                             } else {

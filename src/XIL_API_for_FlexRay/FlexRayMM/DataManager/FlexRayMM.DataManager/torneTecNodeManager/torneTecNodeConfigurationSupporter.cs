@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using torneTec.FlexRayMM.DataManager.DefinitionData.Interfaces;
 using torneTec.FlexRayMM.DataManager.Interfaces;
 using torneTec.FlexRayMM.DataManager.InternalData.Interfaces;
-using torneTec.FlexRayMM.DataManager.HardwareData.Interfaces;
 using torneTec.FlexRayMM.MessageManager.Interfaces;
 
 namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
@@ -31,9 +29,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 throw new ElementDoesNotExistException(nodeId);
             }
             IElement HILNode = (IElement)m_torneTecNodeData.GetElement(nodeId);
-            if( HILNode.Type != EElementType.ECUDefinition )
+            if( HILNode.Type != EElementType.ECU )
             {
-                throw new IncorrectElementTypeException(nodeId, EElementType.ECUDefinition);
+                throw new IncorrectElementTypeException(nodeId, EElementType.ECU);
             }
             
 
@@ -44,15 +42,15 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     throw new ArgumentException("Incorrect argument", "boardType");                
                 }
 
-                foreach (IElement task in m_torneTecNodeData.GetElements(EElementType.HILTask))
+                foreach (IElement task in m_torneTecNodeData.GetElements(EElementType.HILApplicationTask))
                 {
                     RemoveTask(task.Id, true);
                 }
-                foreach (IElement task in m_torneTecNodeData.GetElements(EElementType.HILTxRxTask))
+                foreach (IElement task in m_torneTecNodeData.GetElements(EElementType.HILCommunicationTask))
                 {
                     RemoveTask(task.Id, true);
                 }
-                foreach (IElement task in m_torneTecNodeData.GetElements(EElementType.HILINFTask))
+                foreach (IElement task in m_torneTecNodeData.GetElements(EElementType.HILGroundStateTask))
                 {
                     RemoveTask(task.Id, true);
                 }
@@ -63,7 +61,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 {
                     throw new ArgumentException("Incorrect argument", "boardType");                
                 }
-                foreach (IElement task in m_torneTecNodeData.GetElements(EElementType.HILINFTask))
+                foreach (IElement task in m_torneTecNodeData.GetElements(EElementType.HILGroundStateTask))
                 {
                     RemoveTask(task.Id, true); // remove all INF tasks, because INF tasks only contain configuration relevant for the CC type
                 }
@@ -92,9 +90,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             }
             RefreshAllTasksWCETs(HILNode);
 
-            foreach (IElement xcpTask in m_torneTecNodeData.GetElements(EElementType.HILTxRxTask))
+            foreach (IElement xcpTask in m_torneTecNodeData.GetElements(EElementType.HILCommunicationTask))
             {
-                foreach (IElement transmitFrame in xcpTask.GetChilds(EElementType.HILCPUFrame))
+                foreach (IElement transmitFrame in xcpTask.GetChilds(EElementType.HILFrame))
                 {
                     if (m_torneTecNodeConsistencyChecker.CheckCompatibilityOfFramePayloadLength(transmitFrame) == false)
                     {
@@ -127,9 +125,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 throw new ElementDoesNotExistException(nodeId);
             }
             IElement HILNode = (IElement)m_torneTecNodeData.GetElement(nodeId);
-            if (HILNode.Type != EElementType.ECUDefinition)
+            if (HILNode.Type != EElementType.ECU)
             {
-                throw new IncorrectElementTypeException(nodeId, EElementType.ECUDefinition);
+                throw new IncorrectElementTypeException(nodeId, EElementType.ECU);
             }
             if (!GetSupportedProcessorBoards().Contains(boardType))
             {
@@ -155,7 +153,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             UInt32 backupStartTransmitTaskOffset = 0;
             UInt32 backupStartPulseOffset = 0;
 
-            foreach (IElement gstTask in m_torneTecNodeData.GetElements(EElementType.HILTxRxTask))
+            foreach (IElement gstTask in m_torneTecNodeData.GetElements(EElementType.HILCommunicationTask))
             {
                 if ((ECommunciationTaskType)gstTask.GetParameter("TaskType").Value == ECommunciationTaskType.XCPTransmit)
                 {
@@ -202,7 +200,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     // for local protocol parameters only the default value check is done
                     foreach (IElement channelElement in clusterElement.GetChilds(EElementType.Channel))
                     {
-                        IElement protocolSettingsElement = channelElement.GetChilds(EElementType.ProtocolSettings)[0];
+                        IElement protocolSettingsElement = channelElement.GetChilds(EElementType.CommunicationController)[0];
                         foreach (IParameter param in protocolSettingsElement.GetParameters().Values)
                         {
                             if (FlexRayProtocol2_1ParametersCheck.CheckLocalProtocolParameter(param) == false)
@@ -277,9 +275,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 throw new ElementDoesNotExistException(frameId);
             }
             IElement frame = (IElement)m_torneTecNodeData.GetElement(frameId);
-            if (frame.Type != EElementType.HILCPUFrame)
+            if (frame.Type != EElementType.HILFrame)
             {
-                throw new IncorrectElementTypeException(frameId, EElementType.HILCPUFrame);
+                throw new IncorrectElementTypeException(frameId, EElementType.HILFrame);
             }
 
             if (!m_torneTecNodeData.ContainsElement(portId))
@@ -287,9 +285,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 throw new ElementDoesNotExistException(portId);
             }
             IElement port = (IElement)m_torneTecNodeData.GetElement(portId);
-            if (port.Type != EElementType.HILCPURxIO && port.Type != EElementType.HILCPUTxIO)
+            if (port.Type != EElementType.HILInPort && port.Type != EElementType.HILOutPort)
             {
-                throw new IncorrectElementTypeException(portId, EElementType.HILCPURxIO);
+                throw new IncorrectElementTypeException(portId, EElementType.HILInPort);
             }
 
             IElement ecuFrame = (IElement)frame.GetParameter("ECUFrameRef").Value;
@@ -305,7 +303,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             bool isFlexRayRXPayloadLengthManipulable;
             bool isFlexRayRXPayloadLengthManipulableDefaultValue;
 
-            if (port.Type == EElementType.HILCPURxIO)
+            if (port.Type == EElementType.HILInPort)
             {   
                 rawDataGenerationPropertyName="RXRawDataSLGeneration";
                 payloadLengthManipulationPropertyName="IsRXPayloadLengthManipulable";
@@ -333,11 +331,11 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             bool isPayloadLengthEditable= (bool)frame.GetParameter(rawDataGenerationPropertyName).Value;
             EFrameContentType frameContentType = (EFrameContentType)ecuFrame.GetParameter("FrameContentType").Value;
             
-            if (ecuFrame.GetParents(EElementType.LPDU).Count > 1)
+            if (ecuFrame.GetParents(EElementType.ECULPDU).Count > 1)
             {
                 canBeConfigurable = false;
             }
-            else if (ecuFrame.GetParents(EElementType.LPDU)[0].GetChilds(EElementType.Frame).Count > 1)
+            else if (ecuFrame.GetParents(EElementType.ECULPDU)[0].GetChilds(EElementType.ECUFrame).Count > 1)
             {
                 canBeConfigurable = false;
             }
@@ -350,12 +348,12 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                         frame.GetParameter(payloadLengthManipulationPropertyName).Value=isFlexRayRXPayloadLengthManipulableDefaultValue;
                         ((InternalData.Parameter)(frame.GetParameter(payloadLengthManipulationPropertyName))).Configurable=isFlexRayRXPayloadLengthManipulable;
 
-                        frame.GetParents(EElementType.HILCPULPDU)[0].GetParameter(payloadLengthManipulationPropertyName).Value=isFlexRayRXPayloadLengthManipulableDefaultValue;
-                        ((InternalData.Parameter)(frame.GetParents(EElementType.HILCPULPDU)[0].GetParameter(payloadLengthManipulationPropertyName))).Configurable=isFlexRayRXPayloadLengthManipulable;
+                        frame.GetParents(EElementType.HILLPDU)[0].GetParameter(payloadLengthManipulationPropertyName).Value=isFlexRayRXPayloadLengthManipulableDefaultValue;
+                        ((InternalData.Parameter)(frame.GetParents(EElementType.HILLPDU)[0].GetParameter(payloadLengthManipulationPropertyName))).Configurable=isFlexRayRXPayloadLengthManipulable;
 
-                        if (port.Type == EElementType.HILCPUTxIO)
+                        if (port.Type == EElementType.HILOutPort)
                         {
-                            foreach (IElement signal in frame.GetParents(EElementType.HILCPUTxIO))
+                            foreach (IElement signal in frame.GetParents(EElementType.HILOutPort))
                             {
                                 if (IsFrameUsedForXCP(ecuFrame)==false)
                                 {
@@ -374,9 +372,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
                     }
 
-                     if (port.Type == EElementType.HILCPURxIO)
+                     if (port.Type == EElementType.HILInPort)
                    {
-                        foreach (IElement signal in frame.GetParents(EElementType.HILCPURxIO))
+                        foreach (IElement signal in frame.GetParents(EElementType.HILInPort))
                         {
                             //for XCP frames, RX payload length port should not be allocated
                             if ((bool)frame.GetParameter(payloadLengthManipulationPropertyName).Value==true && IsFrameUsedForXCP(ecuFrame)==false)
@@ -400,22 +398,22 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     frame.GetParameter(payloadLengthManipulationPropertyName).Value=false;
                     ((InternalData.Parameter)(frame.GetParameter(payloadLengthManipulationPropertyName))).Configurable=false;
 
-                    frame.GetParents(EElementType.HILCPULPDU)[0].GetParameter(payloadLengthManipulationPropertyName).Value = false;
-                    ((InternalData.Parameter)(frame.GetParents(EElementType.HILCPULPDU)[0].GetParameter(payloadLengthManipulationPropertyName))).Configurable = false;
+                    frame.GetParents(EElementType.HILLPDU)[0].GetParameter(payloadLengthManipulationPropertyName).Value = false;
+                    ((InternalData.Parameter)(frame.GetParents(EElementType.HILLPDU)[0].GetParameter(payloadLengthManipulationPropertyName))).Configurable = false;
                 
 
-                    if (port.Type == EElementType.HILCPURxIO)
+                    if (port.Type == EElementType.HILInPort)
                     {
-                        foreach (IElement signal in frame.GetParents(EElementType.HILCPURxIO))
+                        foreach (IElement signal in frame.GetParents(EElementType.HILInPort))
                         {
                             signal.GetParameter("RXPayloadLengthPort").Value = false;
                             ((InternalData.Parameter)(signal.GetParameter("RXPayloadLengthPort"))).Configurable = false;
                         }
                     }
 
-                    if (port.Type == EElementType.HILCPUTxIO)
+                    if (port.Type == EElementType.HILOutPort)
                     {
-                        foreach (IElement signal in frame.GetParents(EElementType.HILCPUTxIO))
+                        foreach (IElement signal in frame.GetParents(EElementType.HILOutPort))
                         {
                             signal.GetParameter("TXPayloadLengthPort").Value = false;
                             ((InternalData.Parameter)(signal.GetParameter("TXPayloadLengthPort"))).Configurable = false;
@@ -428,21 +426,21 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 frame.GetParameter(payloadLengthManipulationPropertyName).Value = false;
                 ((InternalData.Parameter)(frame.GetParameter(payloadLengthManipulationPropertyName))).Configurable = false;
 
-                frame.GetParents(EElementType.HILCPULPDU)[0].GetParameter(payloadLengthManipulationPropertyName).Value = false;
-                ((InternalData.Parameter)(frame.GetParents(EElementType.HILCPULPDU)[0].GetParameter(payloadLengthManipulationPropertyName))).Configurable = false;
+                frame.GetParents(EElementType.HILLPDU)[0].GetParameter(payloadLengthManipulationPropertyName).Value = false;
+                ((InternalData.Parameter)(frame.GetParents(EElementType.HILLPDU)[0].GetParameter(payloadLengthManipulationPropertyName))).Configurable = false;
 
-                if (port.Type == EElementType.HILCPURxIO)
+                if (port.Type == EElementType.HILInPort)
                 {
-                    foreach (IElement signal in frame.GetParents(EElementType.HILCPURxIO))
+                    foreach (IElement signal in frame.GetParents(EElementType.HILInPort))
                     {
                         signal.GetParameter("RXPayloadLengthPort").Value = false;
                         ((InternalData.Parameter)(signal.GetParameter("RXPayloadLengthPort"))).Configurable = false;
                     }
                 }
 
-                if (port.Type == EElementType.HILCPUTxIO)
+                if (port.Type == EElementType.HILOutPort)
                 {
-                    foreach (IElement signal in frame.GetParents(EElementType.HILCPUTxIO))
+                    foreach (IElement signal in frame.GetParents(EElementType.HILOutPort))
                     {
                         signal.GetParameter("TXPayloadLengthPort").Value = false;
                         ((InternalData.Parameter)(signal.GetParameter("TXPayloadLengthPort"))).Configurable = false;
@@ -460,15 +458,15 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
         /// <param name="HILNode">The torneTec node</param>
         internal void RefreshAllTasksWCETs(IElement HILNode)
         {
-            foreach (IElement task in m_torneTecNodeData.GetElements(EElementType.HILTask))
+            foreach (IElement task in m_torneTecNodeData.GetElements(EElementType.HILApplicationTask))
             {
                 RecalculateWCET(task.Id, true);
             }
-            foreach (IElement task in m_torneTecNodeData.GetElements(EElementType.HILTxRxTask))
+            foreach (IElement task in m_torneTecNodeData.GetElements(EElementType.HILCommunicationTask))
             {
                 RecalculateWCET(task.Id, true);
             }
-            foreach (IElement task in m_torneTecNodeData.GetElements(EElementType.HILINFTask))
+            foreach (IElement task in m_torneTecNodeData.GetElements(EElementType.HILGroundStateTask))
             {
                 RecalculateWCET(task.Id, true);
             }
@@ -481,16 +479,16 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
         internal void CreateLPDUsAfterOldProjecLoad(bool silentMode)
         {
             IList<IElementSuperUser> list= new List<IElementSuperUser>();
-            foreach (IElement frame in m_torneTecNodeData.GetElements(EElementType.HILCPUFrame))
+            foreach (IElement frame in m_torneTecNodeData.GetElements(EElementType.HILFrame))
             {
                 IElementSuperUser ecuFrame = (IElementSuperUser)frame.GetParameter("ECUFrameRef").Value;
-                foreach (IElement ecuLpdu in ecuFrame.GetParents(EElementType.LPDU))
+                foreach (IElement ecuLpdu in ecuFrame.GetParents(EElementType.ECULPDU))
                 {
-                    EFlexRayKeySlotType keyFrameType = EFlexRayKeySlotType.NONE;
+                    EFlexRayKeySlotType keyFrameType = EFlexRayKeySlotType.Null;
                     bool isECUFrameKeyTypeAssigned = false;
-                    foreach (IElement txIO in m_torneTecNodeData.GetElements(EElementType.ECUDefinition)[0].GetChilds(EElementType.HILCPUTxIO))
+                    foreach (IElement txIO in m_torneTecNodeData.GetElements(EElementType.ECU)[0].GetChilds(EElementType.HILOutPort))
                     {
-                        foreach (IElement channelFrame in txIO.GetChilds(EElementType.HILCPUFrame))
+                        foreach (IElement channelFrame in txIO.GetChilds(EElementType.HILFrame))
                         {
                             IElement ecuChannelFrame = (IElement)channelFrame.GetParameter("ECUFrameRef").Value;
                             if (ecuFrame.GetParameter("SlotId").Value.ToString().CompareTo(ecuChannelFrame.GetParameter("SlotId").Value.ToString()) == 0)
@@ -504,7 +502,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
                     if (!(m_torneTecNodeData.ContainsElement(ecuLpdu.Id)))
                     {
-                        IElementSuperUser lpdu = m_torneTecNodeData.CreateElement(ecuLpdu.Id, EElementType.HILCPULPDU);
+                        IElementSuperUser lpdu = m_torneTecNodeData.CreateElement(ecuLpdu.Id, EElementType.HILLPDU);
                         lpdu.GetParameter("ShortName").Value = ecuLpdu.GetParameter("ShortName").Value;
                         lpdu.GetParameter("ECULPDUId").Value = ecuLpdu.Id;
                         lpdu.GetParameter("ECULPDURef").Value = ecuLpdu;
@@ -530,27 +528,27 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     m_torneTecNodeData.ConnectElements(lpdu.Id, frame.Id);
                 }
                 
-                foreach (IElement rxIO in frame.GetParents (EElementType.HILCPURxIO))
+                foreach (IElement rxIO in frame.GetParents (EElementType.HILInPort))
                 {
-                    foreach (IElement lpdu in ecuFrame.GetParents(EElementType.LPDU))
+                    foreach (IElement lpdu in ecuFrame.GetParents(EElementType.ECULPDU))
                     {
                         IElementSuperUser hilLPdu = m_torneTecNodeData.GetElement(lpdu.Id);
                         m_torneTecNodeData.ConnectElements(rxIO.Id, hilLPdu.Id);
                     }
                 }
                 
-                foreach (IElement txIO in frame.GetParents(EElementType.HILCPUTxIO))
+                foreach (IElement txIO in frame.GetParents(EElementType.HILOutPort))
                 {
-                    foreach (IElement lpdu in ecuFrame.GetParents(EElementType.LPDU))
+                    foreach (IElement lpdu in ecuFrame.GetParents(EElementType.ECULPDU))
                     {
                         IElementSuperUser hilLPdu = m_torneTecNodeData.GetElement(lpdu.Id);
                         m_torneTecNodeData.ConnectElements(txIO.Id, hilLPdu.Id);
                     }
                 }
 
-                foreach (IElement task in frame.GetParents(EElementType.HILTxRxTask))
+                foreach (IElement task in frame.GetParents(EElementType.HILCommunicationTask))
                 {
-                    foreach (IElement lpdu in ecuFrame.GetParents(EElementType.LPDU))
+                    foreach (IElement lpdu in ecuFrame.GetParents(EElementType.ECULPDU))
                     {
                         m_torneTecNodeData.ConnectElements(task.Id, lpdu.Id);
                     }
@@ -565,11 +563,11 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
         /// <param name="silentMode">if set to <c>true</c> [silent mode].</param>
         internal void UpdatePortParametersAfterOldProjecLoad(bool silentMode)
         {
-            foreach (IElement ioRx in m_torneTecNodeData.GetElements(EElementType.HILCPURxIO))
+            foreach (IElement ioRx in m_torneTecNodeData.GetElements(EElementType.HILInPort))
             {
                 ((InternalData.Parameter)(ioRx.GetParameter("SLBlockGeneration"))).Configurable= true;
             }
-            foreach (IElement ioTx in m_torneTecNodeData.GetElements(EElementType.HILCPUTxIO))
+            foreach (IElement ioTx in m_torneTecNodeData.GetElements(EElementType.HILOutPort))
             {
                 ((InternalData.Parameter)(ioTx.GetParameter("SLBlockGeneration"))).Configurable=true;
             }

@@ -176,10 +176,10 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 				case ESupportedCCType.DS4340:
 					result = DS1005Timing.BlockTX16bitAccessTimeFactor_ds4501_ds4340;
 					break;
-				case ESupportedCCType.DS2650:
+				case ESupportedCCType.FPGAv11:
 					result = DS1005Timing.BlockTX16bitAccessTimeFactor_ds4501_FPGAv11;
 					break;
-				case ESupportedCCType.ERAY:
+				case ESupportedCCType.ERay:
 					result = DS1005Timing.BlockTX16bitAccessTimeFactor_ds4501_ERay;
 					break;
 				default:
@@ -218,10 +218,10 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 				case ESupportedCCType.DS4340:
 					result = DS1005Timing.BlockTX16bitAccessTimeOffset_ds4501_ds4340;
 					break;
-				case ESupportedCCType.DS2650:
+				case ESupportedCCType.FPGAv11:
 					result = DS1005Timing.BlockTX16bitAccessTimeOffset_ds4501_FPGAv11;
 					break;
-				case ESupportedCCType.ERAY:
+				case ESupportedCCType.ERay:
 					result = DS1005Timing.BlockTX16bitAccessTimeOffset_ds4501_ERay;
 					break;
 				default:
@@ -260,10 +260,10 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 				case ESupportedCCType.DS4340:
 					result = DS1005Timing.BlockRX16bitAccessTimeFactor_ds4501_ds4340;
 					break;
-				case ESupportedCCType.DS2650:
+				case ESupportedCCType.FPGAv11:
 					result = DS1005Timing.BlockRX16bitAccessTimeFactor_ds4501_FPGAv11;
 					break;
-				case ESupportedCCType.ERAY:
+				case ESupportedCCType.ERay:
 					result = DS1005Timing.BlockRX16bitAccessTimeFactor_ds4501_ERay;
 					break;
 				default:
@@ -302,10 +302,10 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 				case ESupportedCCType.DS4340:
 					result = DS1005Timing.BlockRX16bitAccessTimeOffset_ds4501_ds4340;
 					break;
-				case ESupportedCCType.DS2650:
+				case ESupportedCCType.FPGAv11:
 					result = DS1005Timing.BlockRX16bitAccessTimeOffset_ds4501_FPGAv11;
 					break;
-				case ESupportedCCType.ERAY:
+				case ESupportedCCType.ERay:
 					result = DS1005Timing.BlockRX16bitAccessTimeOffset_ds4501_ERay;
 					break;
 				default:
@@ -358,7 +358,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 						result = DS1005Timing.StaticTXFrameOverhead_ds4501_ds4340;
 					}
 					break;
-				case ESupportedCCType.DS2650:
+				case ESupportedCCType.FPGAv11:
 					if (XCPFrame)
 					{
 						result = DS1005Timing.StaticTX_XCP_FrameOverhead_ds4501_FPGAv11;
@@ -368,7 +368,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 						result = DS1005Timing.StaticTXFrameOverhead_ds4501_FPGAv11;
 					}
 					break;
-				case ESupportedCCType.ERAY:
+				case ESupportedCCType.ERay:
 					if (XCPFrame)
 					{
 						result = DS1005Timing.StaticTX_XCP_FrameOverhead_ds4501_ERay;
@@ -453,7 +453,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 						result = DS1005Timing.StaticRXFrameOverhead_ds4501_ds4340;
 					}
 					break;
-				case ESupportedCCType.DS2650:
+				case ESupportedCCType.FPGAv11:
 					if (XCPFrame)
 					{
 						result = DS1005Timing.StaticRX_XCP_FrameOverhead_ds4501_FPGAv11;
@@ -463,7 +463,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 						result = DS1005Timing.StaticRXFrameOverhead_ds4501_FPGAv11;
 					}
 					break;
-				case ESupportedCCType.ERAY:
+				case ESupportedCCType.ERay:
 					if (XCPFrame)
 					{
 						result = DS1005Timing.StaticRX_XCP_FrameOverhead_ds4501_ERay;
@@ -548,7 +548,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 						result = DS1005Timing.DynamicTXFrameOverhead_ds4501_ds4340;
 					}
 					break;
-				case ESupportedCCType.DS2650:
+				case ESupportedCCType.FPGAv11:
 					if (XCPFrame)
 					{
 						result = DS1005Timing.DynamicTX_XCP_FrameOverhead_ds4501_FPGAv11;
@@ -558,7 +558,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 						result = DS1005Timing.DynamicTXFrameOverhead_ds4501_FPGAv11;
 					}
 					break;
-				case ESupportedCCType.ERAY:
+				case ESupportedCCType.ERay:
 					if (XCPFrame)
 					{
 						result = DS1005Timing.DynamicTX_XCP_FrameOverhead_ds4501_ERay;
@@ -651,7 +651,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 						result = DS1005Timing.DynamicRXFrameWithVariableLengthOverhead_ds4501_ds4340;
 					}
 					break;
-				case ESupportedCCType.DS2650:
+				case ESupportedCCType.FPGAv11:
 					if (XCPFrame)
 					{
 						result = DS1005Timing.DynamicRX_XCP_FrameOverhead_ds4501_FPGAv11;
@@ -665,7 +665,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 						result = DS1005Timing.DynamicRXFrameWithVariableLengthOverhead_ds4501_FPGAv11;
 					}
 					break;
-				case ESupportedCCType.ERAY:
+				case ESupportedCCType.ERay:
 					if (XCPFrame)
 					{
 						result = DS1005Timing.DynamicRX_XCP_FrameOverhead_ds4501_ERay;

@@ -2,6 +2,8 @@ using System;
 
 namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 {
+    using DataManager = torneTec.FlexRayMM.DataManager;
+
     internal static class DS1401Timing
     {
         public static int FreeSpaceBeforeCycleEnd = 36;

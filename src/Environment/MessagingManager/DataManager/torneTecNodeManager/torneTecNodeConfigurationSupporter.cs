@@ -365,15 +365,15 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 			}
 			IElement torneTecNode = (IElementSuperUser) m_torneTecNodeData.GetElement(nodeId);
 
-			foreach (IElement cluster in torneTecNode.GetChilds(EElementType.Cluster))
+			foreach (IElement cluster in m_ECUNetworkData.GetRootElement().GetChilds(EElementType.Cluster))
 			{
 				// Check if there is at least one FlexRay Channel in the cluster
-				if (cluster.GetParents(EElementType.Channel).Count > 0)
+				if (cluster.GetChilds(EElementType.Channel).Count > 0)
 				{
 					// Count all the frames associated to the cluster independently from the communication element(Signal Group)
-					foreach (IElement frame in cluster.GetChilds(EElementType.HILFrame))
+					foreach (IElement frame in m_ECUNetworkData.GetElements(EElementType.ECUFrame))
 					{
-						if ((EFlexRayKeySlotType)frame.GetParameter("FlexRayKeyFrameType").Value == EFlexRayKeySlotType.Sync)
+						if ((bool)frame.GetParameter("IsSyncFrame").Value && !(bool)frame.GetParameter("IsStartUpFrame").Value)
 							numberOfSyncFrames = numberOfSyncFrames + 1;
 					}
 				}
@@ -392,15 +392,15 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 			}
 			IElement torneTecNode = (IElementSuperUser) m_torneTecNodeData.GetElement(nodeId);
 
-			foreach (IElement cluster in torneTecNode.GetChilds(EElementType.Cluster))
+			foreach (IElement cluster in m_ECUNetworkData.GetRootElement().GetChilds(EElementType.Cluster))
 			{
 				// Check if there is at least one FlexRay Channel in the cluster
-				if (cluster.GetParents(EElementType.Channel).Count > 0)
+				if (cluster.GetChilds(EElementType.Channel).Count > 0)
 				{
 					// Count all the frames associated to the cluster independently from the communication element(Signal Group)
-					foreach (IElement frame in cluster.GetChilds(EElementType.HILFrame))
+					foreach (IElement frame in m_ECUNetworkData.GetElements(EElementType.ECUFrame))
 					{
-						if ((EFlexRayKeySlotType)frame.GetParameter("FlexRayKeyFrameType").Value == EFlexRayKeySlotType.Startup)
+						if ((bool)frame.GetParameter("IsSyncFrame").Value && (bool)frame.GetParameter("IsStartUpFrame").Value)
 							numberOfStartUpSyncFrames = numberOfStartUpSyncFrames + 1;
 					}
 				}		

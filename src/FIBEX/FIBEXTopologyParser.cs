@@ -129,7 +129,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
             foreach (XmlNode XmlCluster in XmlInputList)
             {
                 // Creates SubNode with ID attribute Filled as the Name
-                ECUNetworkNode = m_ECUNetworkData.CreateElement(XmlCluster.Attributes["ID"].InnerText.Trim(), EElementType.Network);
+                ECUNetworkNode = m_ECUNetworkData.CreateElement(XmlCluster.Attributes["ID"].InnerText.Trim(), EElementType.Cluster);
                 ECUNetworkNode.GetParameter("FibexId").Value = XmlCluster.Attributes["ID"].InnerText.Trim();
                 // Exploring for the other Child tags
                 ExploreXmlCommonElementDetails(XmlCluster.FirstChild, ECUNetworkNode);
@@ -324,7 +324,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
 
             //ControllerID nicht für Bustyp aus Filter suchen sondern aus FibexInstanzen
             String strControllerId = XmlCC.Attributes["ID"].InnerText.Trim();
-            ECUNetworkNode = m_ECUNetworkData.CreateElement(strControllerId, EElementType.Controller);
+            ECUNetworkNode = m_ECUNetworkData.CreateElement(strControllerId, EElementType.CommunicationController);
             ECUNetworkNode.GetParameter("FibexId").Value = strControllerId;
             ECUNetworkNode.GetParameter("Protocol").Value = m_ImportFilter.CurrentBusType;
 
@@ -357,7 +357,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
             String strECUDiag = XmlECU.Attributes["ID"].InnerText.Trim();
             if (!m_ECUNetworkData.ContainsElement(strECUDiag))
             {
-                ChildNode = m_ECUNetworkData.CreateElement(strECUDiag, EElementType.ECUInstance);
+                ChildNode = m_ECUNetworkData.CreateElement(strECUDiag, EElementType.ECU);
                 ChildNode.GetParameter("FibexId").Value = strECUDiag;
                 ExploreXmlCommonElementDetails(XmlECU.FirstChild, ChildNode);
                 if (ECULoadedEvent != null)
@@ -418,7 +418,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                 // => there's more than one parent! In this tool not implemented in this version!
                 XmlController = XmlChannel.NextSibling;
 
-                IList<IElement> ParentsOfChannel = m_ECUNetworkData.GetElement(strChannelId).GetParents(EElementType.Network);
+                IList<IElement> ParentsOfChannel = m_ECUNetworkData.GetElement(strChannelId).GetParents(EElementType.Cluster);
 
                 //already existing channel in more than one network, or in none
                 if (ParentsOfChannel.Count > 1 || ParentsOfChannel.Count == 0)
@@ -429,7 +429,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                     this, strChannelId);
                     throw new InvalidDataException();
                 }
-                if (!XmlECU.GetParents(EElementType.Network).Contains(ParentsOfChannel[0]))
+                if (!XmlECU.GetParents(EElementType.Cluster).Contains(ParentsOfChannel[0]))
                     m_ECUNetworkData.ConnectElements(ParentsOfChannel[0].Id, ECUId);
                 // End >> Fix
 
@@ -453,7 +453,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                             this, null);
                         throw new InvalidDataException();
                     }
-                    if (m_ECUNetworkData.GetElement(str_ControllerId).Type != EElementType.Controller)
+                    if (m_ECUNetworkData.GetElement(str_ControllerId).Type != EElementType.CommunicationController)
                     {
                         m_SendMessage(
                             MessageIDList.FIBEX_UNRESOLVEDXMLREFERENCE,
@@ -463,7 +463,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                     }
 
                     Controller = m_ECUNetworkData.GetElement(str_ControllerId);
-                    if (Controller.GetParents(EElementType.ECUInstance)[0].Id.CompareTo(XmlECU.Id) != 0)
+                    if (Controller.GetParents(EElementType.ECU)[0].Id.CompareTo(XmlECU.Id) != 0)
                     {
                         m_SendMessage(
                             MessageIDList.FIBEX_CONTROLLER_NOT_IN_CORRECT_PLACE,
@@ -509,7 +509,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                     if (OutputPortPool == null)
                     {
                         String strPool = XmlOutputPortNode.Attributes["ID"].InnerText.Trim();
-                        OutputPortPool = m_ECUNetworkData.CreateElement(strPool, EElementType.OutputPort);
+                        OutputPortPool = m_ECUNetworkData.CreateElement(strPool, EElementType.OutPort);
                         OutputPortPool.GetParameter("FibexId").Value = strPool;
                         m_ECUNetworkData.ConnectElements(ECUId, OutputPortPool.Id);
                         m_ECUNetworkData.ConnectElements(str_ControllerId, OutputPortPool.Id);
@@ -535,7 +535,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                     if (InputPortPool == null)
                     {
                         String strPool = XmlInputPortNode.Attributes["ID"].InnerText.Trim();
-                        InputPortPool = m_ECUNetworkData.CreateElement(strPool, EElementType.InputPort);
+                        InputPortPool = m_ECUNetworkData.CreateElement(strPool, EElementType.InPort);
                         InputPortPool.GetParameter("FibexId").Value = strPool;
                         m_ECUNetworkData.ConnectElements(ECUId, InputPortPool.Id);
                         m_ECUNetworkData.ConnectElements(str_ControllerId, InputPortPool.Id);
@@ -589,7 +589,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                         //Should be the same name but as they are in diff namespaces
                         //need to name it different
                         strFunctionPortId = strECUName + "_" + strFunctionPortInstanceRefId + "_" + str_SignalId;
-                        InputPortPool = m_ECUNetworkData.CreateElement(strFunctionPortId, EElementType.InputPort);
+                        InputPortPool = m_ECUNetworkData.CreateElement(strFunctionPortId, EElementType.InPort);
                         InputPortPool.GetParameter("FibexId").Value = strFunctionPortId;
                         m_ECUNetworkData.ConnectElements(ECUId, InputPortPool.Id);
                         m_ECUNetworkData.ConnectElements(str_ControllerId, InputPortPool.Id);
@@ -725,23 +725,23 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                         ECU.GetParameter("ResponseAddress").Value = Convert.ToInt32(XmlDiagAddress.InnerText.Trim(), m_FormatProvider);
                         break;
                     case "DIAGNOSTIC-ADDRESS":
-                        DiagnosticAddresses = m_ECUNetworkData.CreateElement("DiagnosticAddress" + ECU.Id + Icount++, EElementType.DiagnosticAddress);
+                        DiagnosticAddresses = m_ECUNetworkData.CreateElement("DiagnosticAddress" + ECU.Id + Icount++, EElementType.ECUDiagnosticAddress);
                         DiagnosticAddresses.GetParameter("FibexId").Value = null;
                         m_ECUNetworkData.ConnectElements(ECU.Id, DiagnosticAddresses.Id);
                         DiagnosticAddresses.GetParameter("DiagnosticAddress").Value = Convert.ToInt32(XmlDiagAddress.InnerText.Trim(), m_FormatProvider);
                         switch (XmlDiagAddress.Attributes["ADDRESSING"].Value.Trim())
                         {
                             case "PHYSICAL":
-                                DiagnosticAddresses.GetParameter("DiagnosticAddressType").Value = EDiagnosticAddressType.PHYSICAL;
+                                DiagnosticAddresses.GetParameter("DiagnosticAddressType").Value = EDiagnosticAddressType.Physical;
                                 break;
                             case "FUNCTIONAL":
-                                DiagnosticAddresses.GetParameter("DiagnosticAddressType").Value = EDiagnosticAddressType.FUNCTIONAL;
+                                DiagnosticAddresses.GetParameter("DiagnosticAddressType").Value = EDiagnosticAddressType.Functional;
                                 break;
                             case "TESTER":
-                                DiagnosticAddresses.GetParameter("DiagnosticAddressType").Value = EDiagnosticAddressType.TESTER;
+                                DiagnosticAddresses.GetParameter("DiagnosticAddressType").Value = EDiagnosticAddressType.Tester;
                                 break;
                             case "OTHER":
-                                DiagnosticAddresses.GetParameter("DiagnosticAddressType").Value = EDiagnosticAddressType.OTHER;
+                                DiagnosticAddresses.GetParameter("DiagnosticAddressType").Value = EDiagnosticAddressType.Other;
                                 break;
                         }
                         break;

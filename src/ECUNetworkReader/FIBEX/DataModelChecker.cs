@@ -87,7 +87,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
 
             torneTec.FlexRayMM.DataManager.Interfaces.EFrameTriggeringType triggeringTypeFrame;
 
-            IList<IElementSuperUser> listFrame = m_ECUNetworkData.GetElements(EElementType.FRAME);
+            IList<IElementSuperUser> listFrame = m_ECUNetworkData.GetElements(EElementType.ECUFrame);
             foreach (IElementSuperUser frame in listFrame)
             {
                 if (frame.GetParameter("FrameTriggeringType").Value == null)
@@ -95,11 +95,11 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                     triggeringTypeFrame = EFrameTriggeringType.Undefined;
 
                     //Alle PduInstances zum Frame holen
-                    IList<IElement> tempPduInstance = frame.GetChildren(EElementType.PDU_INSTANCE);
+                    IList<IElement> tempPduInstance = frame.GetChilds(EElementType.ECUFrameMultiplexer);
                     foreach (IElement pduInstance in tempPduInstance)
                     {
                         //Alle Signalinstances
-                        IList<IElement> tempSignalInstance = pduInstance.GetChildren(EElementType.SIGNAL_INSTANCE);
+                        IList<IElement> tempSignalInstance = pduInstance.GetChilds(EElementType.ECUSubFrame);
                         foreach (IElement signalInstance in tempSignalInstance)
                         {
                             //FrameTriggeringType am SignalInstance holen
@@ -167,7 +167,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
 
 
                 //wenn Frame keinem Cycle zugeordnet ist, Meldung ausgeben
-                if (frame.GetParents(EElementType.FR_CYCLE).Count == 0)
+                if (frame.GetParents(EElementType.Channel).Count == 0)
                 {
                     m_SendMessage(MessageIDList.M_ID_IMPORT_NO_CYCLE_INFO,
                                   MessagePriority.INFO,
@@ -189,9 +189,9 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
         /// </summary>
         public void PostChecking()
         {
-            IList<IElementSuperUser> listFrame = m_ECUNetworkData.GetElements(EElementType.FRAME);
+            IList<IElementSuperUser> listFrame = m_ECUNetworkData.GetElements(EElementType.ECUFrame);
             IList<string> listChannelID = new List<string>();
-            foreach (IElement channel in m_ECUNetworkData.GetElements(EElementType.FR_CHANNEL))
+            foreach (IElement channel in m_ECUNetworkData.GetElements(EElementType.Channel))
             {
                 listChannelID.Add(channel.Id);
             }
@@ -210,7 +210,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
             }
 
 
-            if (m_ECUNetworkData.GetElements(EElementType.FR_CHANNEL).Count == 0)
+            if (m_ECUNetworkData.GetElements(EElementType.Channel).Count == 0)
             {
                 m_SendMessage(MessageIDList.M_ID_IMPORT_NO_CHANNEL,
                               MessagePriority.CRITICAL,
@@ -219,7 +219,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                 throw new System.IO.InvalidDataException();
             }
 
-            if (m_ECUNetworkData.GetElements(EElementType.CONTROLLER).Count == 0)
+            if (m_ECUNetworkData.GetElements(EElementType.CommunicationController).Count == 0)
             {
                 m_SendMessage(MessageIDList.M_ID_IMPORT_NO_CLUSTER,
                               MessagePriority.CRITICAL,
@@ -228,9 +228,9 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                 throw new System.IO.InvalidDataException();
             }
 
-            foreach (IElement channel in m_ECUNetworkData.GetElements(EElementType.FR_CHANNEL))
+            foreach (IElement channel in m_ECUNetworkData.GetElements(EElementType.Channel))
             {
-                if (channel.GetChildren(EElementType.CYCLE).Count == 0)
+                if (channel.GetChilds(EElementType.ECUFrame).Count == 0)
                 {
                     m_SendMessage(MessageIDList.M_ID_IMPORT_NO_CYCLE,
                                   MessagePriority.INFO,
@@ -240,7 +240,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                 }
             }
 
-            if (m_ECUNetworkData.GetElements(EElementType.CLUSTER).Count == 0)
+            if (m_ECUNetworkData.GetElements(EElementType.Cluster).Count == 0)
             {
                 m_SendMessage(MessageIDList.M_ID_IMPORT_NO_FRAME,
                               MessagePriority.CRITICAL,
@@ -249,14 +249,14 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                 throw new System.IO.InvalidDataException();
             }
 
-            foreach (IElementSuperUser frame in m_ECUNetworkData.GetElements(EElementType.FRAME))
+            foreach (IElementSuperUser frame in m_ECUNetworkData.GetElements(EElementType.ECUFrame))
             {
-                foreach (IElement el in frame.GetChildren(EElementType.PDU_INSTANCE))
+                foreach (IElement el in frame.GetChilds(EElementType.ECUFrameMultiplexer))
                 {
                     EEndianessType endianessPdu = (EEndianessType)el.GetParameter("Endianess").Value;
-                    if (endianessPdu != EEndianessType.LowHigh)
+                    if (endianessPdu != EEndianessType.Little)
                     {
-                        IList<IElement> signalInstances = el.GetChildren(EElementType.SIGNAL_INSTANCE);
+                        IList<IElement> signalInstances = el.GetChilds(EElementType.ECUSubFrame);
                         foreach (IElement el2 in signalInstances)
                         {
                             EEndianessType endianessSignal = (EEndianessType)el2.GetParameter("Endianess").Value;
@@ -264,8 +264,8 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                     }
                 }
 
-                IElement[] pdus = new IElement[frame.GetChildren(EElementType.IMPLICIT_VALUE).Count];
-                frame.GetChildren(EElementType.IMPLICIT_VALUE).CopyTo(pdus, 0);
+                IElement[] pdus = new IElement[frame.GetChilds(EElementType.ECUSignalInstance).Count];
+                frame.GetChilds(EElementType.ECUSignalInstance).CopyTo(pdus, 0);
 
                 foreach (IElement el in pdus)
                 {
@@ -278,7 +278,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                 uint overalllength = Convert.ToUInt32(frame.GetParameter("PayloadLength").Value, m_FormatProvider);
                 EFrameTriggeringType tmpFibexTy = (EFrameTriggeringType)frame.GetParameter("FrameTriggeringType").Value;
 
-                IList<IElement> pdus = frame.GetChildren(EElementType.PDU_INSTANCE);
+                IList<IElement> pdus = frame.GetChilds(EElementType.ECUFrameMultiplexer);
                 if (pdus.Count > 0)
                 {
                     uint length = Convert.ToUInt32(pdus[0].GetParameter("Length").Value, m_FormatProvider);
@@ -301,7 +301,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                         throw new System.IO.InvalidDataException();
                     }
 
-                    IList<IElement> signaInstances = pdus[0].GetChildren(EElementType.SIGNAL_INSTANCE);
+                    IList<IElement> signaInstances = pdus[0].GetChilds(EElementType.ECUSubFrame);
                     for (int i = 0; i < signaInstances.Count - 1; i++)
                     {
                         //Kein Wechsel für dynamische Frames zugelassen
@@ -336,11 +336,11 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
 
 
 
-                        IList<IElement> cps = signaInstances[i].GetChildren(EElementType.IMPLICIT_VALUE);
+                        IList<IElement> cps = signaInstances[i].GetChilds(EElementType.ECUSignalInstance);
                         for (int j = 0; j < cps.Count; j++)
                         {
                             EEndianessType endianess3 = (EEndianessType)cps[j].GetParameter("Endianess").Value;
-                            uint length3 = Convert.ToUInt32(cps[j].GetParents(EElementType.ECU)[0].GetChildren(EElementType.CODING)[0].GetParameter("CodedBitLength").Value, m_FormatProvider);
+                            uint length3 = Convert.ToUInt32(cps[j].GetParents(EElementType.ECUSignal)[0].GetChilds(EElementType.ECUCoding)[0].GetParameter("CodedBitLength").Value, m_FormatProvider);
                             uint startBitPosition3 = Convert.ToUInt32(cps[j].GetParameter("BitPosition").Value, m_FormatProvider);
                             CorrectStartBitPosition(ref startBitPosition3, length3, endianess3);
                             if (startBitPosition3 < startBitPosition2)
@@ -371,11 +371,11 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                 }
 
 
-                IList<IElement> data2 = frame.GetChildren(EElementType.IMPLICIT_VALUE);
+                IList<IElement> data2 = frame.GetChilds(EElementType.ECUSignalInstance);
                 for (int i = 0; i < data2.Count; i++)
                 {
                     EEndianessType endianess4 = (EEndianessType)data2[i].GetParameter("Endianess").Value;
-                    uint length4 = Convert.ToUInt32(data2[i].GetParents(EElementType.ECU)[0].GetChildren(EElementType.CODING)[0].GetParameter("CodedBitLength").Value, m_FormatProvider);
+                    uint length4 = Convert.ToUInt32(data2[i].GetParents(EElementType.ECUSignal)[0].GetChilds(EElementType.ECUCoding)[0].GetParameter("CodedBitLength").Value, m_FormatProvider);
                     uint startBitPosition4 = Convert.ToUInt32(data2[i].GetParameter("BitPosition").Value, m_FormatProvider);
                     CorrectStartBitPosition(ref startBitPosition4, length4, endianess4);
                     if ((startBitPosition4 + length4) > overalllength * 8u || startBitPosition4 > GetMaxPayloadLength() * 8)
@@ -386,7 +386,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
 
                     for (int j = i + 1; j < data2.Count; j++)
                     {
-                        if (data2[j].GetParents(EElementType.SIGNAL_INSTANCE).Count != 0)
+                        if (data2[j].GetParents(EElementType.ECUSubFrame).Count != 0)
                         {
                             continue; //überspringen dieses Signals, da CPS liegen in der Regel im Signal
                         }
@@ -400,7 +400,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                         }
                     }
 
-                    IList<IElement> implRep = frame.GetChildren(EElementType.PDU_INSTANCE);
+                    IList<IElement> implRep = frame.GetChilds(EElementType.ECUFrameMultiplexer);
                     if (implRep.Count != 0 && CompareSignalsOverlaping((IElementSuperUser)data2[i], (IElementSuperUser)implRep[0]))
                     {
                         m_SendMessage(MessageIDList.M_ID_IMPORT_OVERLAP_SIGNAL,
@@ -430,7 +430,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
             }
 
             //Controller Name must not be equal
-            IList<IElementSuperUser> controllers = m_ECUNetworkData.GetElements(EElementType.CONTROLLER);
+            IList<IElementSuperUser> controllers = m_ECUNetworkData.GetElements(EElementType.CommunicationController);
             for (int f = 0; f < controllers.Count; f++)
             {
                 for (int u = (f + 1); u < controllers.Count; u++)
@@ -443,14 +443,14 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                         throw new System.IO.InvalidDataException();
                     }
                 }
-                IList<IElement> connector = controllers[f].GetChildren(EElementType.CONNECTOR);
+                IList<IElement> connector = controllers[f].GetChilds(EElementType.OutPort);
                 for (int t = 0; t < connector.Count; t++)
                 {
-                    foreach (IElement ele in connector[t].GetChildren(EElementType.FRAME))
+                    foreach (IElement ele in connector[t].GetChilds(EElementType.ECUFrame))
                     {
                         for (int u = (t + 1); u < connector.Count; u++)
                         {
-                            foreach (IElement otherEle in connector[u].GetChildren(EElementType.FRAME))
+                            foreach (IElement otherEle in connector[u].GetChilds(EElementType.ECUFrame))
                             {
                                 if (ele == otherEle)
                                 {
@@ -499,14 +499,14 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                                             UInt32 elementLength,
                                             EEndianessType endianes)
         {
-            EBitCountingPolicyType tmp = (EBitCountingPolicyType)m_ECUNetworkData.GetRootElement().GetChildren(EElementType.CLUSTER)[0].GetParameter("BitCountingPolicy").Value;
+            EBitCountingPolicyType tmp = (EBitCountingPolicyType)m_ECUNetworkData.GetRootElement().GetChilds(EElementType.Cluster)[0].GetParameter("BitCountingPolicy").Value;
 
             switch (tmp)
             {
-                case EBitCountingPolicyType.Sawtooth:
+                case EBitCountingPolicyType.Strobed:
                     switch (endianes)
                     {
-                        case EEndianessType.LowHigh:
+                        case EEndianessType.Little:
                         {
                             positionToBeCorrected = ConvertSawtoothVSMonotone(
                                 positionToBeCorrected) - elementLength + 1;
@@ -518,7 +518,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                 case EBitCountingPolicyType.Monotone:
                     switch (endianes)
                     {
-                        case EEndianessType.HighLow:
+                        case EEndianessType.Big:
                         {
                             positionToBeCorrected = ConvertSawtoothVSMonotone(
                                     positionToBeCorrected) - elementLength + 1;
@@ -552,21 +552,21 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
             uint tmpStartBitPositionElem, tmpStartBitPositionElem2;
             tmpStartBitPositionElem = Convert.ToUInt32(signal1.GetParameter("BitPosition").Value, m_FormatProvider);
             uint tmpLengthElem1 = 0, tmpLengthElem2 = 0;
-            if (signal1.Type == EElementType.IMPLICIT_VALUE)
+            if (signal1.Type == EElementType.ECUSignalInstance)
             {
-                tmpLengthElem1 = Convert.ToUInt32(signal1.GetParents(EElementType.ECU)[0].GetChildren(EElementType.CODING)[0].GetParameter("CodedBitLength").Value, m_FormatProvider);
+                tmpLengthElem1 = Convert.ToUInt32(signal1.GetParents(EElementType.ECUSignal)[0].GetChilds(EElementType.ECUCoding)[0].GetParameter("CodedBitLength").Value, m_FormatProvider);
             }
-            else if (signal1.Type == EElementType.PDU_INSTANCE)
+            else if (signal1.Type == EElementType.ECUFrameMultiplexer)
             {
                 tmpLengthElem1 = Convert.ToUInt32(signal1.GetParameter("CodedBitLength").Value, m_FormatProvider);
             }
             tmpStartBitPositionElem2 = Convert.ToUInt32(signal2.GetParameter("BitPosition").Value, m_FormatProvider);
 
-            if (signal2.Type == EElementType.IMPLICIT_VALUE)
+            if (signal2.Type == EElementType.ECUSignalInstance)
             {
-                tmpLengthElem2 = Convert.ToUInt32(signal2.GetParents(EElementType.ECU)[0].GetChildren(EElementType.CODING)[0].GetParameter("CodedBitLength").Value, m_FormatProvider);
+                tmpLengthElem2 = Convert.ToUInt32(signal2.GetParents(EElementType.ECUSignal)[0].GetChilds(EElementType.ECUCoding)[0].GetParameter("CodedBitLength").Value, m_FormatProvider);
             }
-            else if (signal2.Type == EElementType.PDU_INSTANCE)
+            else if (signal2.Type == EElementType.ECUFrameMultiplexer)
             {
                 tmpLengthElem2 = Convert.ToUInt32(signal2.GetParameter("Length").Value, m_FormatProvider);
             }

@@ -4,7 +4,6 @@ using System.IO;
 using System.Xml;
 using torneTec.FlexRayMM.DataManager.Interfaces;
 using torneTec.FlexRayMM.DataManager.InternalData.Interfaces;
-using torneTec.FlexRayMM.DataManager.UtilityClasses;
 using torneTec.FlexRayMM.MessageManager.Interfaces;
 using torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX;
 
@@ -85,7 +84,7 @@ namespace DataManager.InternalDesign.ECUNetworkReader.InternalDesign.FIBEX.CAN
             string communicationId
                 = this.GetCanIdentifier(XmlFrameTriggering, out isExtendedIdentifier);
 
-            foreach (IElementSuperUser frame in this.m_ECUNetworkData.GetElements(EElementType.Frame))
+            foreach (IElementSuperUser frame in this.m_ECUNetworkData.GetElements(EElementType.ECUFrame))
             {
                 if (frame.GetParameter(
                     "CANIdentifier").Value != null &&
@@ -154,7 +153,7 @@ namespace DataManager.InternalDesign.ECUNetworkReader.InternalDesign.FIBEX.CAN
                 }
                 else
                 {
-                    frame = this.m_ECUNetworkData.CreateElement(frameStructureId, EElementType.Frame);
+                    frame = this.m_ECUNetworkData.CreateElement(frameStructureId, EElementType.ECUFrame);
                     frame.GetParameter("FibexId").Value = XmlFrameId;
                     this.ExploreFrame(XmlFrame, XmlFrameTriggering, frame, exploreTiming);
                 }
@@ -236,10 +235,10 @@ namespace DataManager.InternalDesign.ECUNetworkReader.InternalDesign.FIBEX.CAN
                     frame.GetParameter("FrameContentType").Value = EFrameContentType.NM;
                     break;
                 case "XCP_PRE_CONFIGURED":
-                    frame.GetParameter("FrameContentType").Value = EFrameContentType.XCP_PRE_CONFIGURED;
+                    frame.GetParameter("FrameContentType").Value = EFrameContentType.CCP_PRE_CONFIGURED;
                     break;
                 case "XCP_RUNTIME_CONFIGURED":
-                    frame.GetParameter("FrameContentType").Value = EFrameContentType.XCP_RUNTIME_CONFIGURED;
+                    frame.GetParameter("FrameContentType").Value = EFrameContentType.CCP_RUNTIME_CONFIGURED;
                     break;
                 case "SERVICE":
                     frame.GetParameter("FrameContentType").Value = EFrameContentType.Service;

@@ -58,11 +58,11 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX.FlexRay
 
     private void CalculateMissingParameterFlexRay()
     {
-      if(m_ECUNetworkData.GetRootElement().GetChildren(EElementType.ClusterElementType).Count> 0)
+      if(m_ECUNetworkData.GetRootElement().GetChilds(EElementType.Cluster).Count> 0)
         {
         uint lMaxPayloadLengthDynamic = 0;
 
-        IElement cluster = m_ECUNetworkData.GetRootElement().GetChildren(EElementType.ClusterElementType)[0];
+        IElement cluster = m_ECUNetworkData.GetRootElement().GetChilds(EElementType.Cluster)[0];
 
         double gdMacrotick = Convert.ToDouble(cluster.GetParameter("gdMacrotick").Value, m_FormatProvider);
         uint gdStaticSlot = (uint)cluster.GetParameter("gdStaticSlot").Value;
@@ -179,7 +179,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX.FlexRay
         int lRepetition;
         int lNumberOfStaticCycles = 0;
         int lNumberOfDynamicCycles = 0;
-        foreach(IElementSuperUser lFrameTriggering in m_ECUNetworkData.GetElements(EElementType.FrameTriggeringElementType))
+        foreach(IElementSuperUser lFrameTriggering in m_ECUNetworkData.GetElements(EElementType.ECUFrame))
           {
           lSlotId = Convert.ToInt32(lFrameTriggering.GetParameter("SlotId").Value, m_FormatProvider);
           lFrameTriggering.GetParameter("IsSyncFrame").Value = false;
@@ -205,9 +205,9 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX.FlexRay
             }
 
 
-          if(lFrameTriggering.GetParents(EElementType.FrameElementType).Count > 0)
+          if(lFrameTriggering.GetParents(EElementType.OutPort).Count > 0)
             {
-            IElementSuperUser lECUFrame = (IElementSuperUser)(lFrameTriggering.GetParents(EElementType.FrameElementType)[0].GetParents(EElementType.ControllerElementType)[0]);
+            IElementSuperUser lECUFrame = (IElementSuperUser)(lFrameTriggering.GetParents(EElementType.OutPort)[0].GetParents(EElementType.CommunicationController)[0]);
             if(lECUFrame.GetParameter("pKeySlotId").Value != null)
               {
               int lKeySlotId = Convert.ToInt32(lECUFrame.GetParameter("pKeySlotId").Value, m_FormatProvider);
@@ -238,7 +238,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX.FlexRay
 
 
         StringBuilder builder = new StringBuilder();
-        foreach(IElementSuperUser controller in m_ECUNetworkData.GetElements(EElementType.ControllerElementType))
+        foreach(IElementSuperUser controller in m_ECUNetworkData.GetElements(EElementType.CommunicationController))
           {
           if(cluster.GetParameter("gMacroInitialOffset").Value != null)
             {
@@ -247,7 +247,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX.FlexRay
             }
           if(controller.GetParameter("pWakeupChannel").Value == null)
             {
-            foreach(IElementSuperUser channel in controller.GetParents(EElementType.PhysicalChannelElementType))
+            foreach(IElementSuperUser channel in controller.GetParents(EElementType.Channel))
               {
               string channelString = channel.GetParameter("FlexRayChannelName").Value.ToString();
               builder.Length = 0;
@@ -354,9 +354,9 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX.FlexRay
     {
       IList<IElementSuperUser> CommunicationCycles;
 
-      CommunicationCycles = m_ECUNetworkData.GetElements(EElementType.FrameTriggeringElementType);
+      CommunicationCycles = m_ECUNetworkData.GetElements(EElementType.ECUFrame);
 
-      IElement cluster = m_ECUNetworkData.GetRootElement().GetChildren(EElementType.ClusterElementType)[0];
+      IElement cluster = m_ECUNetworkData.GetRootElement().GetChilds(EElementType.Cluster)[0];
 
 
       double gdMacrotick = Convert.ToDouble(cluster.GetParameter("gdMacrotick").Value, m_FormatProvider);
@@ -469,7 +469,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX.FlexRay
         }
         }
       //Check ControllerConfigs for duplacted KeySlots
-      IList<IElementSuperUser> controllerConfigs = m_ECUNetworkData.GetElements(EElementType.ControllerElementType);
+      IList<IElementSuperUser> controllerConfigs = m_ECUNetworkData.GetElements(EElementType.CommunicationController);
       for(int i = 0; i < controllerConfigs.Count; i++)
         {
         if(controllerConfigs[i].GetParameter("pKeySlotId").Value != null)
@@ -493,9 +493,9 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX.FlexRay
             }
           //check if the KeySlotID lies within any frame
           bool found = false;
-          foreach(IElement pduTriggering in controllerConfigs[i].GetChildren(EElementType.FrameElementType))
+          foreach(IElement pduTriggering in controllerConfigs[i].GetChilds(EElementType.OutPort))
             {
-            foreach(IElement frameTriggering in pduTriggering.GetChildren(EElementType.FrameTriggeringElementType))
+            foreach(IElement frameTriggering in pduTriggering.GetChilds(EElementType.ECUFrame))
               {
               if(Convert.ToInt32(frameTriggering.GetParameter("SlotId").Value, null) ==
                 Convert.ToInt32(controllerConfigs[i].GetParameter("pKeySlotId").Value, m_FormatProvider))
@@ -511,9 +511,9 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX.FlexRay
           }
         }
       //for all signals check if we have a null signal and remove it if yes
-      foreach(IElementSuperUser signal in m_ECUNetworkData.GetElements(EElementType.SignalElementType))
+      foreach(IElementSuperUser signal in m_ECUNetworkData.GetElements(EElementType.ECUSignal))
         {
-        if((EDataTypes)signal.GetChildren(EElementType.SignalCodingElementType)[0].GetParameter("CodedDataType").Value == EDataTypes.Null)
+        if((EDataTypes)signal.GetChilds(EElementType.ECUCoding)[0].GetParameter("CodedDataType").Value == EDataTypes.Undefined)
           {
           RemoveSignal(signal);
           }
@@ -525,7 +525,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX.FlexRay
     private void RemoveSignal(IElement ECUSignal)
     {
 
-      IElement codedsignal = ECUSignal.GetChildren(EElementType.SignalCodingElementType)[0];
+      IElement codedsignal = ECUSignal.GetChilds(EElementType.ECUCoding)[0];
 
       List<IElement> lToDelete = new List<IElement>();
 
@@ -537,7 +537,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX.FlexRay
         {
         m_SendMessage.Invoke(MessageIDList.Warning_NullSignalDeleted, MessagePriority.High, this, new object[] { codedsignal.Id.ToString(), ECUSignal.ShortName.ToString() });
         }
-      foreach(IElement signalInstance in ECUSignal.GetChildren(EElementType.SignalInstanceElementType))
+      foreach(IElement signalInstance in ECUSignal.GetChilds(EElementType.ECUSignalInstance))
         {
         lToDelete.Add(signalInstance);
         }
@@ -547,7 +547,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX.FlexRay
           RemoveSignalInstance(lToDelete[i]);
         }
         m_ECUNetworkData.DeleteElement(ECUSignal.Id);
-        if(codedsignal.GetParents(EElementType.SignalElementType).Count == 0)
+        if(codedsignal.GetParents(EElementType.ECUSignal).Count == 0)
           {
           m_ECUNetworkData.DeleteElement(codedsignal.Id);
           }
@@ -555,13 +555,13 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX.FlexRay
       }
     private void RemoveSignalInstance(IElement SignalInstance)
     {
-      SignalInstance.GetParents(EElementType.FrameElementType);
-      SignalInstance.GetParents(EElementType.PduElementType);
-      IElement frame = SignalInstance.GetParents(EElementType.FrameTriggeringElementType)[0];
-      IElement signal = SignalInstance.GetParents(EElementType.SignalElementType)[0];
-      if(SignalInstance.GetParents(EElementType.PduTriggeringElementType).Count > 0)
+      SignalInstance.GetParents(EElementType.OutPort);
+      SignalInstance.GetParents(EElementType.ECUSubFrame);
+      IElement frame = SignalInstance.GetParents(EElementType.ECUFrame)[0];
+      IElement signal = SignalInstance.GetParents(EElementType.ECUSignal)[0];
+      if(SignalInstance.GetParents(EElementType.ECUSubFrame).Count > 0)
         {
-        IElement pduTriggering = SignalInstance.GetParents(EElementType.PduTriggeringElementType)[0];
+        IElement pduTriggering = SignalInstance.GetParents(EElementType.ECUSubFrame)[0];
         }
       m_ECUNetworkData.DeleteElement(SignalInstance.Id);
     }
@@ -582,7 +582,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX.FlexRay
       object lResult = null;
       switch(dataType)
         {
-        case EDataTypes.A_FLOAT32:
+        case EDataTypes.Float:
           float lSingleresult;
           bresult = Single.TryParse(value, System.Globalization.NumberStyles.Float, m_FormatProvider, out lSingleresult);
           if(codedBitLength != 32)
@@ -595,7 +595,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX.FlexRay
             }
 
           break;
-        case EDataTypes.A_FLOAT64:
+        case EDataTypes.Double:
           double lDoublresult;
           bresult = Double.TryParse(value, System.Globalization.NumberStyles.Float, m_FormatProvider, out lDoublresult);
           if(codedBitLength != 64)
@@ -607,7 +607,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX.FlexRay
             lResult = lDoublresult;
             }
           break;
-        case EDataTypes.A_INT16:
+        case EDataTypes.SInt16:
           Int16 lint161 = 0;
           bresult = Int16.TryParse(value, System.Globalization.NumberStyles.Float, m_FormatProvider, out lint161);
           if(codedBitLength > 16 || codedBitLength < 1)
@@ -637,7 +637,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX.FlexRay
             lResult = lint161;
             }
           break;
-        case EDataTypes.A_INT32:
+        case EDataTypes.SInt32:
           int lint32 = 0;
           bresult = Int32.TryParse(value, System.Globalization.NumberStyles.Float, m_FormatProvider, out lint32);
           if(codedBitLength > 32 || codedBitLength < 1)
@@ -667,7 +667,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX.FlexRay
             lResult = lint32;
             }
           break;
-        case EDataTypes.A_INT64:
+        case EDataTypes.SInt64:
           Int64 lint64 = 0;
           bresult = Int64.TryParse(value, System.Globalization.NumberStyles.Float, m_FormatProvider, out lint64);
           if(codedBitLength > 64 || codedBitLength < 1)
@@ -702,7 +702,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX.FlexRay
             lResult = lint64;
             }
           break;
-        case EDataTypes.A_INT8:
+        case EDataTypes.SInt8:
           SByte lsbyte = 0;
           bresult = SByte.TryParse(value, System.Globalization.NumberStyles.Float, m_FormatProvider, out lsbyte);
           if(codedBitLength > 8 || codedBitLength < 1)
@@ -732,7 +732,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX.FlexRay
               }
             }
           break;
-        case EDataTypes.A_UINT16:
+        case EDataTypes.UInt16:
           ushort luint161 = 0;
           bresult = UInt16.TryParse(value, System.Globalization.NumberStyles.Float, m_FormatProvider, out luint161);
 
@@ -753,7 +753,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX.FlexRay
             lResult = luint161;
             }
           break;
-        case EDataTypes.A_UINT32:
+        case EDataTypes.UInt32:
           uint luint = 0;
           bresult = UInt32.TryParse(value, System.Globalization.NumberStyles.Float, m_FormatProvider, out luint);
           if(codedBitLength > 32 || codedBitLength < 1)
@@ -774,7 +774,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX.FlexRay
             }
 
           break;
-        case EDataTypes.A_UINT64:
+        case EDataTypes.UInt64:
           ulong lulong;
           bresult = UInt64.TryParse(value, System.Globalization.NumberStyles.Float, m_FormatProvider, out lulong);
           if(codedBitLength > 64 || codedBitLength < 1)
@@ -799,7 +799,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX.FlexRay
             }
 
           break;
-        case EDataTypes.A_UINT8:
+        case EDataTypes.UInt8:
           byte lbyte = 0;
           bresult = Byte.TryParse(value, System.Globalization.NumberStyles.Float, m_FormatProvider, out lbyte);
           if(codedBitLength > 8 || codedBitLength < 1)
@@ -819,7 +819,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX.FlexRay
             lResult = lbyte;
             }
           break;
-        case EDataTypes.A_UNICODE2STRING://ulong
+        case EDataTypes.Unicode2String://ulong
           bresult = UInt64.TryParse(value, System.Globalization.NumberStyles.Float, m_FormatProvider, out lulong);
           if(codedBitLength > 64 || codedBitLength < 1)
             {
@@ -842,7 +842,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX.FlexRay
             lResult = lulong;
             }
           break;
-        case EDataTypes.A_BYTEFIELD:
+        case EDataTypes.ByteField:
           bresult = UInt64.TryParse(value, System.Globalization.NumberStyles.Float, m_FormatProvider, out lulong);
           if(codedBitLength > 64 || codedBitLength < 1)
             {
@@ -901,7 +901,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX.FlexRay
             b1 = Double.TryParse(coding.GetParameter("PhysInvalidValue").Value.ToString(), System.Globalization.NumberStyles.Float, m_FormatProvider, out d3);
             if(b1 == true)
               {
-              if(dataType == EDataTypes.A_FLOAT32 || dataType == EDataTypes.A_FLOAT64)
+              if(dataType == EDataTypes.Float || dataType == EDataTypes.Double)
                 {
                 try
                   {

@@ -119,10 +119,10 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                             throw new System.IO.InvalidDataException();
                         }
 
-                        foreach (IElement MultiPlexer in Frame.GetChildren(EElementType.MultiPlexer))
+                        foreach (IElement MultiPlexer in Frame.GetChilds(EElementType.ECUFrameMultiplexer))
                         {
 
-                            foreach (IElement subFrame in MultiPlexer.GetChildren(EElementType.SubFrame))
+                            foreach (IElement subFrame in MultiPlexer.GetChilds(EElementType.ECUSubFrame))
                             {
                                 if (((string)subFrame.GetParameter("FibexId").Value).Equals(XmlSubFrameId))
                                 {
@@ -215,7 +215,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                             {
                                 SignalInstance = CreateSignalInstancesWithTheTiming(XmlFrameTriggering, signalInstanceId, Frame, XmlOrderedSignal.LastChild, XmlSignalGroup, XmlPortId);
                             }
-                            if (!(m_ECUNetworkData.GetElement(portId).GetChildren(EElementType.Frame).Contains(Frame)))
+                            if (!(m_ECUNetworkData.GetElement(portId).GetChilds(EElementType.ECUFrame).Contains(Frame)))
                             {
                                 m_ECUNetworkData.ConnectElements(portId, Frame.Id);
                             }  
@@ -230,11 +230,11 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                 {
                     SignalInstance = CreateSignalInstancesWithTheTiming(XmlFrameTriggering, signalInstanceId, Frame, XmlSignalGroupRef, XmlSignalGroup, XmlPortId);
                 }
-                if (!(m_ECUNetworkData.GetElement(portId).GetChildren(EElementType.Frame).Contains(Frame)))
+                if (!(m_ECUNetworkData.GetElement(portId).GetChilds(EElementType.ECUFrame).Contains(Frame)))
                 {
                     m_ECUNetworkData.ConnectElements(portId, Frame.Id);
                 }
-                if (!(m_ECUNetworkData.GetElement(portId).GetChildren(EElementType.SignalInstance).Contains(SignalInstance)))
+                if (!(m_ECUNetworkData.GetElement(portId).GetChilds(EElementType.ECUSignalInstance).Contains(SignalInstance)))
                 {
                     m_ECUNetworkData.ConnectElements(portId, SignalInstance.Id);
                 }              
@@ -328,7 +328,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                 ELEMENT_SIGNAL_INSTANCE = ELEMENT_SIGNAL_INSTANCE + "_" + SignalGroupShortName;
             }
 
-            SignalInstance = m_ECUNetworkData.CreateElement(ELEMENT_SIGNAL_INSTANCE, EElementType.SignalInstance);
+            SignalInstance = m_ECUNetworkData.CreateElement(ELEMENT_SIGNAL_INSTANCE, EElementType.ECUSignalInstance);
             SignalInstance.GetParameter("FibexId").Value = XmlSignalInstanceId;
             m_ECUNetworkData.ConnectElements(frame.Id, SignalInstance.Id);
 
@@ -361,11 +361,11 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
             //Cyclic Timing
             foreach (XmlNode XmlCyclicTiming in XmlCyclicTimings)
             {
-                if (FrameTriggeringType != EFrameTriggeringType.EventControlled)
+                if (FrameTriggeringType != EFrameTriggeringType.Static)
                 {
                     FrameTriggeringType = EFrameTriggeringType.Predefined;
                 }
-                CylicTiming = m_ECUNetworkData.CreateElement(System.Guid.NewGuid().ToString(), EElementType.CyclicTiming);
+                CylicTiming = m_ECUNetworkData.CreateElement(System.Guid.NewGuid().ToString(), EElementType.ECUCyclicTiming);
 
                 m_ECUNetworkData.ConnectElements(timingElement.Id, CylicTiming.Id);
 
@@ -389,7 +389,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                 {
                     FrameTriggeringType = EFrameTriggeringType.Spontaneous;
                 }
-                EventControlled = m_ECUNetworkData.CreateElement(System.Guid.NewGuid().ToString(), EElementType.EventControlledTiming);
+                EventControlled = m_ECUNetworkData.CreateElement(System.Guid.NewGuid().ToString(), EElementType.ECUEventControlledTiming);
                 m_ECUNetworkData.ConnectElements(timingElement.Id, EventControlled.Id);
 
                 ExploreTimingValueAndTolerance(XmlEventControlledTiming.SelectSingleNode(@"./fx:DEBOUNCE-TIME-RANGE", m_XmlNamespaceManager), EventControlled, "DebounceTimeRange");
@@ -400,7 +400,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
             foreach (XmlNode XmlRequestControlledTiming in XmlRequestControlledTimings)
             {
                 FrameTriggeringType = EFrameTriggeringType.Spontaneous;
-                RequestControlled = m_ECUNetworkData.CreateElement(System.Guid.NewGuid().ToString(), EElementType.RequestControlledTiming);
+                RequestControlled = m_ECUNetworkData.CreateElement(System.Guid.NewGuid().ToString(), EElementType.ECURequestControlledTiming);
                 m_ECUNetworkData.ConnectElements(timingElement.Id, RequestControlled.Id);
 
                 ExploreTimingValueAndTolerance(XmlRequestControlledTiming.SelectSingleNode(@"./fx:RESPONSE-TIME-RANGE", m_XmlNamespaceManager), RequestControlled, "ResponseTimeRange");
@@ -519,7 +519,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
 
             if (!m_ECUNetworkData.ContainsElement(XmlSignalId))
             {
-                Signal = m_ECUNetworkData.CreateElement(XmlSignalId, EElementType.Signal);
+                Signal = m_ECUNetworkData.CreateElement(XmlSignalId, EElementType.ECUSignal);
                 Signal.GetParameter("FibexId").Value = XmlSignalId;
 
                 if (!m_DictionaryManager.TryGetFIBEXNode(EFIBEXNodeType.Signal, XmlSignalId, out XmlSignal))
@@ -546,7 +546,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
 
                 if (!m_ECUNetworkData.ContainsElement(codingId))
                 {
-                    Coding = m_ECUNetworkData.CreateElement(codingId, EElementType.Coding);
+                    Coding = m_ECUNetworkData.CreateElement(codingId, EElementType.ECUCoding);
                     Coding.GetParameter("FibexId").Value = codingId;
                     m_FIBEXProcessingInfoParser.ExploreCoding(XmlCoding, Coding);
                 }
@@ -565,7 +565,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
 
             Signal = m_ECUNetworkData.GetElement(XmlSignalId);
 
-            IElementSuperUser Frame = (IElementSuperUser)Signal.GetChildren(EElementType.Coding)[0];
+            IElementSuperUser Frame = (IElementSuperUser)Signal.GetChilds(EElementType.ECUCoding)[0];
 
             SigInstcLength = System.Convert.ToUInt32(Frame.GetParameter("CodedBitLength").Value, m_FormatProvider);
             actEndianess = (EEndianessType)signalInstance.GetParameter("Endianess").Value;
@@ -606,7 +606,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                 ELEMENT_TEMPSUBFRAME = XmlSubFrameId + "_" + GetCommunicationId(frame);
                 if (!m_ECUNetworkData.ContainsElement(ELEMENT_TEMPSUBFRAME))
                 {
-                    tempSubFrame = m_ECUNetworkData.CreateElement(ELEMENT_TEMPSUBFRAME, EElementType.SubFrame);
+                    tempSubFrame = m_ECUNetworkData.CreateElement(ELEMENT_TEMPSUBFRAME, EElementType.ECUSubFrame);
                     tempSubFrame.GetParameter("FibexId").Value = XmlSubFrameId;
 
                     if (!m_DictionaryManager.TryGetFIBEXNode(EFIBEXNodeType.SubFrame, XmlSubFrameId, out XmlRefSubFrame))
@@ -628,7 +628,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
 
                     if (!m_ECUNetworkData.ContainsElement(ELEMENT_TEMPSUBFRAME))
                     {
-                        SubFrame = m_ECUNetworkData.CreateElement(ELEMENT_TEMPSUBFRAME, EElementType.MultiPlexer);
+                        SubFrame = m_ECUNetworkData.CreateElement(ELEMENT_TEMPSUBFRAME, EElementType.ECUFrameMultiplexer);
                         SubFrame.GetParameter("FibexId").Value = signalInstanceId;
                         m_ECUNetworkData.ConnectElements(frame.Id, SubFrame.Id);
                         SubFrame.GetParameter("ShortName").Value = XmlTempSubFrameRef.FirstChild.FirstChild.InnerText.Trim();
@@ -647,7 +647,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                     }
                     else if (frame.GetParameter("FrameTriggeringType").Value != null)
                     {
-                        if (((EFrameTriggeringType)frame.GetParameter("FrameTriggeringType").Value == EFrameTriggeringType.EventControlled) || ((EFrameTriggeringType)frame.GetParameter("FrameTriggeringType").Value == EFrameTriggeringType.Cyclic))
+                        if (((EFrameTriggeringType)frame.GetParameter("FrameTriggeringType").Value == EFrameTriggeringType.Spontaneous) || ((EFrameTriggeringType)frame.GetParameter("FrameTriggeringType").Value == EFrameTriggeringType.Cyclic))
                         {
                             m_SendMessage(MessageIDList.Message0873, MessagePriority.Low, this, ((string)frame.GetParameter("FibexId").Value).ToString());
                             throw new System.IO.InvalidDataException();
@@ -877,10 +877,10 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
         {
             EBitCountingPolicyType GlobalPolicy;
 
-            GlobalPolicy = (EBitCountingPolicyType)m_ECUNetworkData.GetRootElement().GetChildren(EElementType.Bus)[0].GetParameter("BitCountingPolicy").Value;
+            GlobalPolicy = (EBitCountingPolicyType)m_ECUNetworkData.GetRootElement().GetChilds(EElementType.Cluster)[0].GetParameter("BitCountingPolicy").Value;
             switch (GlobalPolicy)
             {
-                case EBitCountingPolicyType.Sawtooth: //Sawtooth
+                case EBitCountingPolicyType.Strobed: //Sawtooth
                     switch (signalGroupEndianess)
                     {
                         case EEndianessType.Little:

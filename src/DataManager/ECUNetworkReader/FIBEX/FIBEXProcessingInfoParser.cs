@@ -113,7 +113,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                         {
                             newParameter =
                                 m_ECUNetworkData.CreateElement(
-                                Guid.NewGuid().ToString(), EElementType.CompuMethod);
+                                Guid.NewGuid().ToString(), EElementType.ECUCompuMethod);
 
                             m_ECUNetworkData.ConnectElements(coding.Id, newParameter.Id);
 
@@ -716,7 +716,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
             foreach (XmlNode XmlTemp in XmlConstrs)
             {
                 IElementSuperUser newElement = m_ECUNetworkData.CreateElement(Guid.NewGuid().ToString(),
-                    EElementType.ScaleConstraint);
+                    EElementType.ECUScaleConstraint);
 
                 m_ECUNetworkData.ConnectElements(CompuMethod.Id, newElement.Id);
 
@@ -753,7 +753,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                             MessageIDList.TED_PROCINFOPARSER_INVALID_CONSTRLIMIT,
                             MessagePriority.Warning,
                             this, 
-                            new object[] { XmlTemp2.InnerText.Trim(), CompuMethod.GetParents(EElementType.Coding)[0].Id });
+                            new object[] { XmlTemp2.InnerText.Trim(), CompuMethod.GetParents(EElementType.ECUCoding)[0].Id });
                     }
                 }
 
@@ -770,7 +770,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                                 MessageIDList.TED_PROCINFOPARSER_PHYSCONSTRVAL_NOT_VALID,
                                 MessagePriority.Warning,
                                 this,
-                                CompuMethod.GetParents(EElementType.Coding)[0].Id);
+                                CompuMethod.GetParents(EElementType.ECUCoding)[0].Id);
                         }
                     }
                 }
@@ -786,7 +786,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                 i++;
 
                 IElementSuperUser newElement =
-                    m_ECUNetworkData.CreateElement(Guid.NewGuid().ToString(), EElementType.CompuScale);
+                    m_ECUNetworkData.CreateElement(Guid.NewGuid().ToString(), EElementType.ECUCompuScale);
 
                 m_ECUNetworkData.ConnectElements(CompuMethod.Id, newElement.Id);
 
@@ -815,7 +815,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                                 MessageIDList.TED_PROCINFOPARSER_INVALID_CONSTRLIMIT,
                                 MessagePriority.Warning,
                                 this,
-                                new object[] { XmlTemp.InnerText.Trim(), CompuMethod.GetParents(EElementType.Coding)[0].Id });
+                                new object[] { XmlTemp.InnerText.Trim(), CompuMethod.GetParents(EElementType.ECUCoding)[0].Id });
                     }
                 }
 

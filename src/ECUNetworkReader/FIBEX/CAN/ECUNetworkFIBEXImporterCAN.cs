@@ -1,4 +1,3 @@
-using torneTec.FlexRayMM.DataManager.Interfaces.ECUNetworkReader;
 using torneTec.FlexRayMM.MessageManager.Interfaces;
 using DataManager.InternalDesign.ECUNetworkReader.InternalDesign.FIBEX.CAN;
 

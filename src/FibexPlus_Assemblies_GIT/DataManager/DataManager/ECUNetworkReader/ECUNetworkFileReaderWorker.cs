@@ -12,6 +12,15 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
 
         public abstract void ReadECUNetwork(string inputFileName, IDataStructureSuperUser ECUNetworkData);
 
+        /// <summary>
+        /// Reads the ECU network with the import filter the reader hands on (the bus type of the file);
+        /// a worker that needs no filter reads without it
+        /// </summary>
+        public virtual void ReadECUNetwork(string inputFileName, IDataStructureSuperUser ECUNetworkData, ImportFilter importFilter)
+        {
+            ReadECUNetwork(inputFileName, ECUNetworkData);
+        }
+
 
         protected abstract void CheckInputFile(string inputFileName);
 

@@ -40,6 +40,14 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
             m_FormatProvider = CultureInfo.GetCultureInfo("en-US");
         }
 
+        /// <summary>
+        /// Reads the ECU network without a filter of the reader: the default filter (FlexRay)
+        /// </summary>
+        public override void ReadECUNetwork(string inputFileName, IDataStructureSuperUser ECUNetworkData)
+        {
+            ReadECUNetwork(inputFileName, ECUNetworkData, new ImportFilter());
+        }
+
         public override void ReadECUNetwork(string inputFileName, IDataStructureSuperUser ECUNetworkData, ImportFilter importFilter)
         {
             //check if file exists

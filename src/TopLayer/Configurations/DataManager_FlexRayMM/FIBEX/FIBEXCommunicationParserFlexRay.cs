@@ -55,7 +55,7 @@ namespace DataManager.InternalDesign.ECUNetworkReader.InternalDesign.FIBEX.FlexR
         {
             foreach (IElementSuperUser frame in Frames)
             {
-                if ((frame.GetParents(EElementType.ECU).Count > 1) &&
+                if ((frame.GetParents(EElementType.OutPort).Count > 1) &&
                     ((EFrameContentType) frame.GetParameter("FrameContentType").Value != EFrameContentType.CCP_RUNTIME_CONFIGURED) &&
                     ((EFrameContentType) frame.GetParameter("FrameContentType").Value != EFrameContentType.CCP_PRE_CONFIGURED))
                 {
@@ -96,7 +96,7 @@ namespace DataManager.InternalDesign.ECUNetworkReader.InternalDesign.FIBEX.FlexR
             {
                 GetAbsloutelyScheduledTiming(XmlAbsolutelyScheduledTiming, out ID, out BC, out CR);
 
-                foreach (IElementSuperUser Frame in m_ECUNetworkData.GetElements(EElementType.Frame))
+                foreach (IElementSuperUser Frame in m_ECUNetworkData.GetElements(EElementType.ECUFrame))
                 {
                     slotId = Convert.ToInt32(Frame.GetParameter("SlotId").Value);
                     baseCycle = Convert.ToInt32(Frame.GetParameter("BaseCycle").Value);
@@ -162,7 +162,7 @@ namespace DataManager.InternalDesign.ECUNetworkReader.InternalDesign.FIBEX.FlexR
                     Frame = m_ECUNetworkData.GetElement(FrameId);
                 } else
                 {
-                    Frame = m_ECUNetworkData.CreateElement(FrameId, EElementType.Frame);
+                    Frame = m_ECUNetworkData.CreateElement(FrameId, EElementType.ECUFrame);
                     Frame.GetParameter("FibexId").Value = XmlFrameId;
                     ExploreFrame(XmlFrame, XmlFrameTriggering, XmlAbsolutelyScheduledTiming, Frame, exploreTiming);
                 }
@@ -240,7 +240,7 @@ namespace DataManager.InternalDesign.ECUNetworkReader.InternalDesign.FIBEX.FlexR
             string XmlFrameTriggeringId = XmlFrameTriggering.Attributes["ID"].Value.Trim();
             string XmlClusterId = XmlFrameTriggering.ParentNode.ParentNode.Attributes["ID"].Value.Trim();
             IElementSuperUser XmlCluster = m_ECUNetworkData.GetElement(XmlClusterId);
-            IElementSuperUser Cluster = (IElementSuperUser) XmlCluster.GetParents(EElementType.FRNetwork)[0];
+            IElementSuperUser Cluster = (IElementSuperUser) XmlCluster.GetParents(EElementType.Cluster)[0];
             if (slotId <= Convert.ToUInt32(Cluster.GetParameter("gNumberOfStaticSlots").Value, m_FormatProvider))
             {
                 TriggeringType = EFrameTriggeringType.Static;
@@ -270,11 +270,11 @@ namespace DataManager.InternalDesign.ECUNetworkReader.InternalDesign.FIBEX.FlexR
             }
             if (TriggeringType == EFrameTriggeringType.Static)
             {
-                if (timingElement.Type == EElementType.Frame)
+                if (timingElement.Type == EElementType.ECUFrame)
                 {
                     m_SendMessage(MessageIDList.ID635, MessagePriority.ERROR, this,
                                   timingElement.GetParameter("FibexId").Value.ToString());
-                } else if (timingElement.Type == EElementType.Pdu)
+                } else if (timingElement.Type == EElementType.ECUSubFrame)
                 {
                     m_SendMessage(MessageIDList.ID636, MessagePriority.ERROR, this,
                                   timingElement.GetParameter("FibexId").Value.ToString());
@@ -307,7 +307,7 @@ namespace DataManager.InternalDesign.ECUNetworkReader.InternalDesign.FIBEX.FlexR
                         break;
                     case "CYCLE-COUNTER":
                         BC = Convert.ToInt32(XmlChildNode.InnerText.Trim(), m_FormatProvider);
-                        if (m_ECUNetworkData.GetElements(EElementType.FRNetwork)[0].GetParameter("NumberOfCycles").
+                        if (m_ECUNetworkData.GetElements(EElementType.Cluster)[0].GetParameter("NumberOfCycles").
                                 Value == null)
                         {
                             m_SendMessage(MessageIDList.ID653, MessagePriority.ERROR, this, null);
@@ -315,7 +315,7 @@ namespace DataManager.InternalDesign.ECUNetworkReader.InternalDesign.FIBEX.FlexR
                         }
                         int numberOfCycles =
                             Convert.ToInt32(
-                                m_ECUNetworkData.GetElements(EElementType.FRNetwork)[0].GetParameter("NumberOfCycles").
+                                m_ECUNetworkData.GetElements(EElementType.Cluster)[0].GetParameter("NumberOfCycles").
                                     Value, m_FormatProvider);
                         CR = numberOfCycles;
                         break;

@@ -34,6 +34,8 @@ internal class ECUFrame : Element
     private IParameter m_RepeatingTimeRangeToleranceRelative;
     private IParameter m_RepeatingTimeRangeToleranceAbsolute;
     private IParameter m_FrameTriggeringId;
+    private IParameter m_CANIdentifier;
+    private IParameter m_CANExtendedAddressing;
 
     #endregion Parameters
 
@@ -140,8 +142,15 @@ internal class ECUFrame : Element
         m_RepeatingTimeRangeToleranceAbsolute = new Parameter("RepeatingTimeRangeToleranceAbsolute", typeof(double), null, false, m_SendMessage);
         m_ParametersCollection.Add(m_RepeatingTimeRangeToleranceAbsolute.Id, m_RepeatingTimeRangeToleranceAbsolute);
 
-        m_FrameTriggeringId = new Parameter("FrameTriggeringId", typeof(string), null, false, m_SendMessage);
+        m_FrameTriggeringId = new Parameter("FrameTriggeringId", typeof(IList<string>), new List<string>(), false, m_SendMessage);
         m_ParametersCollection.Add(m_FrameTriggeringId.Id, m_FrameTriggeringId);
+
+        // identifier of a CAN frame
+        m_CANIdentifier = new Parameter("CANIdentifier", typeof(string), null, false, m_SendMessage);
+        m_ParametersCollection.Add(m_CANIdentifier.Id, m_CANIdentifier);
+
+        m_CANExtendedAddressing = new Parameter("CANExtendedAddressing", typeof(bool), null, false, m_SendMessage);
+        m_ParametersCollection.Add(m_CANExtendedAddressing.Id, m_CANExtendedAddressing);
     }
 
     #endregion Parameters

@@ -77,7 +77,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
 			m_ParametersCollection.Add(m_RepeatingTimeRangeToleranceRelative.Id, m_RepeatingTimeRangeToleranceRelative);
 			m_RepeatingTimeRangeToleranceAbsolute = new Parameter("RepeatingTimeRangeToleranceAbsolute", typeof(Double), null, false, m_SendMessage);
 			m_ParametersCollection.Add(m_RepeatingTimeRangeToleranceAbsolute.Id, m_RepeatingTimeRangeToleranceAbsolute);
-			m_FrameTriggeringId = new Parameter("FrameTriggeringId", typeof(String), null, false, m_SendMessage);
+			m_FrameTriggeringId = new Parameter("FrameTriggeringId", typeof(IList<String>), new List<String>(), false, m_SendMessage);
 			m_ParametersCollection.Add(m_FrameTriggeringId.Id, m_FrameTriggeringId);
 		}
 

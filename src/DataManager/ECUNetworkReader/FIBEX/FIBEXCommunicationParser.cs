@@ -101,7 +101,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                         }
                         else
                         {
-                            IList<string> ids = (IList<string>)Frame.GetParameter("FrameTriggeringIds").Value;
+                            IList<string> ids = (IList<string>)Frame.GetParameter("FrameTriggeringId").Value;
                             if ((!(ids.Contains(XmlFrameTriggeringId))) && AnalyseTimingAgain != null)
                             {
                                 AnalyseTimingAgain(XmlFrameTriggering, Frame);
@@ -132,7 +132,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                                     }
                                     else
                                     {
-                                        IList<string> ids = (IList<string>)subFrame.GetParameter("FrameTriggeringIds").Value;
+                                        IList<string> ids = (IList<string>)subFrame.GetParameter("FrameTriggeringId").Value;
                                         if (!(ids.Contains(XmlFrameTriggeringId)))
                                         {
                                             m_SendMessage(MessageIDList.Message0879, MessagePriority.High, this, "Timings", ((string)subFrame.GetParameter("FibexId").Value).ToString());
@@ -149,6 +149,15 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
             if (CheckFrameSender != null)
             {
                 CheckFrameSender(Frames);
+            }
+
+            // the frames are sent on the channel of the port
+            foreach (IElementSuperUser Frame in Frames)
+            {
+                if (!Frame.GetParents(EElementType.Channel).Contains(m_ECUNetworkData.GetElement(channelId)))
+                {
+                    m_ECUNetworkData.ConnectElements(channelId, Frame.Id);
+                }
             }
 
             if (!m_DictionaryManager.TryGetFIBEXNode(EFIBEXNodeType.SignalInstance, signalInstanceId, out XmlSignalInstance))
@@ -409,7 +418,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
             timingElement.GetParameter("FrameTriggeringType").Value = FrameTriggeringType;
 
             {
-                IList<string> ids = (IList<string>)timingElement.GetParameter("FrameTriggeringIds").Value;
+                IList<string> ids = (IList<string>)timingElement.GetParameter("FrameTriggeringId").Value;
 
                 if (ids != null)
                 {
@@ -533,7 +542,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                 XmlDefaultValue = XmlSignal.SelectSingleNode(@"./fx:DEFAULT-VALUE", m_XmlNamespaceManager);
                 if (XmlDefaultValue != null)
                 {
-                    Signal.GetParameter("DefaultValue").Value = XmlDefaultValue.InnerText;
+                    Signal.GetParameter("CodedDefaultValue").Value = System.Convert.ToDouble(XmlDefaultValue.InnerText, m_FormatProvider);
                 }
 
                 codingId = XmlSignal.SelectSingleNode(@"./fx:CODING-REF/@ID-REF", m_XmlNamespaceManager).InnerText.Trim();

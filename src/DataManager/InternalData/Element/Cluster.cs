@@ -98,6 +98,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
         private IParameter m_gMacroInitialOffset;
         private IParameter m_gdSampleClockPeriod;
         private IParameter m_XCPMasterNodeId;
+        private IParameter m_Protocol; // bus type of the imported network
 
         private IList<IElement> m_Root;
         private IList<IElement> m_Channel;   // yes child's list for A and B channels
@@ -592,6 +593,8 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
             m_ParametersCollection.Add(m_gdSampleClockPeriod.Id, m_gdSampleClockPeriod);
             m_XCPMasterNodeId = new Parameter("XCPMasterNodeId", typeof(String), null, false, m_SendMessage); 
             m_ParametersCollection.Add(m_XCPMasterNodeId.Id, m_XCPMasterNodeId);
+            m_Protocol = new Parameter("Protocol", typeof(EProtocolType), null, false, m_SendMessage);
+            m_ParametersCollection.Add(m_Protocol.Id, m_Protocol);
         }
         #endregion
         #endregion

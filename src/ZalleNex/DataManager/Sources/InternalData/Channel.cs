@@ -55,6 +55,11 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
 		/// flexray channel name parameter
 		/// </summary>
 		IParameter m_FlexRayChannelName;
+
+		/// <summary>
+		/// Bus type of the imported network
+		/// </summary>
+		IParameter m_Protocol;
 		#endregion Fields
 
 
@@ -148,6 +153,8 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
 			m_ParametersCollection.Add(m_DescriptionDe.Id, m_DescriptionDe);
 			m_FlexRayChannelName = new Parameter("FlexRayChannelName", typeof(char), null, false, m_SendMessage);
 			m_ParametersCollection.Add(m_FlexRayChannelName.Id, m_FlexRayChannelName);
+			m_Protocol = new Parameter("Protocol", typeof(EProtocolType), null, false, m_SendMessage);
+			m_ParametersCollection.Add(m_Protocol.Id, m_Protocol);
 		}
 
 

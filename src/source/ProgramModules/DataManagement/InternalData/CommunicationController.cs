@@ -58,6 +58,11 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
           private IParameter m_TerminationMode;
           private IParameter m_CCMembership;
           private IParameter m_IsLeadingColdStarter;
+          private IParameter m_Protocol;
+          private IParameter m_TIME_SEG0;
+          private IParameter m_TIME_SEG1;
+          private IParameter m_SYNC_JUMP_WIDTH;
+          private IParameter m_NUMBER_OF_SAMPLES;
           private IList<IElement> m_ECU;
           private IList<IElement> m_Channel;
           private IList<IElement> m_InPort;
@@ -465,6 +470,18 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
 
             this.m_IsLeadingColdStarter = new Parameter("IsLeadingColdStarter", typeof(Boolean), null, false, m_SendMessage);
             this.m_ParametersCollection.Add(this.m_IsLeadingColdStarter.Id, this.m_IsLeadingColdStarter);
+
+            // bus type of the imported network and the bit timing of a CAN controller
+            this.m_Protocol = new Parameter("Protocol", typeof(EProtocolType), null, false, m_SendMessage);
+            this.m_ParametersCollection.Add(this.m_Protocol.Id, this.m_Protocol);
+            this.m_TIME_SEG0 = new Parameter("TIME_SEG0", typeof(UInt32), null, false, m_SendMessage);
+            this.m_ParametersCollection.Add(this.m_TIME_SEG0.Id, this.m_TIME_SEG0);
+            this.m_TIME_SEG1 = new Parameter("TIME_SEG1", typeof(UInt32), null, false, m_SendMessage);
+            this.m_ParametersCollection.Add(this.m_TIME_SEG1.Id, this.m_TIME_SEG1);
+            this.m_SYNC_JUMP_WIDTH = new Parameter("SYNC_JUMP_WIDTH", typeof(UInt32), null, false, m_SendMessage);
+            this.m_ParametersCollection.Add(this.m_SYNC_JUMP_WIDTH.Id, this.m_SYNC_JUMP_WIDTH);
+            this.m_NUMBER_OF_SAMPLES = new Parameter("NUMBER_OF_SAMPLES", typeof(UInt32), null, false, m_SendMessage);
+            this.m_ParametersCollection.Add(this.m_NUMBER_OF_SAMPLES.Id, this.m_NUMBER_OF_SAMPLES);
         }
 
         /// <summary> 

@@ -3,6 +3,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
     using System;
     using System.Collections;
     using System.Reflection;
+    using torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX;
     using torneTec.FlexRayMM.DataManager.InternalData;
     using torneTec.FlexRayMM.DataManager.InternalData.Interfaces;
     using torneTec.FlexRayMM.DataManager.Interfaces;
@@ -176,7 +177,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                     CreateECUNetworkFileReader(
                         inputFileName,
                         EReadOperationType.Import,
-                        this.m_ECUNetworkFileInfo);
+                        this.m_ECUNetworkFileInfo, this.m_ECUNetworkFileInfo.ECUNetworkFileBusType);
 
                 ECUNetworkFileReaderWorker.ReadECUNetwork(
                     inputFileName,
@@ -232,7 +233,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
         /// </remarks>
         public ICollection GetSupportedFileFormats()
         {
-            return null;
+            return new string[] { "FIBEX" };
         }
 
         /// <summary>
@@ -250,7 +251,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
         /// </remarks>
         public ICollection GetSupportedFileFormatVersion(string FileFormat)
         {
-            return null;
+            return String.Compare(FileFormat, "FIBEX", true, CultureInfo.GetCultureInfo("en-US")) == 0 ? new string[] { "1.1.5a", "1.2.0", "1.2.0a", "2.0.0", "2.0.0d", "2.0.0e", "2.0.1" } : new string[0];
         }
 
         /// <summary>
@@ -298,7 +299,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                     CreateECUNetworkFileReader(
                     m_ProjectECUNetworkFileInfo.ECUNetworkFileName,
                     EReadOperationType.Import,
-                    m_ProjectECUNetworkFileInfo);
+                    m_ProjectECUNetworkFileInfo, m_ProjectECUNetworkFileInfo.ECUNetworkFileBusType);
 
                 this.m_SendMessage
                 (MessageIDList.EIDProjectReadImport,

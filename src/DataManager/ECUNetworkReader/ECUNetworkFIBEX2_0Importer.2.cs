@@ -17,7 +17,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
     /// <summary>
     /// This is the worker class to import exiting ECU network intofBus Editor
     /// </summary>
-    internal partial class ECUNetworkFIBEX2_0Importer : ECUNetworkFileReaderWorker
+    internal partial class ECUNetworkFIBEX1_2Importer : ECUNetworkFileReaderWorker
     {
         #region Post Checking
 
@@ -29,15 +29,15 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
             IElement rootElement = m_ECUNetworkData.GetRootElement();
 
             //gPayloadLengthStatic = number of two byte words in the payload section of a static FlexRay segment
-            UInt32 maxStaticPayload = Convert.ToUInt32(rootElement.GetChilds(EElementType.Topology)[0].GetParameter("gPayloadLengthStatic").Value);
+            UInt32 maxStaticPayload = Convert.ToUInt32(rootElement.GetChilds(EElementType.Cluster)[0].GetParameter("gPayloadLengthStatic").Value);
 
             //gNumberOfStaticSlots = ID of last slot used in the static part of the FlexRay cluster.
             //parameter "SlotId" of frames used in the static segment has to be equal or smaller than gNumberOfStaticSlots
-            UInt32 numberOfStaticSlots = (UInt32)rootElement.GetChilds(EElementType.Topology)[0].GetParameter("gNumberOfStaticSlots").Value; ;
+            UInt32 numberOfStaticSlots = (UInt32)rootElement.GetChilds(EElementType.Cluster)[0].GetParameter("gNumberOfStaticSlots").Value; ;
 
             IDictionary<UInt32, IElement> staticSlotDictionary = new Dictionary<UInt32, IElement>();
 
-            foreach (IElement lPDU in m_ECUNetworkData.GetElements(EElementType.PDU))
+            foreach (IElement lPDU in m_ECUNetworkData.GetElements(EElementType.ECULPDU))
             {
                 //PayloadLength
                 UInt32 payloadLength = Convert.ToUInt32(lPDU.GetParameter("PayloadLength").Value);
@@ -51,13 +51,13 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                 //CycleRepetitions
                 UInt32 cycleRepetition = Convert.ToUInt32(lPDU.GetParameter("CycleRepetition").Value);
 
-                if (lPDU.GetParents(EElementType.Frame).Count > 1)
+                if (lPDU.GetParents(EElementType.OutPort).Count > 1)
                 {
-                    IElement frame = lPDU.GetChilds(EElementType.PDUInstance)[0];
+                    IElement frame = lPDU.GetChilds(EElementType.ECUFrame)[0];
 
-                    if ((EFrameContentType)frame.GetParameter("FrameContentType").Value != EFrameContentType.ModeDependent
+                    if ((EFrameContentType)frame.GetParameter("FrameContentType").Value != EFrameContentType.CCP_RUNTIME_CONFIGURED
                         && (EFrameContentType)frame.GetParameter("FrameContentType").Value !=
-                        EFrameContentType.NormalFrame)
+                        EFrameContentType.CCP_PRE_CONFIGURED)
                     {
                         m_SendMessage(MessageIDList.I833, MessagePriority.Error, this,
                                         " in slot ID: " + slotID + "; BC: " +
@@ -74,20 +74,20 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                     //Fibex allows that a frame is send by mor than one Node.
                     //That is why SlotId, BC CR has to be taken into consideration -> treat one PDU as one node
                     //Does the PDU belong to only one frame
-                    if (lPDU.GetParents(EElementType.Frame).Count == 1)
+                    if (lPDU.GetParents(EElementType.OutPort).Count == 1)
                     {
-                        IElement currentECU = lPDU.GetParents(EElementType.Frame)[0].GetParents(EElementType.ECU)[0];
+                        IElement currentECU = lPDU.GetParents(EElementType.OutPort)[0].GetParents(EElementType.ECU)[0];
 
                         if (staticSlotDictionary.ContainsKey(slotID))
                         {
                             if (staticSlotDictionary[slotID].Equals(currentECU) == false)
                             {
-                                IElement pduInstance = lPDU.GetChilds(EElementType.PDUInstance)[0];
+                                IElement pduInstance = lPDU.GetChilds(EElementType.ECUFrame)[0];
 
                                 if ((EFrameContentType)pduInstance.GetParameter("FrameContentType").Value !=
-                                    EFrameContentType.ModeDependent
+                                    EFrameContentType.CCP_RUNTIME_CONFIGURED
                                     && (EFrameContentType)pduInstance.GetParameter("FrameContentType").Value !=
-                                    EFrameContentType.NormalFrame)
+                                    EFrameContentType.CCP_PRE_CONFIGURED)
                                 {
                                     m_SendMessage(MessageIDList.I833, MessagePriority.Error, this,
                                         "slot ID: " + slotID.ToString());
@@ -106,17 +106,17 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                     //That is why SlotId, BC CR has to be taken into consideration
                     IList<IElement> ECUList = new List<IElement>();
                     Boolean wasFalse = true;
-                    foreach (IElement pduInstance in lPDU.GetChilds(EElementType.PDUInstance))
+                    foreach (IElement pduInstance in lPDU.GetChilds(EElementType.ECUFrame))
                     {
-                        if (pduInstance.GetParents(EElementType.Frame).Count == 1)
+                        if (pduInstance.GetParents(EElementType.OutPort).Count == 1)
                         {
-                            IElement recipient = pduInstance.GetParents(EElementType.Frame)[0].GetParents(EElementType.ECU)[0];
+                            IElement recipient = pduInstance.GetParents(EElementType.OutPort)[0].GetParents(EElementType.ECU)[0];
 
                             if (ECUList.Contains(recipient) == false && wasFalse == false &&
                                         (EFrameContentType)pduInstance.GetParameter("FrameContentType").Value !=
-                                        EFrameContentType.ModeDependent
+                                        EFrameContentType.CCP_RUNTIME_CONFIGURED
                                         && (EFrameContentType)pduInstance.GetParameter("FrameContentType").Value !=
-                                        EFrameContentType.NormalFrame)
+                                        EFrameContentType.CCP_PRE_CONFIGURED)
                             {
                                 m_SendMessage(MessageIDList.I833, MessagePriority.Error, this,
                                                     "slot ID: " + slotID + "; BC: " +
@@ -137,7 +137,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                         }
 
                         if ((EFrameContentType)pduInstance.GetParameter("FrameContentType").Value ==
-                            EFrameContentType.NormalFrame)
+                            EFrameContentType.CCP_PRE_CONFIGURED)
                         {
                             if ((Boolean)pduInstance.GetParameter("IsSyncFrame").Value == true ||
                                 (Boolean)pduInstance.GetParameter("IsStartUpFrame").Value == true)
@@ -151,11 +151,11 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                         }
 
                         if ((EFrameContentType)pduInstance.GetParameter("FrameContentType").Value ==
-                            EFrameContentType.NormalFrame ||
+                            EFrameContentType.CCP_PRE_CONFIGURED ||
                             (EFrameContentType)pduInstance.GetParameter("FrameContentType").Value ==
-                            EFrameContentType.ModeDependent)
+                            EFrameContentType.CCP_RUNTIME_CONFIGURED)
                         {
-                            if (lPDU.GetChilds(EElementType.PDUInstance).Count > 1)
+                            if (lPDU.GetChilds(EElementType.ECUFrame).Count > 1)
                             {
                                 m_SendMessage(MessageIDList.E899, MessagePriority.Error, this,
                                     " slot ID: " + slotID + "; BC: " + baseCycle + "; CR: " + cycleRepetition);
@@ -170,7 +170,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                     if (payloadLength > maxStaticPayload * 2)
                     {
                         m_SendMessage(MessageIDList.I880, MessagePriority.Error, this,
-                            lPDU.GetChilds(EElementType.PDUInstance)[0].GetParameter("FibexId").Value.ToString());
+                            lPDU.GetChilds(EElementType.ECUFrame)[0].GetParameter("FibexId").Value.ToString());
 
                         throw new InvalidDataException();
                     }
@@ -180,7 +180,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                     if (payloadLength > 254 /*254 - relates to dynamic segment!!*/)
                     {
                         m_SendMessage(MessageIDList.I881, MessagePriority.Error, this,
-                            lPDU.GetChilds(EElementType.PDUInstance)[0].GetParameter("FibexId").Value.ToString());
+                            lPDU.GetChilds(EElementType.ECUFrame)[0].GetParameter("FibexId").Value.ToString());
 
                         throw new InvalidDataException();
                     }

@@ -7,7 +7,7 @@ using torneTec.FlexRayMM.MessageManager.Interfaces;
 
 namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
 {
-  partial class ECUNetworkFIBEX2_0Importer : ECUNetworkFileReaderWorker
+  partial class ECUNetworkFIBEX1_2Importer : ECUNetworkFileReaderWorker
   {
     #region Calculation of missign parameters and post-checks of imported data
 
@@ -18,7 +18,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
       #region Calculation of cluster specific parameter
 
       // Get the cluster element
-      IElement clusterElement = m_ECUNetworkData.GetRootElement().GetChilds(EElementType.EtCluster)[0];
+      IElement clusterElement = m_ECUNetworkData.GetRootElement().GetChilds(EElementType.Cluster)[0];
 
       // Prepare calculation of static and dynamic part length
       double macrotick = Convert.ToDouble(clusterElement.GetParameter("gdMacrotick").Value, formatProvider);
@@ -148,41 +148,41 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
       #region Calculatoin of frame triggering specific parameter
 
       // Check and calculate FrameTriggeringExtensions
-      foreach (IElementSuperUser frameTriggeringModelElement in m_ECUNetworkData.GetElements(EElementType.EtFrameTriggering))
+      foreach (IElementSuperUser frameTriggeringModelElement in m_ECUNetworkData.GetElements(EElementType.ECUFrame))
       {
         if (frameTriggeringModelElement.GetParameter("FrameTriggeringType").Value == null)
         {
           // initialize with NoTransmission
-          EFrameTriggeringType resultFrameTriggeringType = EFrameTriggeringType.NoTransmission;
+          EFrameTriggeringType resultFrameTriggeringType = EFrameTriggeringType.Undefined;
 
-          foreach (IElement transmissionModeListingElement in frameTriggeringModelElement.GetChilds(EElementType.EtTransmissionModeListing))
+          foreach (IElement transmissionModeListingElement in frameTriggeringModelElement.GetChilds(EElementType.ECUFrameMultiplexer))
           {
-            foreach (IElement conditionalTransmissionModeElement in transmissionModeListingElement.GetChilds(EElementType.EtConditionalTransmissionMode))
+            foreach (IElement conditionalTransmissionModeElement in transmissionModeListingElement.GetChilds(EElementType.ECUSubFrame))
             {
               switch ((EFrameTriggeringType)conditionalTransmissionModeElement.GetParameter("FrameTriggeringType").Value)
               {
-                case EFrameTriggeringType.CycleCounter0:
-                  if (resultFrameTriggeringType == EFrameTriggeringType.TransmitCycleCounter1)
-                    resultFrameTriggeringType = EFrameTriggeringType.TransmitCycleCounterEven;
-                  else if (resultFrameTriggeringType == EFrameTriggeringType.NoTransmission)
-                    resultFrameTriggeringType = EFrameTriggeringType.TransmitCycleCounter0;
+                case EFrameTriggeringType.DynamicTriggered:
+                  if (resultFrameTriggeringType == EFrameTriggeringType.Undefined_Dynamic)
+                    resultFrameTriggeringType = EFrameTriggeringType.Push_Pull_Triggered;
+                  else if (resultFrameTriggeringType == EFrameTriggeringType.Undefined)
+                    resultFrameTriggeringType = EFrameTriggeringType.Pull_Triggered;
                   break;
-                case EFrameTriggeringType.CycleCounter1:
-                  if (resultFrameTriggeringType == EFrameTriggeringType.TransmitCycleCounter0)
-                    resultFrameTriggeringType = EFrameTriggeringType.TransmitCycleCounterEven;
-                  else if (resultFrameTriggeringType == EFrameTriggeringType.NoTransmission)
-                    resultFrameTriggeringType = EFrameTriggeringType.TransmitCycleCounter1;
+                case EFrameTriggeringType.CyclicMultipleTriggered:
+                  if (resultFrameTriggeringType == EFrameTriggeringType.Pull_Triggered)
+                    resultFrameTriggeringType = EFrameTriggeringType.Push_Pull_Triggered;
+                  else if (resultFrameTriggeringType == EFrameTriggeringType.Undefined)
+                    resultFrameTriggeringType = EFrameTriggeringType.Undefined_Dynamic;
                   break;
-                case EFrameTriggeringType.CycleCounterEven:
-                  resultFrameTriggeringType = EFrameTriggeringType.TransmitCycleCounterEven;
+                case EFrameTriggeringType.Cyclic_and_Dynamic_Multiple_Triggered:
+                  resultFrameTriggeringType = EFrameTriggeringType.Push_Pull_Triggered;
                   break;
                 default:
-                  resultFrameTriggeringType = EFrameTriggeringType.NoTransmission;
+                  resultFrameTriggeringType = EFrameTriggeringType.Undefined;
                   break;
               }
             }
           }
-          if (resultFrameTriggeringType == EFrameTriggeringType.NoTransmission)
+          if (resultFrameTriggeringType == EFrameTriggeringType.Undefined)
           {
             this.m_SendMessage(MessageIDList.FrameTriggeringTypeNotDetermined, MessagePriority.Error, this,
             frameTriggeringModelElement.GetParameter("FibexId").Value.ToString());
@@ -202,10 +202,10 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
           // to fit check routine we have to set offset to static part length
           frameTriggeringModelElement.GetParameter("Offset").Value = Convert.ToUInt32(staticpartlength, formatProvider);
 
-        if (frameTriggeringModelElement.GetParents(EElementType.EtFrame).Count > 0)
+        if (frameTriggeringModelElement.GetParents(EElementType.OutPort).Count > 0)
         {
           IElementSuperUser activeCommunicationControllerElement =
-            (IElementSuperUser)(frameTriggeringModelElement.GetParents(EElementType.EtFrame)[0]).GetParents(EElementType.EtActiveCommCtrl)[0];
+            (IElementSuperUser)(frameTriggeringModelElement.GetParents(EElementType.OutPort)[0]).GetParents(EElementType.CommunicationController)[0];
 
           if (activeCommunicationControllerElement.GetParameter("pKeySlotId").Value != null)
           {
@@ -238,7 +238,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
       StringBuilder wakeupChannel = new StringBuilder();
 
       // Check and calculate specific node parameters
-      foreach (IElementSuperUser activeCommunicationControllerElement in m_ECUNetworkData.GetElements(EElementType.EtActiveCommCtrl))
+      foreach (IElementSuperUser activeCommunicationControllerElement in m_ECUNetworkData.GetElements(EElementType.CommunicationController))
       {
         // Restore old behaviour from Version 1.5.24.1 -> set values if not provided by configuration
         if (clusterElement.GetParameter("gMacroInitialOffset").Value != null)
@@ -250,7 +250,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
         // Generate WakeupChannel String
         if (activeCommunicationControllerElement.GetParameter("pWakeupChannel").Value == null)
         {
-          foreach (IElementSuperUser commController in activeCommunicationControllerElement.GetParents(EElementType.EtCommController))
+          foreach (IElementSuperUser commController in activeCommunicationControllerElement.GetParents(EElementType.Channel))
           {
             string FlexRayChannelName = commController.GetParameter("FlexRayChannelName").Value.ToString();
             wakeupChannel.Length = 0;
@@ -368,13 +368,13 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
 
     private void CalculateNumberOfCycles()
     {
-      IElement clusterElement = m_ECUNetworkData.GetRootElement().GetChilds(EElementType.EtCluster)[0];
+      IElement clusterElement = m_ECUNetworkData.GetRootElement().GetChilds(EElementType.Cluster)[0];
       UInt32 numberofstaticslots = (UInt32)clusterElement.GetParameter("gNumberOfStaticSlots").Value;
 
       int static_cycles = 0;
       int dynamic_cycles = 0;
 
-      foreach (IElementSuperUser ForceSubStateElement in m_ECUNetworkData.GetElements(EElementType.EtCycCntFltTim))
+      foreach (IElementSuperUser ForceSubStateElement in m_ECUNetworkData.GetElements(EElementType.ECULPDU))
       {
         var slotID = Convert.ToInt32(ForceSubStateElement.GetParameter("SlotId").Value);
 

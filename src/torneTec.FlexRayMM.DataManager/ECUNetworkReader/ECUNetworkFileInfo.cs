@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using torneTec.FlexRayMM.DataManager.Interfaces;
 
 namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
 {
@@ -11,6 +12,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
     private string m_ECUNetworkFileFormat;
     private string m_ECUNetworkFileVersion;
     private DateTime m_ECUNetworkFileTime;
+    private EProtocolType m_ECUNetworkFileBusType;
 
     public ECUNetworkFileInfo()
     {
@@ -65,6 +67,11 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
     {
       get { return m_ECUNetworkFileTime; }
       set { m_ECUNetworkFileTime = value; }
+    }
+    public EProtocolType ECUNetworkFileBusType
+    {
+      get { return m_ECUNetworkFileBusType; }
+      set { m_ECUNetworkFileBusType = value; }
     }
 
     #endregion

@@ -276,37 +276,37 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
             switch (ASAMDataType.Trim())
             {
                 case "A_UINT8":
-                    return EDataTypes.uint8;
+                    return EDataTypes.UInt8;
                 case "A_INT8":
-                    return EDataTypes.int8;
+                    return EDataTypes.SInt8;
                 case "A_UINT16":
-                    return EDataTypes.uint16;
+                    return EDataTypes.UInt16;
                 case "A_INT16":
-                    return EDataTypes.int16;
+                    return EDataTypes.SInt16;
                 case "A_UINT32":
-                    return EDataTypes.uint32;
+                    return EDataTypes.UInt32;
                 case "A_INT32":
-                    return EDataTypes.int32;
+                    return EDataTypes.SInt32;
                 case "A_UINT64":
-                    return EDataTypes.uint64;
+                    return EDataTypes.UInt64;
                 case "A_INT64":
-                    return EDataTypes.int64;
+                    return EDataTypes.SInt64;
                 case "A_FLOAT32":
-                    return EDataTypes.single;
+                    return EDataTypes.Float;
                 case "A_FLOAT64":
                     return EDataTypes.Double;
                 case "A_ASCIISTRING":
-                    return EDataTypes.aSCIIString;
+                    return EDataTypes.AsciiString;
                 case "A_UNICODE2STRING":
-                    return EDataTypes.byteArray;
+                    return EDataTypes.ByteField;
                 case "A_BYTEFIELD":
-                    return EDataTypes.byteArray;
+                    return EDataTypes.ByteField;
                 case "A_BITFIELD":
-                    return EDataTypes.byteArray;
+                    return EDataTypes.ByteField;
                 case "OTHER":
                     return EDataTypes.Undefined;
                 default:
-                    return EDataTypes.byteArray;
+                    return EDataTypes.ByteField;
             }
         }
 
@@ -327,7 +327,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                 case "FORMULA":
                     return ECodedToPhysConversionType.ScaleLinear;
                 case "SCALE-LINEAR-TEXTTABLE":
-                    return ECodedToPhysConversionType.ScaleLinearWithTextTable;
+                    return ECodedToPhysConversionType.ScaleLinearTextTable;
                 default:
                     return ECodedToPhysConversionType.ScaleLinear;
             }

@@ -22,7 +22,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
             IElementSuperUser cluster;
             int SlotId, BaseCycle, CycleRepetition;
 
-            cluster = (IElementSuperUser)frame.GetParents(EElementType.ecuClusterInst)[0].GetParents(EElementType.cluster)[0];
+            cluster = (IElementSuperUser)frame.GetParents(EElementType.Channel)[0].GetParents(EElementType.Cluster)[0];
 
             // Explore the elements which appear in the XML with the FRAME and in the XML with the FRAME-TRIGGERING.
             ExploreXmlCommonElementDetails(XmlFrame.FirstChild, frame);
@@ -33,7 +33,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
             switch (XmlFrameType.InnerText.Trim())
             {
                 case "APPLICATION":
-                    frame.GetParameter("FrameContentType").Value = EFrameContentType.Data;
+                    frame.GetParameter("FrameContentType").Value = EFrameContentType.Application;
                     break;
                 case "TPL":
                     frame.GetParameter("FrameContentType").Value = EFrameContentType.TPL;
@@ -42,7 +42,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                     frame.GetParameter("FrameContentType").Value = EFrameContentType.NM;
                     break;
                 default:
-                    frame.GetParameter("FrameContentType").Value = EFrameContentType.Null;
+                    frame.GetParameter("FrameContentType").Value = EFrameContentType.Undefined;
                     break;
             }
 
@@ -93,8 +93,8 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                         BaseCycle = Convert.ToInt32(XmlAST.InnerText.Trim(), this.formatProvider);
                         int Cycles;
                         if (frame.
-                            GetParents(EElementType.ecuClusterInst)[0]. // ecuClusterInst
-                            GetParents(EElementType.cluster)[0].        // cluster
+                            GetParents(EElementType.Channel)[0]. // ecuClusterInst
+                            GetParents(EElementType.Cluster)[0].        // cluster
                             GetParameter("NumberOfCycles").Value == null) // NumberOfCycles
                         {
                             // Missing 'NumberOfCycles' at the 'PhysicalChannel' element.
@@ -103,8 +103,8 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                         }
                         Cycles = Convert.ToInt32(
                             frame.
-                            GetParents(EElementType.ecuClusterInst)[0]. // ecuClusterInst
-                            GetParents(EElementType.cluster)[0].        // cluster
+                            GetParents(EElementType.Channel)[0]. // ecuClusterInst
+                            GetParents(EElementType.Cluster)[0].        // cluster
                             GetParameter("NumberOfCycles").Value, this.formatProvider); // NumberOfCycles
                         CycleRepetition = Cycles;
                         break;
@@ -121,17 +121,17 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
 
             IElementSuperUser frameTriggering;
             frame.GetParameter("FrameTriggeringType").Value = EFrameTriggeringType.Periodic;
-            frameTriggering = m_ECUNetworkData.CreateElement("AST_" + frame.Id + "_" + SlotId + "_" + BaseCycle + "_" + CycleRepetition, EElementType.absolutelyScheduledTiming);
+            frameTriggering = m_ECUNetworkData.CreateElement("AST_" + frame.Id + "_" + SlotId + "_" + BaseCycle + "_" + CycleRepetition, EElementType.ECUAbsolutelyScheduledTiming);
             this.m_ECUNetworkData.ConnectElements(frame.Id, frameTriggering.Id);
             frameTriggering.GetParameter("BaseCycle").Value = BaseCycle;
             frameTriggering.GetParameter("CycleRepetition").Value = CycleRepetition;
             if (SlotId <= Convert.ToUInt32(cluster.GetParameter("gNumberOfStaticSlots").Value, this.formatProvider))
             {
-                frame.GetParameter("FrameTriggeringType").Value = EFrameTriggeringType.StaticPeriodic;
+                frame.GetParameter("FrameTriggeringType").Value = EFrameTriggeringType.Static;
             }
             else
             {
-                frame.GetParameter("FrameTriggeringType").Value = EFrameTriggeringType.DynamicPeriodic;
+                frame.GetParameter("FrameTriggeringType").Value = EFrameTriggeringType.Periodic;
             }
 
             xmlNodeList = XmlFrameTriggering.SelectNodes("./fx:TIMINGS/fx:CYCLIC-TIMING/fx:REPEATING-TIME-RANGE", this.m_XmlNamespaceManager);
@@ -142,9 +142,9 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                     // The tag {0} of {1} must only appear once.
                     m_SendMessage(MessageIDList.ID_00810, MessagePriority.Low, this, "CYCLIC-TIMING", frame.Id.ToString());
                 }
-                if ((EFrameTriggeringType)frame.GetParameter("FrameTriggeringType").Value != EFrameTriggeringType.StaticPeriodic)
+                if ((EFrameTriggeringType)frame.GetParameter("FrameTriggeringType").Value != EFrameTriggeringType.Static)
                 {
-                    frame.GetParameter("FrameTriggeringType").Value = EFrameTriggeringType.Event;
+                    frame.GetParameter("FrameTriggeringType").Value = EFrameTriggeringType.Predefined;
                 }
                 ExploreTimingValueAndTolerance(xmlNodeList, frame, "RepeatingTimeRange");
             }
@@ -157,19 +157,19 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                     // The tag {0} of {1} must only appear once.
                     m_SendMessage(MessageIDList.ID_00810, MessagePriority.Low, this, "EVENT-CONTROLLED-TIMING", frame.Id.ToString());
                 }
-                if ((EFrameTriggeringType)frame.GetParameter("FrameTriggeringType").Value == EFrameTriggeringType.StaticPeriodic)
+                if ((EFrameTriggeringType)frame.GetParameter("FrameTriggeringType").Value == EFrameTriggeringType.Static)
                 {
                     // The Frame {0} is a periodic 'FrameTriggering' and contains the XMLElement 'EVENT-CONTROLLED-TIMING'.
                     m_SendMessage(MessageIDList.ID_00829, MessagePriority.High, this, frame.Id.ToString());
                     throw new InvalidDataException();
                 }
-                if ((EFrameTriggeringType)frame.GetParameter("FrameTriggeringType").Value == EFrameTriggeringType.Event)
+                if ((EFrameTriggeringType)frame.GetParameter("FrameTriggeringType").Value == EFrameTriggeringType.Predefined)
                 {
-                    frame.GetParameter("FrameTriggeringType").Value = EFrameTriggeringType.StaticAndEventTriggered;
+                    frame.GetParameter("FrameTriggeringType").Value = EFrameTriggeringType.EventPredefined;
                 }
                 else
                 {
-                    frame.GetParameter("FrameTriggeringType").Value = EFrameTriggeringType.DynamicPeriodic;
+                    frame.GetParameter("FrameTriggeringType").Value = EFrameTriggeringType.Periodic;
                 }
 
                 ExploreTimingValueAndTolerance(xmlNodeList, frame, "DebounceTimeRange");
@@ -209,7 +209,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
 
             if (!m_ECUNetworkData.ContainsElement(Id))
             {
-                frame = m_ECUNetworkData.CreateElement(Id, EElementType.frame);
+                frame = m_ECUNetworkData.CreateElement(Id, EElementType.ECUFrame);
                 this.m_ECUNetworkData.ConnectElements(channelId, Id);
                 this.m_ECUNetworkData.ConnectElements(portId, Id);
                 ExploreFrame(XmlFrame, XmlFrameTriggering, frame);
@@ -222,7 +222,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                 frame = m_ECUNetworkData.GetElement(Id);
                 
                 bool IsConnected = false;
-                foreach (IElementSuperUser Child in port.GetChilds(EElementType.frame))
+                foreach (IElementSuperUser Child in port.GetChilds(EElementType.ECUFrame))
                 {
                     if (Child.Id == Id)
                     {
@@ -231,7 +231,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                 }
                 if (!IsConnected)
                 {
-                    if (((port.Type == EElementType.ecu)) && (frame.GetParents(EElementType.ecu).Count != 0))
+                    if (((port.Type == EElementType.OutPort)) && (frame.GetParents(EElementType.OutPort).Count != 0))
                     {
                         // The FRAME with the id {0} is already assigned to another ECU.
                         m_SendMessage(MessageIDList.ID_00833, MessagePriority.High, this, frame.Id.ToString());

@@ -30,7 +30,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
         private void ExploreCompuScales(XmlNode CompuScales, IElementSuperUser coding, ECodedToPhysConversionType codedToPhysConversionType)
         {
             // node that contains the list of scales
-            if ((ECodedToPhysConversionType)coding.GetParameter("CodedToPhysConversionType").Value == ECodedToPhysConversionType.Identical)
+            if ((ECodedToPhysConversionType)coding.GetParameter("CodedToPhysConversionType").Value == ECodedToPhysConversionType.Linear)
             {
                 XmlNodeList NumeratorList = CompuScales.SelectNodes("./ho:COMPU-SCALE/ho:COMPU-RATIONAL-COEFFS/ho:COMPU-NUMERATOR/ho:V", m_XmlNamespaceManager);
                 if (NumeratorList.Count != 2)
@@ -127,21 +127,21 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                         // if the datatype is not one of the binary ones, and the bitlength is higher than 64, count as binary
                         if (Convert.ToInt32(Child.FirstChild.InnerText.Trim(), formatProvider) > 64)
                         {
-                            coding.GetParameter("CodedDataType").Value = EDataTypes.Binary;
+                            coding.GetParameter("CodedDataType").Value = EDataTypes.ByteField;
                         }
                         // The Planner needs to know, whether the value of a constant signal is signed or unsigned.
                         // This is not available from the data file in any case and therefore is identified here based on the value of the constant.
                         // A (negative) constant value can never be unsigned or binary.
                         // Therefore value is consigned as signed and cannot be a bit value at the same time.
                         // see if the datatype is not one of the binary datatypes
-                        if ((EDataTypes)coding.GetParameter("CodedDataType").Value != EDataTypes.Signed32
-                            && (EDataTypes)coding.GetParameter("CodedDataType").Value != EDataTypes.Signed16
-                            && (EDataTypes)coding.GetParameter("CodedDataType").Value != EDataTypes.Binary
+                        if ((EDataTypes)coding.GetParameter("CodedDataType").Value != EDataTypes.SInt32
+                            && (EDataTypes)coding.GetParameter("CodedDataType").Value != EDataTypes.SInt16
+                            && (EDataTypes)coding.GetParameter("CodedDataType").Value != EDataTypes.ByteField
                             // and see whether the datatype is even the correct one
                             && CheckValueCorrectness("0", (EDataTypes)coding.GetParameter("CodedDataType").Value, Convert.ToUInt32(coding.GetParameter("CodedBitLength").Value, formatProvider)) == null)
                         {
                             // choose binary as datatype
-                            coding.GetParameter("CodedDataType").Value = EDataTypes.Binary;
+                            coding.GetParameter("CodedDataType").Value = EDataTypes.ByteField;
                         }
                         break;
                     #endregion
@@ -255,11 +255,11 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                 frame.GetParameter("BitPosition").Value = Convert.ToUInt32(bitLength.PreviousSibling.PreviousSibling.InnerText.Trim(), formatProvider);
                 if (bitLength.PreviousSibling.InnerText.Trim() == "true" || bitLength.PreviousSibling.InnerText.Trim() == "1")
                 {
-                    frame.GetParameter("Endianess").Value = EEndianessType.BigEndian;
+                    frame.GetParameter("Endianess").Value = EEndianessType.Big;
                 }
                 else
                 {
-                    frame.GetParameter("Endianess").Value = EEndianessType.LittleEndian;
+                    frame.GetParameter("Endianess").Value = EEndianessType.Little;
                 }
             }
             else
@@ -288,18 +288,18 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
             foreach (XmlNode signalInstance in signalInstances)
             {
                 string signalId = signalInstance.Attributes["ID"].InnerText.Trim();
-                IElementSuperUser signalInstanceElement = m_ECUNetworkData.CreateElement(signalId, EElementType.SignalInstanceElementType);
+                IElementSuperUser signalInstanceElement = m_ECUNetworkData.CreateElement(signalId, EElementType.ECUSignalInstance);
                 m_ECUNetworkData.ConnectElements(frame.Id, signalId);
                 signalInstanceElement.GetParameter("ShortName").Value = "";
                 // explore signal instance details
                 signalInstanceElement.GetParameter("BitPosition").Value = Convert.ToUInt32(signalInstance.FirstChild.InnerText.Trim(), formatProvider);
                 if (signalInstance.FirstChild.NextSibling.InnerText.Trim() == "true" || signalInstance.FirstChild.NextSibling.InnerText.Trim() == "1")
                 {
-                    signalInstanceElement.GetParameter("Endianess").Value = EEndianessType.BigEndian;
+                    signalInstanceElement.GetParameter("Endianess").Value = EEndianessType.Big;
                 }
                 else
                 {
-                    signalInstanceElement.GetParameter("Endianess").Value = EEndianessType.LittleEndian;
+                    signalInstanceElement.GetParameter("Endianess").Value = EEndianessType.Little;
                 }
                 if (signalInstance.FirstChild.LocalName == "SEQUENCE-NUMBER")
                 {
@@ -313,7 +313,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                 if (!m_ECUNetworkData.ContainsElement(realSignalId))
                 {
                     // create element
-                    realSignalInstanceElement = m_ECUNetworkData.CreateElement(realSignalId, EElementType.SignalElementType);
+                    realSignalInstanceElement = m_ECUNetworkData.CreateElement(realSignalId, EElementType.ECUSignal);
                     XmlNode tempNode;
                     if (!SignalDictionary.TryGetValue(realSignalId, out tempNode))
                     {
@@ -335,7 +335,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                     // create coding if it does not exist
                     if (!m_ECUNetworkData.ContainsElement(id))
                     {
-                        coding = m_ECUNetworkData.CreateElement(id, EElementType.CodingElementType);
+                        coding = m_ECUNetworkData.CreateElement(id, EElementType.ECUCoding);
                         ExploreCoding(tempNode, coding);
                     }
                     m_ECUNetworkData.ConnectElements(realSignalId, id);
@@ -371,7 +371,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                     IElementSuperUser subFrame;
                     if (!m_ECUNetworkData.ContainsElement(subFrameId))
                     {
-                        subFrame = m_ECUNetworkData.CreateElement(subFrameId, EElementType.SubFrameElementType);
+                        subFrame = m_ECUNetworkData.CreateElement(subFrameId, EElementType.ECUSubFrame);
                         XmlNode relevantSubFrameNode;
                         if (!SubFramesDictionary.TryGetValue(subFrameId, out relevantSubFrameNode))
                         {
@@ -395,7 +395,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                         {
                             // create layout for subframes, which don't have own tag for bitlength through more than one level
                             // bitlength element end bitPos are interesting
-                            dummyFrame = m_ECUNetworkData.CreateElement(bitLengthId, EElementType.DummyElementType);
+                            dummyFrame = m_ECUNetworkData.CreateElement(bitLengthId, EElementType.ECUFrameMultiplexer);
                             m_ECUNetworkData.ConnectElements(frame.Id, bitLengthId);
                             // this is the id of the node needed
                             dummyFrame.GetParameter("ShortName").Value = subFrameNode.FirstChild.FirstChild.InnerText.Trim();

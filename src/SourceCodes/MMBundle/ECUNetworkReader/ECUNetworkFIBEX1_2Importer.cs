@@ -25,24 +25,24 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
         private void PostChecking()
         {
             #region Check Frames
-            IList<IElementSuperUser> frameList = m_ECUNetworkData.GetElements(EElementType.frame);
+            IList<IElementSuperUser> frameList = m_ECUNetworkData.GetElements(EElementType.ECUFrame);
 
             // Check, if mapping element exists
-            if (m_ECUNetworkData.GetElements(EElementType.mapper)[0].GetChilds(EElementType.node).Count == 0)
+            if (m_ECUNetworkData.GetElements(EElementType.Channel)[0].GetChilds(EElementType.CommunicationController).Count == 0)
             {
                 m_SendMessage((MessageIDList)813, MessagePriority.IMPORT_EXPORT_ERROR, this, null);
                 throw new InvalidDataException();
             }
 
             //Check, if at least 2 cluster exist
-            if (m_ECUNetworkData.GetElements(EElementType.cluster).Count < 2)
+            if (m_ECUNetworkData.GetElements(EElementType.Cluster).Count < 1)
             {
                 m_SendMessage((MessageIDList)812, MessagePriority.IMPORT_EXPORT_ERROR, this, null);
                 throw new InvalidDataException();
             }
 
             // Check cycle length
-            IElement topology = m_ECUNetworkData.GetRootElement().GetChilds(EElementType.topology)[0];
+            IElement topology = m_ECUNetworkData.GetRootElement().GetChilds(EElementType.Cluster)[0];
             double gdMacrotick = Convert.ToDouble(topology.GetParameter("gdMacrotick").Value, formatProvider);
             uint gdStaticSlot = (uint)topology.GetParameter("gdStaticSlot").Value;
             uint gNumberOfStaticSlots = (uint)topology.GetParameter("gNumberOfStaticSlots").Value;
@@ -67,8 +67,8 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
             // Check Frame Length, slotId unique, cycle repetition
             for (int frameListIndex = 0; frameListIndex < frameList.Count; frameListIndex++)
             {
-                int CycleRepetition = Convert.ToInt32(frameList[frameListIndex].GetChilds(EElementType.transmissionMode)[0].GetParameter("CycleRepetition").Value, formatProvider);
-                int BaseCycle = Convert.ToInt32(frameList[frameListIndex].GetChilds(EElementType.transmissionMode)[0].GetParameter("BaseCycle").Value, formatProvider);
+                int CycleRepetition = Convert.ToInt32(frameList[frameListIndex].GetChilds(EElementType.ECUAbsolutelyScheduledTiming)[0].GetParameter("CycleRepetition").Value, formatProvider);
+                int BaseCycle = Convert.ToInt32(frameList[frameListIndex].GetChilds(EElementType.ECUAbsolutelyScheduledTiming)[0].GetParameter("BaseCycle").Value, formatProvider);
                 int SlotId = Convert.ToInt32(frameList[frameListIndex].GetParameter("SlotId").Value, formatProvider);
                 uint payloadLength = Convert.ToUInt32(frameList[frameListIndex].GetParameter("PayloadLength").Value, formatProvider);
                 EFrameTriggeringType frameTriggeringType = (EFrameTriggeringType)frameList[frameListIndex].GetParameter("FrameTriggeringType").Value;
@@ -87,10 +87,10 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                 {
                     if (SlotId == Convert.ToInt32(frameList[frameList2index].GetParameter("SlotId").Value, formatProvider))
                     {
-                        int CycleRepetition1 = Convert.ToInt32(frameList[frameListIndex].GetChilds(EElementType.transmissionMode)[0].GetParameter("CycleRepetition").Value, formatProvider);
-                        int BaseCycle1 = Convert.ToInt32(frameList[frameListIndex].GetChilds(EElementType.transmissionMode)[0].GetParameter("BaseCycle").Value, formatProvider);
-                        int CycleRepetition2 = Convert.ToInt32(frameList[frameList2index].GetChilds(EElementType.transmissionMode)[0].GetParameter("CycleRepetition").Value, formatProvider);
-                        int BaseCycle2 = Convert.ToInt32(frameList[frameList2index].GetChilds(EElementType.transmissionMode)[0].GetParameter("BaseCycle").Value, formatProvider);
+                        int CycleRepetition1 = Convert.ToInt32(frameList[frameListIndex].GetChilds(EElementType.ECUAbsolutelyScheduledTiming)[0].GetParameter("CycleRepetition").Value, formatProvider);
+                        int BaseCycle1 = Convert.ToInt32(frameList[frameListIndex].GetChilds(EElementType.ECUAbsolutelyScheduledTiming)[0].GetParameter("BaseCycle").Value, formatProvider);
+                        int CycleRepetition2 = Convert.ToInt32(frameList[frameList2index].GetChilds(EElementType.ECUAbsolutelyScheduledTiming)[0].GetParameter("CycleRepetition").Value, formatProvider);
+                        int BaseCycle2 = Convert.ToInt32(frameList[frameList2index].GetChilds(EElementType.ECUAbsolutelyScheduledTiming)[0].GetParameter("BaseCycle").Value, formatProvider);
                         int cycleMultiplicatorTimes;
                         if (CycleRepetition1 > CycleRepetition2)
                             cycleMultiplicatorTimes = Math.Abs(BaseCycle1 - BaseCycle2) % CycleRepetition2;
@@ -103,7 +103,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                         }
                     }
                 }
-                if (frameTriggeringType == EFrameTriggeringType.STATIC)
+                if (frameTriggeringType == EFrameTriggeringType.Static)
                 {
                     if (SlotId > gNumberOfStaticSlots || SlotId < 1)
                     {
@@ -121,7 +121,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                 }
                 
                 // Check header
-                IList<IElement> headerList = frameList[frameListIndex].GetChilds(EElementType.header);
+                IList<IElement> headerList = frameList[frameListIndex].GetChilds(EElementType.ECUFrameMultiplexer);
                 if (headerList.Count > 0)
                 {
                     uint pduLength = Convert.ToUInt32(headerList[0].GetParameter("Length").Value, formatProvider);
@@ -140,7 +140,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                         throw new InvalidDataException();
                     }
 
-                    IList<IElement> pduInstanceList = headerList[0].GetChilds(EElementType.pduInstance);
+                    IList<IElement> pduInstanceList = headerList[0].GetChilds(EElementType.ECUSubFrame);
                     for (int pduInstanceListIndex = 0; pduInstanceListIndex < pduInstanceList.Count - 1; pduInstanceListIndex++)
                     {
                         uint pduInstLength = Convert.ToUInt32(pduInstanceList[pduInstanceListIndex].GetParameter("Length").Value, formatProvider);
@@ -162,10 +162,10 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                             }
                         }
                         
-                        IList<IElement> signalInstanceList = pduInstanceList[pduInstanceListIndex].GetChilds(EElementType.signalInstance);
+                        IList<IElement> signalInstanceList = pduInstanceList[pduInstanceListIndex].GetChilds(EElementType.ECUSignalInstance);
                         for (int SignalInstanceListIndex = 0; SignalInstanceListIndex < signalInstanceList.Count; SignalInstanceListIndex++)
                         {
-                            uint SigLength = Convert.ToUInt32(signalInstanceList[SignalInstanceListIndex].GetParents(EElementType.signal)[0].GetChilds(EElementType.codedType)[0].GetParameter("CodedBitLength").Value, formatProvider);
+                            uint SigLength = Convert.ToUInt32(signalInstanceList[SignalInstanceListIndex].GetParents(EElementType.ECUSignal)[0].GetChilds(EElementType.ECUCoding)[0].GetParameter("CodedBitLength").Value, formatProvider);
                             uint signalBitPos = Convert.ToUInt32(signalInstanceList[SignalInstanceListIndex].GetParameter("BitPosition").Value, formatProvider);
                             
                             if (signalBitPos < pduInstBitPos)
@@ -192,10 +192,10 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                 }
                 
                 // Check Signals within Frame
-                IList<IElement> signalInstanceListInFrame = frameList[frameListIndex].GetChilds(EElementType.signalInstance);
+                IList<IElement> signalInstanceListInFrame = frameList[frameListIndex].GetChilds(EElementType.ECUSignalInstance);
                 for (int signalInstanceListInFrameIndex = 0; signalInstanceListInFrameIndex < signalInstanceListInFrame.Count; signalInstanceListInFrameIndex++)
                 {
-                    uint length = Convert.ToUInt32(signalInstanceListInFrame[signalInstanceListInFrameIndex].GetParents(EElementType.signal)[0].GetChilds(EElementType.codedType)[0].GetParameter("CodedBitLength").Value, formatProvider);
+                    uint length = Convert.ToUInt32(signalInstanceListInFrame[signalInstanceListInFrameIndex].GetParents(EElementType.ECUSignal)[0].GetChilds(EElementType.ECUCoding)[0].GetParameter("CodedBitLength").Value, formatProvider);
                     uint signalInstBitPos = Convert.ToUInt32(signalInstanceListInFrame[signalInstanceListInFrameIndex].GetParameter("BitPosition").Value, formatProvider);
                     if (length + signalInstBitPos > payloadLength * 8)
                     {
@@ -204,14 +204,14 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                     }
                     for (int signalBitPosInFrameIndex = signalInstanceListInFrameIndex + 1; signalBitPosInFrameIndex < signalInstanceListInFrame.Count; signalBitPosInFrameIndex++)
                     {                        
-                        if (signalInstanceListInFrame[signalBitPosInFrameIndex].GetParents(EElementType.pduInstance).Count == 0 &&
+                        if (signalInstanceListInFrame[signalBitPosInFrameIndex].GetParents(EElementType.ECUSubFrame).Count == 0 &&
                             CompareSignalsOverlaping((signalInstanceListInFrame[signalBitPosInFrameIndex] as IElementSuperUser), (signalInstanceListInFrame[signalInstanceListInFrameIndex] as IElementSuperUser)))
                         {
                             m_SendMessage((MessageIDList)816, MessagePriority.IMPORT_EXPORT_ERROR, this, frameList[frameListIndex].Id.ToString());
                             throw new InvalidDataException();
                         }
                     }
-                    IList<IElement> signalHeaderList = frameList[frameListIndex].GetChilds(EElementType.header);
+                    IList<IElement> signalHeaderList = frameList[frameListIndex].GetChilds(EElementType.ECUFrameMultiplexer);
                     if (signalHeaderList.Count != 0)
                     {
                         if (CompareSignalsOverlaping((signalInstanceListInFrame[signalInstanceListInFrameIndex] as IElementSuperUser),
@@ -226,7 +226,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
             #endregion
 
             #region Check ShortName uniqueness
-            IList<IElementSuperUser> swClusterList = m_ECUNetworkData.GetElements(EElementType.signal);
+            IList<IElementSuperUser> swClusterList = m_ECUNetworkData.GetElements(EElementType.ECUSignal);
             for (int swClusterListIndex = 0; swClusterListIndex < swClusterList.Count; swClusterListIndex++)
             {
                 string FibexElementShortName = ((IElement)swClusterList[swClusterListIndex]).ShortName;
@@ -241,7 +241,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                 }
             }
 
-            IList<IElementSuperUser> clusterList = m_ECUNetworkData.GetElements(EElementType.cluster);
+            IList<IElementSuperUser> clusterList = m_ECUNetworkData.GetElements(EElementType.Cluster);
             for (int clusterListIndex = 0; clusterListIndex < clusterList.Count; clusterListIndex++)
             {
                 string clusterShortName = ((IElement)clusterList[clusterListIndex]).ShortName;
@@ -255,14 +255,14 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                     }
                 }
 
-                IList<IElement> channelList = clusterList[clusterListIndex].GetChilds(EElementType.channel);
+                IList<IElement> channelList = clusterList[clusterListIndex].GetChilds(EElementType.Channel);
                 for (int channelListIndex = 0; channelListIndex < channelList.Count; channelListIndex++)
                 {
-                    foreach (IElement frame in channelList[channelListIndex].GetChilds(EElementType.frame))
+                    foreach (IElement frame in channelList[channelListIndex].GetChilds(EElementType.ECUFrame))
                     {
                         for (int channelList2Index = channelListIndex + 1; channelList2Index < channelList.Count; channelList2Index++)
                         {
-                            foreach (IElement frame2 in channelList[channelList2Index].GetChilds(EElementType.frame))
+                            foreach (IElement frame2 in channelList[channelList2Index].GetChilds(EElementType.ECUFrame))
                             {
                                 if (frame == frame2)
                                 {
@@ -277,7 +277,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
             #endregion
             
             #region Correct FrameContentType and Endianess for Frames and SignalInstances
-            foreach (IElement frame in m_ECUNetworkData.GetElements(EElementType.frame))
+            foreach (IElement frame in m_ECUNetworkData.GetElements(EElementType.ECUFrame))
             {
                 //check if framecontenttype is PDU:
                 if ((EFrameContentType)frame.GetParameter("FrameContentType").Value == EFrameContentType.PDU)
@@ -289,18 +289,18 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
 
                 bool headerChildLongFirst = false;
                 bool signalInstanceChildLongFirst = false;
-                foreach (IElement header in frame.GetChilds(EElementType.header))
+                foreach (IElement header in frame.GetChilds(EElementType.ECUFrameMultiplexer))
                 {
                     //if header has Representation "LongFirst" -->  PduR does not support "LongFirst" representations -->  remove frame
-                    if ((EEndianessType)header.GetParameter("Endianess").Value == EEndianessType.longFirst)
+                    if ((EEndianessType)header.GetParameter("Endianess").Value == EEndianessType.Big)
                         signalInstanceChildLongFirst = true;
                     // if one if its children has "LongFirst" representations -->  PduR does not support "LongFirst" representations -->  remove frame
                     else
                     {
-                        foreach (IElement pduInstance in header.GetChilds(EElementType.pduInstance))
+                        foreach (IElement pduInstance in header.GetChilds(EElementType.ECUSubFrame))
                         {
                             //if one of header children has Representation "LongFirst" -->  PduR does not support "LongFirst" representations -->  remove frame
-                            if ((EEndianessType)pduInstance.GetParameter("Endianess").Value == EEndianessType.longFirst)
+                            if ((EEndianessType)pduInstance.GetParameter("Endianess").Value == EEndianessType.Big)
                                 headerChildLongFirst = true;
                         }
                     }
@@ -317,11 +317,11 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                 }
 
                 //if one of frame's children has Representation "LongFirst" --> only remove signal
-                IElement[] signalInstances = new IElement[frame.GetChilds(EElementType.signalInstance).Count];
-                frame.GetChilds(EElementType.signalInstance).CopyTo(signalInstances, 0);
+                IElement[] signalInstances = new IElement[frame.GetChilds(EElementType.ECUSignalInstance).Count];
+                frame.GetChilds(EElementType.ECUSignalInstance).CopyTo(signalInstances, 0);
                 foreach (IElement signalInstance in signalInstances)
                 {
-                    if ((EEndianessType)signalInstance.GetParameter("Endianess").Value == EEndianessType.longFirst)
+                    if ((EEndianessType)signalInstance.GetParameter("Endianess").Value == EEndianessType.Big)
                     {
                         m_SendMessage((MessageIDList)861, MessagePriority.WARNING, this, signalInstance.Id, frame.Id);
                         RemoveSignalInstance(signalInstance);
@@ -332,15 +332,15 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
             #endregion
             
             #region Remove signals with bytefield coded type
-            foreach (IElementSuperUser signal in m_ECUNetworkData.GetElements(EElementType.signal))
+            foreach (IElementSuperUser signal in m_ECUNetworkData.GetElements(EElementType.ECUSignal))
             {
-                if ((EDataTypes)signal.GetChilds(EElementType.codedType)[0].GetParameter("CodedDataType").Value == EDataTypes.a_bytefield)
+                if ((EDataTypes)signal.GetChilds(EElementType.ECUCoding)[0].GetParameter("CodedDataType").Value == EDataTypes.ByteField)
                     RemoveSignal((IElement)signal);
             }
             #endregion
 
             #region InvalidValueCorrectness-checking
-            foreach (IElementSuperUser signal in m_ECUNetworkData.GetElements(EElementType.codedType))
+            foreach (IElementSuperUser signal in m_ECUNetworkData.GetElements(EElementType.ECUCoding))
             {
                 EDataTypes signalCodedDataType = (EDataTypes)signal.GetParameter("CodedDataType").Value;
 
@@ -349,10 +349,10 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                     uint signalBitLength = Convert.ToUInt32(signal.GetParameter("CodedBitLength").Value, formatProvider);
 
                     // if codedDataType == A_BYTEFIELD --> error
-                    if (signalCodedDataType == EDataTypes.a_bytefield)
+                    if (signalCodedDataType == EDataTypes.ByteField)
                     {
                         signal.GetParameter("InvalidValueCorrectness").Value = false;
-                        foreach (IElement signalInstance in signal.GetParents(EElementType.signal))
+                        foreach (IElement signalInstance in signal.GetParents(EElementType.ECUSignal))
                             m_SendMessage((MessageIDList)860, MessagePriority.WARNING, this, ((IElement)signal).Id, signalInstance.ShortName);
                     }
                     else if (signal.GetParameter("CodedInvalidValue").Value != null)
@@ -362,7 +362,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                         {
                             //if convert failed, the invalid value is not usable
                             signal.GetParameter("InvalidValueCorrectness").Value = (false);
-                            foreach (IElement signalInstance in signal.GetParents(EElementType.signal))
+                            foreach (IElement signalInstance in signal.GetParents(EElementType.ECUSignal))
                                 m_SendMessage((MessageIDList)843, MessagePriority.WARNING, this, signal.Id, signalInstance.ShortName);
                         }
                         else
@@ -372,20 +372,20 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                     {
                         ECodedToPhysConversionType convType = (ECodedToPhysConversionType)signal.GetParameter("CodedToPhysConversionType").Value;
 
-                        if (convType == ECodedToPhysConversionType.identical || convType == ECodedToPhysConversionType.textTable)
+                        if (convType == ECodedToPhysConversionType.Identical || convType == ECodedToPhysConversionType.TextTable)
                         {
                             //try to convert m_physInvalidValue from string to uint
                             if (CheckValueCorrectness(signal.GetParameter("PhysInvalidValue").Value.ToString(), signalCodedDataType, signalBitLength) == null)
                             {
                                 //if convert failed, the invalid value is not usable
                                 signal.GetParameter("InvalidValueCorrectness").Value = (false);
-                                foreach (IElement signalInstance in signal.GetParents(EElementType.signal))
+                                foreach (IElement signalInstance in signal.GetParents(EElementType.ECUSignal))
                                     m_SendMessage((MessageIDList)843, MessagePriority.WARNING, this, signal.Id, signalInstance.ShortName);
                             }
                             else
                                 signal.GetParameter("CalculatedCodedInvalidValue").Value = signal.GetParameter("PhysInvalidValue").Value.ToString();
                         }
-                        else if (convType == ECodedToPhysConversionType.linear)
+                        else if (convType == ECodedToPhysConversionType.Linear)
                         {
                             //Check, if its possible to calculate codedInvalidValue from physInvalidValue
 
@@ -421,7 +421,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                                 // if conversion was not successfull --> invalid value is not usable
                                 signal.GetParameter("InvalidValueCorrectness").Value = false;
 
-                                foreach (IElement signalInstance in signal.GetParents(EElementType.signal))
+                                foreach (IElement signalInstance in signal.GetParents(EElementType.ECUSignal))
                                     m_SendMessage((MessageIDList)843, MessagePriority.WARNING, this, signal.Id, signalInstance.ShortName);
                             }
                         }
@@ -430,7 +430,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                             //Unknown ECodedToPhysConversionType --> invalid value is not usable
                             signal.GetParameter("InvalidValueCorrectness").Value = false;
 
-                            foreach (IElement signalInstance in signal.GetParents(EElementType.signal))
+                            foreach (IElement signalInstance in signal.GetParents(EElementType.ECUSignal))
                                 m_SendMessage((MessageIDList)860, MessagePriority.WARNING, this, signal.Id, signalInstance.ShortName);
                         }
                     }
@@ -438,7 +438,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                     {
                         signal.GetParameter("InvalidValueCorrectness").Value = false;
 
-                        foreach (IElement signalInstance in signal.GetParents(EElementType.signal))
+                        foreach (IElement signalInstance in signal.GetParents(EElementType.ECUSignal))
                             m_SendMessage((MessageIDList)843, MessagePriority.WARNING, this, signal.Id, signalInstance.ShortName);
                     }
 
@@ -454,7 +454,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
 
                             signal.GetParameter("CalculatedCodedInvalidValue").Value = null;
 
-                            foreach (IElement signalInstance in signal.GetParents(EElementType.signal))
+                            foreach (IElement signalInstance in signal.GetParents(EElementType.ECUSignal))
                                 m_SendMessage((MessageIDList)843, MessagePriority.WARNING, this, signal.Id, signalInstance.ShortName);
                         }
                         else
@@ -465,7 +465,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
 
                                 signal.GetParameter("CalculatedCodedInvalidValue").Value = null;
 
-                                foreach (IElement signalInstance in signal.GetParents(EElementType.signal))
+                                foreach (IElement signalInstance in signal.GetParents(EElementType.ECUSignal))
                                     m_SendMessage((MessageIDList)843, MessagePriority.WARNING, this, signal.Id, signalInstance.ShortName);
                             }
                         }
@@ -482,31 +482,31 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                     {
                         ECodedToPhysConversionType convType = (ECodedToPhysConversionType)signal.GetParameter("CodedToPhysConversionType").Value;
 
-                        if (convType == ECodedToPhysConversionType.identical || convType == ECodedToPhysConversionType.linear)
+                        if (convType == ECodedToPhysConversionType.Identical || convType == ECodedToPhysConversionType.Linear)
                         {
-                            if (convType == ECodedToPhysConversionType.identical)
+                            if (convType == ECodedToPhysConversionType.Identical)
                             {
                                 bool numericDataTypes = false;
                                 switch (physicalDataType)
                                 {
-                                    case EDataTypes.a_float32:
-                                    case EDataTypes.a_float64:
-                                    case EDataTypes.a_int32:
-                                    case EDataTypes.a_int16:
-                                    case EDataTypes.a_int64:
-                                    case EDataTypes.a_int8:
-                                    case EDataTypes.a_uint32:
-                                    case EDataTypes.a_uint16:
+                                    case EDataTypes.Float:
+                                    case EDataTypes.Double:
+                                    case EDataTypes.SInt32:
+                                    case EDataTypes.SInt16:
+                                    case EDataTypes.SInt64:
+                                    case EDataTypes.SInt8:
+                                    case EDataTypes.UInt32:
+                                    case EDataTypes.UInt16:
                                         switch (signalCodedDataType)
                                         {
-                                            case EDataTypes.a_float32:
-                                            case EDataTypes.a_float64:
-                                            case EDataTypes.a_int32:
-                                            case EDataTypes.a_int16:
-                                            case EDataTypes.a_int64:
-                                            case EDataTypes.a_int8:
-                                            case EDataTypes.a_uint32:
-                                            case EDataTypes.a_uint16:
+                                            case EDataTypes.Float:
+                                            case EDataTypes.Double:
+                                            case EDataTypes.SInt32:
+                                            case EDataTypes.SInt16:
+                                            case EDataTypes.SInt64:
+                                            case EDataTypes.SInt8:
+                                            case EDataTypes.UInt32:
+                                            case EDataTypes.UInt16:
                                                 numericDataTypes = true;
                                                 break;
                                         }
@@ -516,38 +516,38 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                                 {
                                     signal.GetParameter("IsPhysicalDataTypeUsable").Value = true;
                                 }
-                                else if ((physicalDataType == EDataTypes.a_ascii ||
-                                       physicalDataType == EDataTypes.a_unicode2string ||
-                                       physicalDataType == EDataTypes.a_utf8string ||
-                                       physicalDataType == EDataTypes.a_unicodestring)
-                                        && (signalCodedDataType == EDataTypes.a_ascii ||
-                                       signalCodedDataType == EDataTypes.a_unicode2string ||
-                                       signalCodedDataType == EDataTypes.a_utf8string ||
-                                       signalCodedDataType == EDataTypes.a_unicodestring))
+                                else if ((physicalDataType == EDataTypes.AsciiString ||
+                                       physicalDataType == EDataTypes.Unicode2String ||
+                                       physicalDataType == EDataTypes.Utf8String ||
+                                       physicalDataType == EDataTypes.UnicodeString)
+                                        && (signalCodedDataType == EDataTypes.AsciiString ||
+                                       signalCodedDataType == EDataTypes.Unicode2String ||
+                                       signalCodedDataType == EDataTypes.Utf8String ||
+                                       signalCodedDataType == EDataTypes.UnicodeString))
                                 { signal.GetParameter("IsPhysicalDataTypeUsable").Value = true; }
                             }
                             else
                             {
                                 switch (physicalDataType)
                                 {
-                                    case EDataTypes.a_float32:
-                                    case EDataTypes.a_float64:
-                                    case EDataTypes.a_int32:
-                                    case EDataTypes.a_int16:
-                                    case EDataTypes.a_int64:
-                                    case EDataTypes.a_int8:
-                                    case EDataTypes.a_uint32:
-                                    case EDataTypes.a_uint16:
+                                    case EDataTypes.Float:
+                                    case EDataTypes.Double:
+                                    case EDataTypes.SInt32:
+                                    case EDataTypes.SInt16:
+                                    case EDataTypes.SInt64:
+                                    case EDataTypes.SInt8:
+                                    case EDataTypes.UInt32:
+                                    case EDataTypes.UInt16:
                                         switch (signalCodedDataType)
                                         {
-                                            case EDataTypes.a_float32:
-                                            case EDataTypes.a_float64:
-                                            case EDataTypes.a_int32:
-                                            case EDataTypes.a_int16:
-                                            case EDataTypes.a_int64:
-                                            case EDataTypes.a_int8:
-                                            case EDataTypes.a_uint32:
-                                            case EDataTypes.a_uint16:
+                                            case EDataTypes.Float:
+                                            case EDataTypes.Double:
+                                            case EDataTypes.SInt32:
+                                            case EDataTypes.SInt16:
+                                            case EDataTypes.SInt64:
+                                            case EDataTypes.SInt8:
+                                            case EDataTypes.UInt32:
+                                            case EDataTypes.UInt16:
                                                 double n0;
                                                 double n1;
                                                 if (signal.GetParameter("N0").Value != null && signal.GetParameter("N1").Value != null)
@@ -575,7 +575,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
 
             #region Check for KeySlot-ID
             IList<IElementSuperUser> nodes;
-            nodes = m_ECUNetworkData.GetElements(EElementType.node);
+            nodes = m_ECUNetworkData.GetElements(EElementType.CommunicationController);
             uint keySlot1 = 0;
             uint keySlot2 = 0;
             for (int NodeCount = 0; NodeCount < nodes.Count; NodeCount++)
@@ -601,9 +601,9 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                         }
                     }
                     bool match = false;
-                    foreach (IElement plMessage in nodes[NodeCount].GetChilds(EElementType.plattformMessage))
+                    foreach (IElement plMessage in nodes[NodeCount].GetChilds(EElementType.OutPort))
                     {
-                        foreach (IElement plFrame in plMessage.GetChilds(EElementType.frame))
+                        foreach (IElement plFrame in plMessage.GetChilds(EElementType.ECUFrame))
                         {
                             if ((Convert.ToInt32(plFrame.GetParameter("SlotId").Value, null) ==
                                 Convert.ToInt32(nodes[NodeCount].GetParameter("pKeySlotId").Value, formatProvider)))

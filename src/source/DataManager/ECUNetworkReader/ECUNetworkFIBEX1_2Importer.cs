@@ -7,8 +7,6 @@ using torneTec.FlexRayMM.DataManager.Interfaces;
 using torneTec.FlexRayMM.DataManager.InternalData.Interfaces;
 using torneTec.FlexRayMM.MessageManager.Interfaces;
 using torneTec.FlexRayMM.ProjectManager.Interfaces;
-using torneTec.FlexRayMM.Helpers;
-using torneTec.FlexRayMM.Miscellaneous;
 
 namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
 {
@@ -91,15 +89,15 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
             uint length1 = 0, length2 = 0;
 
             signal1BitPosition = Convert.ToUInt32(signal1.GetParameter("BitPosition").Value, formatProvider);
-            if (signal1.Type == EElementType.SignalInstance)
-                length1 = Convert.ToUInt32(signal1.GetParents(EElementType.Signal)[0].GetChilds(EElementType.Coding)[0].GetParameter("CodedBitLength").Value, formatProvider);
-            else if (signal1.Type == EElementType.SignalIPDUGroup)
+            if (signal1.Type == EElementType.ECUSignalInstance)
+                length1 = Convert.ToUInt32(signal1.GetParents(EElementType.ECUSignal)[0].GetChilds(EElementType.ECUCoding)[0].GetParameter("CodedBitLength").Value, formatProvider);
+            else if (signal1.Type == EElementType.ECUFrameMultiplexer)
                 length1 = Convert.ToUInt32(signal1.GetParameter("CodedBitLength").Value, formatProvider);
 
             signal2BitPosition = Convert.ToUInt32(signal2.GetParameter("BitPosition").Value, formatProvider);
-            if (signal2.Type == EElementType.SignalInstance)
-                length2 = Convert.ToUInt32(signal2.GetParents(EElementType.Signal)[0].GetChilds(EElementType.Coding)[0].GetParameter("CodedBitLength").Value, formatProvider);
-            else if (signal2.Type == EElementType.SignalIPDUGroup)
+            if (signal2.Type == EElementType.ECUSignalInstance)
+                length2 = Convert.ToUInt32(signal2.GetParents(EElementType.ECUSignal)[0].GetChilds(EElementType.ECUCoding)[0].GetParameter("CodedBitLength").Value, formatProvider);
+            else if (signal2.Type == EElementType.ECUFrameMultiplexer)
                 length2 = Convert.ToUInt32(signal2.GetParameter("Length").Value, formatProvider);
 
             bool overlap = false;
@@ -119,8 +117,8 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
 
         private void RemoveSignalInstance(IElement SignalInstance)
         {
-            IElement SinglePDU = SignalInstance.GetParents(EElementType.SingleSignalPDU)[0];
-            IElement ECUSignal = SignalInstance.GetParents(EElementType.Signal)[0];
+            IElement SinglePDU = SignalInstance.GetParents(EElementType.ECUFrame)[0];
+            IElement ECUSignal = SignalInstance.GetParents(EElementType.ECUSignal)[0];
 
             m_ECUNetworkData.DeleteElement(SignalInstance.Id);
             
@@ -133,7 +131,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
         private void RemoveSignal(IElement ECUSignal)
         {
             IElement coding;
-            coding = ECUSignal.GetChilds(EElementType.Coding)[0];
+            coding = ECUSignal.GetChilds(EElementType.ECUCoding)[0];
 
             if (Convert.ToInt32(coding.GetParameter("CodedBitLength").Value, formatProvider) > 64)
             {
@@ -146,7 +144,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
 
             IList<IElement> SignalInstances = new List<IElement>();
 
-            foreach (IElement SignalInstance in ECUSignal.GetChilds(EElementType.SignalInstance))
+            foreach (IElement SignalInstance in ECUSignal.GetChilds(EElementType.ECUSignalInstance))
             {
                 SignalInstances.Add(SignalInstance);
             }
@@ -158,7 +156,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
 
             m_ECUNetworkData.DeleteElement(ECUSignal.Id);
 
-            if (coding.GetParents(EElementType.Signal).Count == 0)
+            if (coding.GetParents(EElementType.ECUSignal).Count == 0)
             {
                 m_ECUNetworkData.DeleteElement(coding.Id);
             } 
@@ -203,7 +201,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                         break;
                     }
 
-                case EDataTypes.Int16:
+                case EDataTypes.SInt16:
                     {
                         short val = 0;
                         handled = short.TryParse(value, NumberStyles.Float, formatProvider, out val);
@@ -233,7 +231,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                     }
                     break;
 
-                case EDataTypes.Int32:
+                case EDataTypes.SInt32:
                     {
                         int val = 0;
                         handled = int.TryParse(value, NumberStyles.Float, formatProvider, out val);
@@ -263,7 +261,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                     }
                     break;
 
-                case EDataTypes.Int64:
+                case EDataTypes.SInt64:
                     {
                         long val = 0;
                         handled = long.TryParse(value, NumberStyles.Float, formatProvider, out val);
@@ -296,7 +294,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                     }
                     break;
 
-                case EDataTypes.SByte:
+                case EDataTypes.SInt8:
                     {
                         sbyte val = 0;
                         handled = sbyte.TryParse(value, NumberStyles.Float, formatProvider, out val);
@@ -389,7 +387,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                             res = val;
                     }
                     break;
-                case EDataTypes.Byte:
+                case EDataTypes.UInt8:
                     {
                         byte val = 0;
                         handled = byte.TryParse(value, NumberStyles.Float, formatProvider, out val);
@@ -458,7 +456,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                             res = val;
                     }
                     break;
-                case EDataTypes.Invalid:
+                case EDataTypes.Undefined:
                 default:
                     {
                         handled = false;

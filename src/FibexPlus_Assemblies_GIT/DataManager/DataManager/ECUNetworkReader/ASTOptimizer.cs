@@ -20,7 +20,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
             CreateList(CommunicationSlotList, 64u);
             ClearList(CommunicationSlotList);
 
-            if (PDU.Type == EElementType.PDU)
+            if (PDU.Type == EElementType.ECULPDU)
             {
                 IList<bool> PortLayerList;
                 IList<IElement> FrameTriggering;
@@ -31,11 +31,11 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
 
                 FillList(CommunicationSlotList, 0, 1);
 
-                foreach (IElement ELE in PDU.GetChilds(EElementType.IPDU))
+                foreach (IElement ELE in PDU.GetChilds(EElementType.ECUFrame))
                 {
                     ClearList(PortLayerList);
                     FrameTriggering.Add(ELE);
-                    foreach (IElement ELE2 in ELE.GetChilds(EElementType.PortLayer))
+                    foreach (IElement ELE2 in ELE.GetChilds(EElementType.ECUAbsolutelyScheduledTiming))
                     {
                         int BaseCycle;
                         int CycleRepetition;
@@ -52,7 +52,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                 {
                     if (!ELEEnum.Equals(PDU))
                     {
-                        foreach (IElement ELE in ELEEnum.GetChilds(EElementType.IPDU))
+                        foreach (IElement ELE in ELEEnum.GetChilds(EElementType.ECUFrame))
                         {
                             // Gehört die hier iterierte IPDU nicht zu den IPDUs des aktuellen Slots,
                             // so müssen die zu ihr gehörenden Kommunlayer-Slots
@@ -60,7 +60,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                             if (!FrameTriggering.Contains(ELE))
                             {
                                 ClearList(PortLayerList);
-                                foreach (IElement ELE2 in ELE.GetChilds(EElementType.PortLayer))
+                                foreach (IElement ELE2 in ELE.GetChilds(EElementType.ECUAbsolutelyScheduledTiming))
                                 {
                                     int BaseCycle;
                                     int CycleRepetition;
@@ -79,7 +79,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
             }
             else
             {
-                foreach (IElement ELE in PDU.GetChilds(EElementType.PortLayer))
+                foreach (IElement ELE in PDU.GetChilds(EElementType.ECUAbsolutelyScheduledTiming))
                 {
                     int BaseCycle;
                     int CycleRepetition;
@@ -107,7 +107,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
             IList<string> ListOfPDUs = new List<string>();
 
             // Erstellung einer Liste aller IPDUs
-            foreach (IElement ELE in ECUNetworkData.GetElements(EElementType.IPDU))
+            foreach (IElement ELE in ECUNetworkData.GetElements(EElementType.ECUFrame))
             {
                 ListOfPDUs.Add(ELE.Id);
             }
@@ -304,17 +304,17 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
             IElementSuperUser newIPDValues;
             string SigInstName = oldSignalInstance.Id + "_" + BC.ToString() + "_" + CR.ToString();
 
-            newIPDValues = ECUNetworkData.CreateElement(SigInstName, EElementType.SignalInstance);
+            newIPDValues = ECUNetworkData.CreateElement(SigInstName, EElementType.ECUSignalInstance);
 
-            foreach (IElement ELE in oldSignalInstance.GetParents(EElementType.Port))
+            foreach (IElement ELE in oldSignalInstance.GetParents(EElementType.OutPort))
             {
                 ECUNetworkData.ConnectElements(ELE.Id, newIPDValues.Id);
             }
-            foreach (IElement ELE in oldSignalInstance.GetParents(EElementType.SubFrame))
+            foreach (IElement ELE in oldSignalInstance.GetParents(EElementType.ECUSubFrame))
             {
                 ECUNetworkData.ConnectElements(ELE.Id, newIPDValues.Id);
             }
-            foreach (IElement ELE in oldSignalInstance.GetParents(EElementType.IPDU))
+            foreach (IElement ELE in oldSignalInstance.GetParents(EElementType.ECUFrame))
             {
                 ECUNetworkData.ConnectElements(ELE.Id, newIPDValues.Id);
             }
@@ -346,13 +346,13 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
             IElementSuperUser newSubFrame;
             string SubFrameName = oldSubFrame.Id + "_" + BC.ToString() + "_" + CR.ToString();
 
-            newSubFrame = ECUNetworkData.CreateElement(SubFrameName, EElementType.SubFrame);
+            newSubFrame = ECUNetworkData.CreateElement(SubFrameName, EElementType.ECUSubFrame);
 
-            foreach (IElement ELE in oldSubFrame.GetChilds(EElementType.SignalInstance))
+            foreach (IElement ELE in oldSubFrame.GetChilds(EElementType.ECUSignalInstance))
             {
                 ECUNetworkData.ConnectElements(newSubFrame.Id, ELE.Id);
             }
-            foreach (IElement ELE in oldSubFrame.GetParents(EElementType.FrameMultiplexing))
+            foreach (IElement ELE in oldSubFrame.GetParents(EElementType.ECUFrameMultiplexer))
             {
                 ECUNetworkData.ConnectElements(ELE.Id, newSubFrame.Id);
             }
@@ -376,8 +376,8 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
             IList<string> tempList = new List<string>();
             string FrameMuxName = oldFrameMux.Id + "_" + BC.ToString() + "_" + CR.ToString();
 
-            newFrameMux = ECUNetworkData.CreateElement(FrameMuxName, EElementType.FrameMultiplexing);
-            foreach (IElement ELE in oldFrameMux.GetChilds(EElementType.SubFrame))
+            newFrameMux = ECUNetworkData.CreateElement(FrameMuxName, EElementType.ECUFrameMultiplexer);
+            foreach (IElement ELE in oldFrameMux.GetChilds(EElementType.ECUSubFrame))
             {
                 ECUNetworkData.ConnectElements(newFrameMux.Id, ELE.Id);
                 tempList.Add(ELE.Id);
@@ -388,7 +388,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                 ECUNetworkData.DeleteElement(SubFrameId);
             }
             tempList.Clear();
-            foreach (IElement ELE in oldFrameMux.GetParents(EElementType.IPDU))
+            foreach (IElement ELE in oldFrameMux.GetParents(EElementType.ECUFrame))
             {
                 ECUNetworkData.ConnectElements(ELE.Id, newFrameMux.Id);
             }
@@ -413,8 +413,8 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
             string IPDUName = oldIPDU.Id + "_" + BC.ToString() + "_" + CR.ToString();
             IList<string> tempList = new List<string>();
             
-            newIPDU = ECUNetworkData.CreateElement(IPDUName, EElementType.IPDU);
-            foreach (IElement ELE in oldIPDU.GetChilds(EElementType.FrameMultiplexing))
+            newIPDU = ECUNetworkData.CreateElement(IPDUName, EElementType.ECUFrame);
+            foreach (IElement ELE in oldIPDU.GetChilds(EElementType.ECUFrameMultiplexer))
             {
                 ECUNetworkData.ConnectElements(newIPDU.Id, ELE.Id);
                 tempList.Add(ELE.Id);
@@ -426,7 +426,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
             }
 
             tempList.Clear();
-            foreach (IElement ELE in oldIPDU.GetChilds(EElementType.SignalInstance))
+            foreach (IElement ELE in oldIPDU.GetChilds(EElementType.ECUSignalInstance))
             {
                 ECUNetworkData.ConnectElements(newIPDU.Id, ELE.Id);
                 tempList.Add(ELE.Id);
@@ -438,7 +438,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
             }
 
             tempList.Clear();
-            foreach (IElement ELE in oldIPDU.GetChilds(EElementType.PortLayer))
+            foreach (IElement ELE in oldIPDU.GetChilds(EElementType.ECUAbsolutelyScheduledTiming))
             {
                 IList<bool> testList1;
                 IList<bool> testList2;
@@ -456,7 +456,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                 ClearList(testList1);
                 ClearList(testList2);
             }
-            foreach (IElement ELE in oldIPDU.GetParents(EElementType.PDU))
+            foreach (IElement ELE in oldIPDU.GetParents(EElementType.ECULPDU))
             {
                 ECUNetworkData.ConnectElements(ELE.Id, newIPDU.Id);
             }

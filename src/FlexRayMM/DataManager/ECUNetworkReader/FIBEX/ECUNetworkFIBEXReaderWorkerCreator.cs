@@ -44,6 +44,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                             break;
                         case "1.2.0a": m_ECUNetworkFileReader = new ECUNetworkFIBEX1_2Importer(m_SendMessage);
                             break;
+#if FIBEX20_IMPORTERS // the FIBEX 2.0 importers are not in the build yet: until they are, 2.0 files get ID868_F
                         case "2.0.0d":
                             {
                                 ECUNetworkFIBEXImporter newImporter = new ECUNetworkFIBEXImporter(m_SendMessage);
@@ -60,6 +61,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                                 flexRayImporter.RegisterAt(newImporter);
                                 break;
                             }
+#endif
                         default:
                             m_SendMessage(MessageIDList.ID868_F, MessagePriority.high, this);
                             throw new InvalidDataException();
@@ -74,6 +76,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
             switch (readOperationType)
             {
                 case EReadOperationType.Import:
+#if FIBEX20_IMPORTERS // the FIBEX 2.0 importers are not in the build yet: until they are, CAN files get ID868_F
                     if (FileInfo.ECUNetworkFileVersion.StartsWith("2.0.0"))
                     {
                         ECUNetworkFIBEXImporter newImporter = new ECUNetworkFIBEXImporter(m_SendMessage);
@@ -89,6 +92,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                         canImporter.RegisterAt(newImporter);
                     }
                     else
+#endif
                     {
                         m_SendMessage(MessageIDList.ID868_F, MessagePriority.high, this);
                         throw new InvalidDataException();
@@ -131,6 +135,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
 
             info.ECUNetworkFileFormat = "FIBEX";
             info.ECUNetworkFileVersion = fibexTextReader.GetAttribute("VERSION");
+            info.ECUNetworkFileBusType = fibexTextReader.ReadToFollowing("fx:PROTOCOL") && fibexTextReader.ReadString().Trim() == "CAN" ? EProtocolType.CAN : EProtocolType.FlexRay;
             info.ECUNetworkFileName = inputFileName;
             info.ECUNetworkFileTime = System.IO.File.GetLastWriteTime(inputFileName);
 

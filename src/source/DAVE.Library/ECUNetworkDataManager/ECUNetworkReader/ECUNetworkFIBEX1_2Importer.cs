@@ -32,7 +32,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
             bool IsFX;
             if (this.m_ECUNetworkData.ContainsElement(ChannelId))
             {
-                if (this.m_ECUNetworkData.GetElement(ChannelId).Type != EElementType.NetworkSegment)
+                if (this.m_ECUNetworkData.GetElement(ChannelId).Type != EElementType.Channel)
                 {
                     m_SendMessage(MessageIDList.MessageID_2050, MessagePriority.Priority_Error, this, null);
                     throw new InvalidDataException();
@@ -41,14 +41,14 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
 
                 ThisNode = ThisNode.NextSibling;
 
-                IList<IElement> ParentSegments = this.m_ECUNetworkData.GetElement(ChannelId).GetParents(EElementType.Network);
+                IList<IElement> ParentSegments = this.m_ECUNetworkData.GetElement(ChannelId).GetParents(EElementType.Cluster);
                 if (ParentSegments.Count > 1 || ParentSegments.Count == 0)
                 {
                     m_SendMessage(MessageIDList.MessageID_2056, MessagePriority.Priority_Error, this, new[] { ChannelId });
                     throw new InvalidDataException();
                 }
 
-                if (!CurrentECU.GetParents(EElementType.Network).Contains(ParentSegments[0]))
+                if (!CurrentECU.GetParents(EElementType.Cluster).Contains(ParentSegments[0]))
                 {
                     this.m_ECUNetworkData.ConnectElements(ParentSegments[0].Id, ECUId);
                 }
@@ -68,7 +68,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                         m_SendMessage(MessageIDList.MessageID_2050, MessagePriority.Priority_Error, this, null);
                         throw new InvalidDataException();
                     }
-                    if (this.m_ECUNetworkData.GetElement(ControllerId).Type != EElementType.NetworkCard)
+                    if (this.m_ECUNetworkData.GetElement(ControllerId).Type != EElementType.CommunicationController)
                     {
                         m_SendMessage(MessageIDList.MessageID_2050, MessagePriority.Priority_Error, this, null);
                         throw new InvalidDataException();
@@ -76,13 +76,13 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
 
                     // Check for a 1 to 1 relationship between controllers and ecus
                     EcuController = this.m_ECUNetworkData.GetElement(ControllerId);
-                    if (EcuController.GetParents(EElementType.EcuNode)[0].Id.CompareTo(CurrentECU.Id) != 0)
+                    if (EcuController.GetParents(EElementType.ECU)[0].Id.CompareTo(CurrentECU.Id) != 0)
                     {
                         m_SendMessage(MessageIDList.MessageID_2067, MessagePriority.Priority_Error, this, new[] { ECUId });
                         throw new InvalidDataException();
                     }
 
-                    if (!EcuController.GetParents(EElementType.NetworkSegment).Contains(this.m_ECUNetworkData.GetElement(ChannelId)))
+                    if (!EcuController.GetParents(EElementType.Channel).Contains(this.m_ECUNetworkData.GetElement(ChannelId)))
                     {
                         this.m_ECUNetworkData.ConnectElements(ChannelId, ControllerId);
                     }
@@ -114,14 +114,14 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                 if (XmlPDUTriggerings.Count != 0)
                 {
                     string OutputPortID = XmlPDUTriggerings[0].ParentNode.Attributes["ID"].InnerText.Trim();
-                    this.m_ECUNetworkData.CreateElement(OutputPortID, EElementType.OutputPort);
+                    this.m_ECUNetworkData.CreateElement(OutputPortID, EElementType.OutPort);
                     this.m_ECUNetworkData.ConnectElements(ECUId, OutputPortID);
 
                     // Verify that an output port with the specified controller is not found already
-                    IList<IElement> ECUOutputPorts = CurrentECU.GetChilds(EElementType.OutputPort);
+                    IList<IElement> ECUOutputPorts = CurrentECU.GetChilds(EElementType.OutPort);
                     foreach (IElement ECUOutputPort in ECUOutputPorts)
                     {
-                        IList<IElement> ECUOutputPortSegments = ECUOutputPort.GetParents(EElementType.NetworkCard);
+                        IList<IElement> ECUOutputPortSegments = ECUOutputPort.GetParents(EElementType.CommunicationController);
                         if (ECUOutputPortSegments.Count > 0 && ECUOutputPortSegments.Contains(EcuController))
                         {
                             m_SendMessage(MessageIDList.MessageID_2064, MessagePriority.Priority_Error, this, new[] { CurrentECU.ShortName.ToString() });
@@ -154,9 +154,9 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                             throw new InvalidDataException();
                         }
 
-                        foreach (IElement ThisIPdu in this.m_ECUNetworkData.GetElement(ThisPDUTriggeringId).GetChilds(EElementType.PhysicalFrameType))
+                        foreach (IElement ThisIPdu in this.m_ECUNetworkData.GetElement(ThisPDUTriggeringId).GetChilds(EElementType.ECUSignalInstance))
                         {
-                            if (!this.m_ECUNetworkData.GetElement(OutputPortID).GetChilds(EElementType.PhysicalFrameType).Contains(ThisIPdu))
+                            if (!this.m_ECUNetworkData.GetElement(OutputPortID).GetChilds(EElementType.ECUSignalInstance).Contains(ThisIPdu))
                             {
                                 this.m_ECUNetworkData.ConnectElements(OutputPortID, ThisIPdu.Id);
                             }
@@ -169,14 +169,14 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                 if (XmlPDUPorts.Count != 0)
                 {
                     string InputPortId = XmlPDUPorts[0].Attributes["ID"].InnerText.Trim();
-                    this.m_ECUNetworkData.CreateElement(InputPortId, EElementType.InputPort);
+                    this.m_ECUNetworkData.CreateElement(InputPortId, EElementType.InPort);
                     this.m_ECUNetworkData.ConnectElements(ECUId, InputPortId);
 
                     // Verify that an input port with the specified controller is not found already
-                    IList<IElement> ECUInputPorts = CurrentECU.GetChilds(EElementType.InputPort);
+                    IList<IElement> ECUInputPorts = CurrentECU.GetChilds(EElementType.InPort);
                     foreach (IElement ECUInputPort in ECUInputPorts)
                     {
-                        IList<IElement> ECUInputPortSegments = ECUInputPort.GetParents(EElementType.NetworkCard);
+                        IList<IElement> ECUInputPortSegments = ECUInputPort.GetParents(EElementType.CommunicationController);
                         if (ECUInputPortSegments.Count > 0 && ECUInputPortSegments.Contains(EcuController))
                         {
                             m_SendMessage(MessageIDList.MessageID_2064, MessagePriority.Priority_Error, this, new[] { CurrentECU.ShortName.ToString() });
@@ -217,7 +217,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                         XmlNode thisFrameTriggering = XmlFrameRef[0].ParentNode;
                         string thisFrameTriggeringId = thisFrameTriggering.Attributes["ID"].InnerText.Trim();
                         ExploreFrameTrigerrings(InputPortId, ChannelId, thisFrameTriggeringId);
-                        if (!this.m_ECUNetworkData.GetElement(InputPortId).GetChilds(EElementType.PhysicalFrameType).Contains(this.m_ECUNetworkData.GetElement(sigInstId)))
+                        if (!this.m_ECUNetworkData.GetElement(InputPortId).GetChilds(EElementType.ECUSignalInstance).Contains(this.m_ECUNetworkData.GetElement(sigInstId)))
                         {
                             this.m_ECUNetworkData.ConnectElements(InputPortId, sigInstId);
                         }
@@ -258,7 +258,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
 
                     case "DIAGNOSTIC-ADDRESS":
                         // Create DiagnosticAddress element.
-                        Address = this.m_ECUNetworkData.CreateElement("DiagnosticAddress" + ECU.Id + count++, EElementType.DiagnosticAddress);
+                        Address = this.m_ECUNetworkData.CreateElement("DiagnosticAddress" + ECU.Id + count++, EElementType.ECUDiagnosticAddress);
                         this.m_ECUNetworkData.ConnectElements(ECU.Id, Address.Id);
 
                         // Set diagnostic address of DiagnosticAddress.
@@ -309,7 +309,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
             IList<XmlNode> XmlEcus = new List<XmlNode>();
             foreach (XmlNode XmlController in XmlNodeECUs)
             {
-                IElementSuperUser networkCard = this.m_ECUNetworkData.CreateElement(XmlController.Attributes["ID"].InnerText.Trim(), EElementType.NetworkCard);
+                IElementSuperUser networkCard = this.m_ECUNetworkData.CreateElement(XmlController.Attributes["ID"].InnerText.Trim(), EElementType.CommunicationController);
 
                 // ExploreNetworkCard
                 foreach (XmlNode xmlChildNode in XmlController.ChildNodes)
@@ -424,7 +424,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                 IElementSuperUser ECU;
                 if (!this.m_ECUNetworkData.ContainsElement(xmlEcuId))
                 {
-                    ECU = this.m_ECUNetworkData.CreateElement(xmlEcuId, EElementType.EcuNode);
+                    ECU = this.m_ECUNetworkData.CreateElement(xmlEcuId, EElementType.ECU);
                     this.ExploreXmlCommonElementDetails(XmlEcu.FirstChild, ECU);
                     XmlNode Addresses = XmlEcu.SelectSingleNode("./fx:DIAGNOSTIC-ADDRESSES", this.m_XmlNamespaceManager);
                     if (Addresses != null)

@@ -33,9 +33,9 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
             {
                 IPDUStartBitPosition = Convert.ToInt32(AST.GetParameter("PDUPosition").Value, ifpCultureInfo);
             }
-            if (AST.GetParents(EElementType.IPDU)[0].GetParameter("PayloadLength").Value != null)
+            if (AST.GetParents(EElementType.ECUFrame)[0].GetParameter("PayloadLength").Value != null)
             {
-                IPDUPayloadLength = Convert.ToInt32(AST.GetParents(EElementType.IPDU)[0].GetParameter("PayloadLength").Value, ifpCultureInfo);
+                IPDUPayloadLength = Convert.ToInt32(AST.GetParents(EElementType.ECUFrame)[0].GetParameter("PayloadLength").Value, ifpCultureInfo);
             }
         }
 
@@ -82,11 +82,11 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                 IElement ipdu1, ipdu2;
                 foreach (IElement AST1 in AST1List)
                 {
-                    ipdu1 = AST1.GetParents(EElementType.IPDU)[0];
+                    ipdu1 = AST1.GetParents(EElementType.ECUFrame)[0];
                     GetIPDUParameters(AST1, out length1, out updateBitPosition1, out bitPosition1);
                     foreach (IElement AST2 in AST2List)
                     {
-                        ipdu2 = AST2.GetParents(EElementType.IPDU)[0];
+                        ipdu2 = AST2.GetParents(EElementType.ECUFrame)[0];
                         if (ipdu1 == ipdu2)
                         {
                             GetIPDUParameters(AST2, out length2, out updateBitPosition2, out bitPosition2);
@@ -125,26 +125,26 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
             for (int i = 0; i < ASTList.Count; i++)
             {
                 AST = ASTList[i];
-                if (!LPDU.GetChilds(EElementType.AutosarSignalToSerialize).Contains(AST))
+                if (!LPDU.GetChilds(EElementType.ECUAbsolutelyScheduledTiming).Contains(AST))
                 {
                     ECUNetworkData.ConnectElements(LPDU.Id, AST.Id);
                 }
 
-                parentIPDU = AST.GetParents(EElementType.IPDU)[0];
-                if (!LPDU.GetChilds(EElementType.IPDU).Contains(parentIPDU))
+                parentIPDU = AST.GetParents(EElementType.ECUFrame)[0];
+                if (!LPDU.GetChilds(EElementType.ECUFrame).Contains(parentIPDU))
                 {
                     ECUNetworkData.ConnectElements(LPDU.Id, parentIPDU.Id);
 
-                    foreach (IElement Channel in parentIPDU.GetParents(EElementType.CommunicationChannel))
+                    foreach (IElement Channel in parentIPDU.GetParents(EElementType.OutPort))
                     {
-                        if (!LPDU.GetParents(EElementType.CommunicationChannel).Contains(Channel))
+                        if (!LPDU.GetParents(EElementType.OutPort).Contains(Channel))
                         {
                             ECUNetworkData.ConnectElements(Channel.Id, LPDU.Id);
                         }
                     }
-                    foreach (IElement Cluster in parentIPDU.GetParents(EElementType.Cluster))
+                    foreach (IElement Cluster in parentIPDU.GetParents(EElementType.InPort))
                     {
-                        if (!LPDU.GetParents(EElementType.Cluster).Contains(Cluster))
+                        if (!LPDU.GetParents(EElementType.InPort).Contains(Cluster))
                         {
                             ECUNetworkData.ConnectElements(Cluster.Id, LPDU.Id);
                         }
@@ -161,7 +161,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
         /// <returns>Returns an LPDU.</returns>
         private static IElementSuperUser CreateLPDU(IList<IElement> ASTList, IDataStructureSuperUser ECUNetworkData)
         {
-            IElementSuperUser LPDU = ECUNetworkData.CreateElement(Guid.NewGuid().ToString(), EElementType.LPDU);
+            IElementSuperUser LPDU = ECUNetworkData.CreateElement(Guid.NewGuid().ToString(), EElementType.ECULPDU);
             ConnectLPDUwithASTandIPDU(LPDU, ASTList, ECUNetworkData);
 
             return LPDU;
@@ -181,21 +181,21 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
             uint slotId = Convert.ToUInt32(oldLPDU.GetParameter("SlotId").Value, ifpCultureInfo);
             string name = "LPDU_" + slotId + "_" + BC + "_" + CR;
 
-            newLPDU = ECUNetworkData.CreateElement(name, EElementType.LPDU);
+            newLPDU = ECUNetworkData.CreateElement(name, EElementType.ECULPDU);
 
-            foreach (IElement AST in oldLPDU.GetChilds(EElementType.AutosarSignalToSerialize))
+            foreach (IElement AST in oldLPDU.GetChilds(EElementType.ECUAbsolutelyScheduledTiming))
             {
                 ECUNetworkData.ConnectElements(newLPDU.Id, AST.Id);
             }
-            foreach (IElement IPDU in oldLPDU.GetChilds(EElementType.IPDU))
+            foreach (IElement IPDU in oldLPDU.GetChilds(EElementType.ECUFrame))
             {
                 ECUNetworkData.ConnectElements(newLPDU.Id, IPDU.Id);
             }
-            foreach (IElement Channel in oldLPDU.GetParents(EElementType.CommunicationChannel))
+            foreach (IElement Channel in oldLPDU.GetParents(EElementType.OutPort))
             {
                 ECUNetworkData.ConnectElements(Channel.Id, newLPDU.Id);
             }
-            foreach (IElement Cluster in oldLPDU.GetParents(EElementType.Cluster))
+            foreach (IElement Cluster in oldLPDU.GetParents(EElementType.InPort))
             {
                 ECUNetworkData.ConnectElements(Cluster.Id, newLPDU.Id);
             }
@@ -226,7 +226,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
 
             //collect IPDUs by SlotId
             //sort IPDUs of the same SlotId to a list
-            foreach (IElement IPDU in ECUNetworkData.GetElements(EElementType.IPDU))
+            foreach (IElement IPDU in ECUNetworkData.GetElements(EElementType.ECUFrame))
             {
                 slotId = Convert.ToInt32(IPDU.GetParameter("SlotId").Value, ifpCultureInfo);
                 if (!ASTListsForSlotId.TryGetValue(slotId, out ASTLists))
@@ -248,7 +248,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
 
                 foreach (IElement IPDU in ASTLists)
                 {
-                    foreach (IElement AST in IPDU.GetChilds(EElementType.AutosarSignalToSerialize))
+                    foreach (IElement AST in IPDU.GetChilds(EElementType.ECUAbsolutelyScheduledTiming))
                     {
                         int IPDUBaseCycle = Convert.ToInt32(AST.GetParameter("BaseCycle").Value, ifpCultureInfo);
                         int IPDUCycleRep = Convert.ToInt32(AST.GetParameter("CycleRepetition").Value, ifpCultureInfo);
@@ -306,10 +306,10 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                 //get parameters and create instances
                 foreach (IElement LPDU in createdLPDUs.Values)
                 {
-                    IElement IPDU = LPDU.GetChilds(EElementType.AutosarSignalToSerialize)[0].GetParents(EElementType.IPDU)[0];
+                    IElement IPDU = LPDU.GetChilds(EElementType.ECUAbsolutelyScheduledTiming)[0].GetParents(EElementType.ECUFrame)[0];
                     LPDU.GetParameter("SlotId").Value = IPDU.GetParameter("SlotId").Value;
                     LPDU.GetParameter("Offset").Value = IPDU.GetParameter("Offset").Value;
-                    if ((EFrameTriggeringType)IPDU.GetParameter("FrameTriggeringType").Value == EFrameTriggeringType.FRAMETRIGGERINGTYPE_DYNAMIC)
+                    if ((EFrameTriggeringType)IPDU.GetParameter("FrameTriggeringType").Value == EFrameTriggeringType.Static)
                     {
                         LPDU.GetParameter("IsDynamicFlexRayFrame").Value = false;
                     }
@@ -319,7 +319,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                     }
                     int maxIPDULength = 0;
                     int updateBitPosition, bitPosition, length;
-                    foreach (IElement AST in LPDU.GetChilds(EElementType.AutosarSignalToSerialize))
+                    foreach (IElement AST in LPDU.GetChilds(EElementType.ECUAbsolutelyScheduledTiming))
                     {
                         GetIPDUParameters(AST, out length, out updateBitPosition, out bitPosition);
                         if (maxIPDULength < Math.Max((bitPosition * 8 + length * 8), updateBitPosition))

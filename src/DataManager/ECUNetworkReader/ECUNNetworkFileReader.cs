@@ -181,7 +181,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
 
                 ECUNetworkFileReaderWorker.ReadECUNetwork(
                     inputFileName,
-                    this.m_ECUNetworkData);
+                    this.m_ECUNetworkData, new ImportFilter { CurrentBusType = this.m_ECUNetworkFileInfo.ECUNetworkFileBusType });
             }
             catch (System.IO.InvalidDataException)
             {
@@ -311,7 +311,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                 {
                     ECUNetworkFileReaderWorker.ReadECUNetwork(
                     m_ProjectECUNetworkFileInfo.ECUNetworkFileName,
-                    this.m_ECUNetworkData);
+                    this.m_ECUNetworkData, new ImportFilter { CurrentBusType = m_ProjectECUNetworkFileInfo.ECUNetworkFileBusType });
                 }
                 catch (System.IO.InvalidDataException)
                 {

@@ -114,6 +114,9 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
             m_ModelChecker.CalculateMissingParameter();
             m_ModelChecker.PostChecking();
 
+            // the LPDUs of the FlexRay frames, which the node configuration works on (as after a FIBEX 1.2 import)
+            LPDUsCreator.CreateLPDUs(m_ECUNetworkData);
+
         }
 
         void InitialiseParser()

@@ -224,6 +224,12 @@ namespace DataManager.InternalDesign.ECUNetworkReader.InternalDesign.FIBEX.FlexR
             frame.GetParameter("BaseCycle").Value = Convert.ToInt32(BaseCycle, m_FormatProvider);
             frame.GetParameter("CycleRepetition").Value = Convert.ToInt32(CycleRepetition, m_FormatProvider);
 
+            // the absolutely scheduled timing of the frame, from which the LPDUs are built (LPDUsCreator)
+            IElementSuperUser absolutelyScheduledTiming = m_ECUNetworkData.CreateElement("AST_" + frame.Id, EElementType.ECUAbsolutelyScheduledTiming);
+            m_ECUNetworkData.ConnectElements(frame.Id, absolutelyScheduledTiming.Id);
+            absolutelyScheduledTiming.GetParameter("BaseCycle").Value = BaseCycle;
+            absolutelyScheduledTiming.GetParameter("CycleRepetition").Value = CycleRepetition;
+
             if (exploreTiming)
             {
                 m_CommunicationParser.ExploreTriggeringTiming(XmlFrameTriggering, frame, frame);

@@ -513,7 +513,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                         OutputPortPool.GetParameter("FibexId").Value = strPool;
                         m_ECUNetworkData.ConnectElements(ECUId, OutputPortPool.Id);
                         m_ECUNetworkData.ConnectElements(str_ControllerId, OutputPortPool.Id);
-                        // m_ECUNetworkData.ConnectElements(strChannelId, OutputPortPool.Id); the port reaches its channel through the controller, its frames are linked to the channel (FIBEXCommunicationParser)
+                        m_ECUNetworkData.ConnectElements(strChannelId, OutputPortPool.Id);
                     }
                     m_FIBEXCommunicationParser.ExploreECUPort(XmlOutputPortNode, strChannelId, OutputPortPool);
                 }
@@ -539,7 +539,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                         InputPortPool.GetParameter("FibexId").Value = strPool;
                         m_ECUNetworkData.ConnectElements(ECUId, InputPortPool.Id);
                         m_ECUNetworkData.ConnectElements(str_ControllerId, InputPortPool.Id);
-                        // m_ECUNetworkData.ConnectElements(strChannelId, InputPortPool.Id); as for the output port
+                        m_ECUNetworkData.ConnectElements(strChannelId, InputPortPool.Id);
                     }
                     m_FIBEXCommunicationParser.ExploreECUPort(XmlInputPortNode, strChannelId, InputPortPool);
                 }

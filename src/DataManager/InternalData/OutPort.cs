@@ -222,6 +222,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
                     m_ECU.Add(parentIElement);
                     break;
                 case DS.EElementType.HILCommunicationTask:
+                case DS.EElementType.Channel:
                     break;
                 default:
                     throw new DS.IncorrectElementTypeException(parentElement.Id, parentElement.Type);
@@ -246,6 +247,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
                     m_ECU.Remove(parentIElement);
                     break;
                 case DS.EElementType.HILCommunicationTask:
+                case DS.EElementType.Channel:
                     break;
                 default:
                     throw new DS.IncorrectElementTypeException(parentElement.Id, parentElement.Type);

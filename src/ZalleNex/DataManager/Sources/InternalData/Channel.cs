@@ -243,6 +243,12 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
 						break;
 					}
 
+				case EElementType.InPort:
+				case EElementType.OutPort:
+					{
+						break;
+					}
+
 				default:
 					{
 						throw new IncorrectElementTypeException(childElement.Id, childElement.Type);
@@ -271,6 +277,12 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
 				case EElementType.ECUFrame:
 					{
 						m_ECUFrame.Remove(childElementInterface);
+						break;
+					}
+
+				case EElementType.InPort:
+				case EElementType.OutPort:
+					{
 						break;
 					}
 

@@ -217,6 +217,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
                     m_ECU.Add(parent);
                     break;
                 case EElementType.HILCommunicationTask:
+                case EElementType.Channel:
                     break;
                 default:
                     throw new IncorrectElementTypeException(parentElement.Id, parentElement.Type);
@@ -239,6 +240,7 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
                     m_ECU.Remove(parent);
                     break;
                 case EElementType.HILCommunicationTask:
+                case EElementType.Channel:
                     break;
                 default:
                     throw new IncorrectElementTypeException(parentElement.Id, parentElement.Type);

@@ -40,6 +40,14 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
             m_FormatProvider = CultureInfo.GetCultureInfo("en-US");
         }
 
+        /// <summary>
+        /// Reads the ECU network without a filter of the reader: the default filter (FlexRay)
+        /// </summary>
+        public override void ReadECUNetwork(string inputFileName, IDataStructureSuperUser ECUNetworkData)
+        {
+            ReadECUNetwork(inputFileName, ECUNetworkData, new ImportFilter());
+        }
+
         public override void ReadECUNetwork(string inputFileName, IDataStructureSuperUser ECUNetworkData, ImportFilter importFilter)
         {
             //check if file exists
@@ -105,6 +113,9 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
             m_ModelChecker.ImportFilter = m_ImportFilter;
             m_ModelChecker.CalculateMissingParameter();
             m_ModelChecker.PostChecking();
+
+            // the LPDUs of the FlexRay frames, which the node configuration works on (as after a FIBEX 1.2 import)
+            LPDUsCreator.CreateLPDUs(m_ECUNetworkData);
 
         }
 

@@ -131,6 +131,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
 
             info.ECUNetworkFileFormat = "FIBEX";
             info.ECUNetworkFileVersion = fibexTextReader.GetAttribute("VERSION");
+            info.ECUNetworkFileBusType = fibexTextReader.ReadToFollowing("fx:PROTOCOL") && fibexTextReader.ReadString().Trim() == "CAN" ? EProtocolType.CAN : EProtocolType.FlexRay;
             info.ECUNetworkFileName = inputFileName;
             info.ECUNetworkFileTime = System.IO.File.GetLastWriteTime(inputFileName);
 

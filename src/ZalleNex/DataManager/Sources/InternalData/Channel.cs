@@ -55,6 +55,11 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
 		/// flexray channel name parameter
 		/// </summary>
 		IParameter m_FlexRayChannelName;
+
+		/// <summary>
+		/// Bus type of the imported network
+		/// </summary>
+		IParameter m_Protocol;
 		#endregion Fields
 
 
@@ -148,6 +153,8 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
 			m_ParametersCollection.Add(m_DescriptionDe.Id, m_DescriptionDe);
 			m_FlexRayChannelName = new Parameter("FlexRayChannelName", typeof(char), null, false, m_SendMessage);
 			m_ParametersCollection.Add(m_FlexRayChannelName.Id, m_FlexRayChannelName);
+			m_Protocol = new Parameter("Protocol", typeof(EProtocolType), null, false, m_SendMessage);
+			m_ParametersCollection.Add(m_Protocol.Id, m_Protocol);
 		}
 
 
@@ -236,6 +243,12 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
 						break;
 					}
 
+				case EElementType.InPort:
+				case EElementType.OutPort:
+					{
+						break;
+					}
+
 				default:
 					{
 						throw new IncorrectElementTypeException(childElement.Id, childElement.Type);
@@ -264,6 +277,12 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
 				case EElementType.ECUFrame:
 					{
 						m_ECUFrame.Remove(childElementInterface);
+						break;
+					}
+
+				case EElementType.InPort:
+				case EElementType.OutPort:
+					{
 						break;
 					}
 

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using torneTec.FlexRayMM.DataManager.ECUNetworkReader;
 using torneTec.FlexRayMM.DataManager.Interfaces;
 using torneTec.FlexRayMM.DataManager.InternalData;
 using torneTec.FlexRayMM.DataManager.torneTecNodeManager;
@@ -9,7 +11,7 @@ using Xunit;
 namespace torneTec.FlexRayMM.DataManager.Tests
 {
     /// <summary>
-    /// The node manager as DataManager creates it, on an ECU network, after RefreshAfterECUNetworkRead.
+    /// The node manager as DataManager creates it, on the FIBEX 1.2 sample network, after RefreshAfterECUNetworkRead.
     /// </summary>
     public class NodeManagerTests
     {
@@ -25,8 +27,11 @@ namespace torneTec.FlexRayMM.DataManager.Tests
             m_Node = new DataStructure(EDataStructureType.torneTecNode, Send);
             torneTecNodeConfigurationManager manager = new torneTecNodeConfigurationManager(Send);
             manager.SetDataStructuresReferences(m_Network, m_Node);
-            BuildNetwork();
+            ECUNetworkFileReader reader = new ECUNetworkFileReader(Send);
+            reader.SetDataStructuresReferences(m_Network);
+            reader.ImportECUNetwork(Sample(), "FIBEX");
             manager.RefreshAfterECUNetworkRead();
+            m_Messages.Clear();
             m_Supporter = manager.GetdSPACENodeConfigurationSupporter();
             m_HILNode = m_Node.GetRootElement().GetChilds(EElementType.Cluster)[0].GetChilds(EElementType.ECU)[0].Id;
         }
@@ -36,49 +41,14 @@ namespace torneTec.FlexRayMM.DataManager.Tests
             m_Messages.Add(id + ": " + string.Join(", ", arguments ?? new object[0]));
         }
 
-        /// <summary>
-        /// One FlexRay cluster and channel, two ECUs with a CC and an out port each, four frames:
-        /// a startup sync frame, two sync frames and a plain one.
-        /// </summary>
-        private void BuildNetwork()
+        private static string Sample()
         {
-            IElement cluster = m_Network.CreateElement("cluster", EElementType.Cluster);
-            cluster.GetParameter("ShortName").Value = "FlexRayCluster";
-            cluster.GetParameter("Speed").Value = 10000000.0;
-            cluster.GetParameter("gdMacrotick").Value = 1.0;
-            cluster.GetParameter("gdStaticSlot").Value = 50u;
-            cluster.GetParameter("gNumberOfStaticSlots").Value = 60u;
-            cluster.GetParameter("gdMinislot").Value = 5u;
-            cluster.GetParameter("gNumberOfMinislots").Value = 300u;
-            cluster.GetParameter("gdCycle").Value = 5000.0;
-            m_Network.ConnectElements(m_Network.GetRootElement().Id, "cluster");
-            m_Network.CreateElement("channel", EElementType.Channel).GetParameter("FlexRayChannelName").Value = "A";
-            m_Network.ConnectElements("cluster", "channel");
-            foreach (string ecu in new[] { "ECU1", "ECU2" })
+            string folder = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(folder, "FlexRayMM.sln")))
             {
-                m_Network.CreateElement(ecu, EElementType.ECU).GetParameter("ShortName").Value = ecu;
-                m_Network.ConnectElements("cluster", ecu);
-                m_Network.CreateElement(ecu + "CC", EElementType.CommunicationController);
-                m_Network.ConnectElements(ecu, ecu + "CC");
-                m_Network.ConnectElements("channel", ecu + "CC");
-                m_Network.CreateElement(ecu + "Out", EElementType.OutPort);
-                m_Network.ConnectElements(ecu, ecu + "Out");
+                folder = Path.GetDirectoryName(folder);
             }
-            AddFrame("Frame1", 1, "ECU1Out", true, true);
-            AddFrame("Frame2", 2, "ECU2Out", true, false);
-            AddFrame("Frame3", 3, "ECU1Out", true, false);
-            AddFrame("Frame4", 4, "ECU2Out", false, false);
-        }
-
-        private void AddFrame(string id, int slotId, string port, bool isSync, bool isStartUp)
-        {
-            IElement frame = m_Network.CreateElement(id, EElementType.ECUFrame);
-            frame.GetParameter("ShortName").Value = id;
-            frame.GetParameter("SlotId").Value = slotId;
-            frame.GetParameter("IsSyncFrame").Value = isSync;
-            frame.GetParameter("IsStartUpFrame").Value = isStartUp;
-            m_Network.ConnectElements("channel", id);
-            m_Network.ConnectElements(port, id);
+            return Path.Combine(folder, "examples", "network_fibex12.xml");
         }
 
         [Fact]
@@ -86,13 +56,13 @@ namespace torneTec.FlexRayMM.DataManager.Tests
         {
             IElement root = m_Node.GetRootElement();
             IElement cluster = Assert.Single(root.GetChilds(EElementType.Cluster));
-            Assert.Equal("FlexRayCluster", cluster.ShortName);
-            Assert.Equal(5000.0, cluster.GetParameter("gdCycle").Value);
-            Assert.Equal(1e-7, (double)cluster.GetParameter("gdBit").Value, 12);
+            Assert.Equal("ChassisFlexRay", cluster.ShortName);
+            Assert.Equal(m_Network.GetElement("CL_Chassis").GetParameter("gdCycle").Value, cluster.GetParameter("gdCycle").Value);
+            Assert.Equal(0.1, cluster.GetParameter("gdBit").Value);
             Assert.NotNull(root.GetParameter("DataManagerAssemblyVersion").Value);
 
             IList<IElement> ecus = cluster.GetChilds(EElementType.ECU);
-            Assert.Equal(new[] { "torneTecNode", "ECU1", "ECU2" }, new[] { ecus[0].ShortName, ecus[1].ShortName, ecus[2].ShortName });
+            Assert.Equal(new[] { "torneTecNode", "EngineControl", "BrakeControl" }, new[] { ecus[0].ShortName, ecus[1].ShortName, ecus[2].ShortName });
             Assert.Equal(ESupportedBoardType.type_None, ecus[0].GetParameter("BoardType").Value);
         }
 
@@ -123,7 +93,7 @@ namespace torneTec.FlexRayMM.DataManager.Tests
             Assert.Equal(ESupportedCCType.DS2210_FLEXRAY_8CHN, node.GetParameter("CCType").Value);
 
             // A cycle too short for the ground state task: the choice does not fit, and the violation is listed.
-            m_Network.GetElement("cluster").GetParameter("gdCycle").Value = 60.0;
+            m_Network.GetElement("CL_Chassis").GetParameter("gdCycle").Value = 60.0;
             Assert.Equal(EBoardTypeCompatibilityLevel.Incompatible,
                 m_Supporter.CheckConfigurationAgainstHardware(m_HILNode, ESupportedBoardType.DS1006, ESupportedIOBoardType.No, ESupportedCCType.DS2210_FLEXRAY_4CHN));
             m_Messages.Clear();
@@ -134,7 +104,12 @@ namespace torneTec.FlexRayMM.DataManager.Tests
         [Fact]
         public void SyncAndStartUpSyncFramesOfTheNetworkAreCounted()
         {
-            Assert.Equal(2u, m_Supporter.GetNumberOfSyncFrames(m_HILNode));
+            Assert.Equal(0u, m_Supporter.GetNumberOfSyncFrames(m_HILNode));
+            Assert.Equal(2u, m_Supporter.GetNumberOfStartUpSyncFrames(m_HILNode));
+
+            // The brake controller's key slot used for sync only.
+            m_Network.GetElement("FR_BrakeStatus").GetParameter("IsStartUpFrame").Value = false;
+            Assert.Equal(1u, m_Supporter.GetNumberOfSyncFrames(m_HILNode));
             Assert.Equal(1u, m_Supporter.GetNumberOfStartUpSyncFrames(m_HILNode));
         }
     }

@@ -344,7 +344,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             }
             else
             {
-                if (ECUPort.Type == EElementType.HILInPort ||
+                if (ECUPort.Type == EElementType.InPort ||
                     !IsSimulated)
                 {
                     ((Parameter)HILPort.GetParameter(ParameterIdentifier.HILPortParameterId.SLBlockGeneration.ToString())).Configurable = true;
@@ -376,8 +376,8 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     ((Parameter)HILSignal.GetParameter(ParameterIdentifier.HILSignalParameterId.ValidityPort.ToString())).Configurable = false;
                     HILSignal.GetParameter(ParameterIdentifier.HILSignalParameterId.ValidityPort.ToString()).Value = false;
                     HILSignal.GetParameter(ParameterIdentifier.HILSignalParameterId.CodedInitialValue.ToString()).Value = Convert.ToUInt64(0, this.formatProvider);
-                   HILSignal.GetParameter(ParameterIdentifier.HILSignalParameterId.CodedInitialValue.ToString()).Value = Convert.ToUInt64(0, this.formatProvider);
-                    ((Parameter)HILSignal.GetParameter(ParameterIdentifier.HILSignalParameterId.CodedDefaultValue.ToString())).Configurable = false;
+                   HILSignal.GetParameter(ParameterIdentifier.HILSignalParameterId.CodedDefaultValue.ToString()).Value = Convert.ToUInt64(0, this.formatProvider);
+                    ((Parameter)HILSignal.GetParameter(ParameterIdentifier.HILSignalParameterId.CodedInitialValue.ToString())).Configurable = false;
                     ((Parameter)HILSignal.GetParameter(ParameterIdentifier.HILSignalParameterId.CodedDefaultValue.ToString())).Configurable = false;
                     return;
                 }
@@ -452,7 +452,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             // Phys is usable and Conversion type is not null
             // Needed for the case when the signal is deleted and the coding has already physmin and physmax values
             if ((bool)coding.GetParameter(ParameterIdentifier.CodingParameterId.IsPhysicalDataTypeUsable.ToString()).Value
-                && coding.GetParameter(ParameterIdentifier.CodingParameterId.CodedToPhysConversionType.ToString()) != null)
+                && coding.GetParameter(ParameterIdentifier.CodingParameterId.CodedToPhysConversionType.ToString()).Value != null)
             {
                 ECodedToPhysConversionType codedToPhysConversionType = (ECodedToPhysConversionType)coding.GetParameter(ParameterIdentifier.CodingParameterId.CodedToPhysConversionType.ToString()).Value;
 

@@ -32,10 +32,10 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             {
                 throw new IncorrectElementTypeException(frameId, EElementType.HILFrame);
             }
-            if (!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(m_ECUNetworkData.GetElement(portId), EElementType.ECU)
+            if (!m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(m_ECUNetworkData.GetElement(portId), EElementType.OutPort)
                 && !m_torneTecNodeConsistencyChecker.IsReferencedECUElementOk(m_ECUNetworkData.GetElement(portId), EElementType.InPort))
             {
-                throw new IncorrectElementTypeException(portId, EElementType.ECU);
+                throw new IncorrectElementTypeException(portId, EElementType.OutPort);
             }
             // Check if port is a virtual port
             IElementSuperUser hilPort = m_torneTecNodeConsistencyChecker.DetermineHILPort(frameElem, portId, false);

@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using torneTec.FlexRayMM.DataManager.ECUNetworkReader;
 using torneTec.FlexRayMM.DataManager.Interfaces;
 using torneTec.FlexRayMM.DataManager.InternalData;
-using torneTec.FlexRayMM.DataManager.torneTecNodeManager;
-using torneTec.FlexRayMM.MessageManager.Interfaces;
 using Xunit;
 
 namespace torneTec.FlexRayMM.DataManager.Tests
@@ -15,7 +11,7 @@ namespace torneTec.FlexRayMM.DataManager.Tests
     /// </summary>
     public class NodeManagerTests
     {
-        private readonly List<string> m_Messages = new List<string>();
+        private readonly List<string> m_Messages;
         private readonly DataStructure m_Network;
         private readonly DataStructure m_Node;
         private readonly IdSPACENodeConfigurationSupporter m_Supporter;
@@ -23,32 +19,12 @@ namespace torneTec.FlexRayMM.DataManager.Tests
 
         public NodeManagerTests()
         {
-            m_Network = new DataStructure(EDataStructureType.ECUNetwork, Send);
-            m_Node = new DataStructure(EDataStructureType.torneTecNode, Send);
-            torneTecNodeConfigurationManager manager = new torneTecNodeConfigurationManager(Send);
-            manager.SetDataStructuresReferences(m_Network, m_Node);
-            ECUNetworkFileReader reader = new ECUNetworkFileReader(Send);
-            reader.SetDataStructuresReferences(m_Network);
-            reader.ImportECUNetwork(Sample(), "FIBEX");
-            manager.RefreshAfterECUNetworkRead();
-            m_Messages.Clear();
-            m_Supporter = manager.GetdSPACENodeConfigurationSupporter();
-            m_HILNode = m_Node.GetRootElement().GetChilds(EElementType.Cluster)[0].GetChilds(EElementType.ECU)[0].Id;
-        }
-
-        private void Send(MessageIDList id, MessagePriority priority, object sender, params object[] arguments)
-        {
-            m_Messages.Add(id + ": " + string.Join(", ", arguments ?? new object[0]));
-        }
-
-        private static string Sample()
-        {
-            string folder = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(folder, "FlexRayMM.sln")))
-            {
-                folder = Path.GetDirectoryName(folder);
-            }
-            return Path.Combine(folder, "examples", "network_fibex12.xml");
+            SampleNode sample = new SampleNode();
+            m_Messages = sample.Messages;
+            m_Network = sample.Network;
+            m_Node = sample.Node;
+            m_Supporter = sample.Manager.GetdSPACENodeConfigurationSupporter();
+            m_HILNode = sample.HILNode;
         }
 
         [Fact]

@@ -592,40 +592,40 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             if (cycleRepetition < 1)
             {
                 result = false;
-                if (!fullCheck)
-                {
-                    return result;
-                }
                 if (!silentMode)
                 {
                     this.m_SendMessage(MessageIDList.W181_CycleRepetitionTooSmall,
                         MessagePriority.High, this, (((IParameter)task.GetParameter("ShortName")).Value).ToString());
                 }
-            }
-            if (baseCycle < 0 || baseCycle > 63)
-            {
-                result = false;
                 if (!fullCheck)
                 {
                     return result;
                 }
+            }
+            if (baseCycle < 0 || baseCycle > 63)
+            {
+                result = false;
                 if (!silentMode)
                 {
                     this.m_SendMessage(MessageIDList.W182_BaseCycleOutOfRange,
                            MessagePriority.High, this, (((IParameter)task.GetParameter("ShortName")).Value).ToString());
                 }
-            }
-            if (baseCycle >= cycleRepetition)
-            {
-                result = false;
                 if (!fullCheck)
                 {
                     return result;
                 }
+            }
+            if (baseCycle >= cycleRepetition)
+            {
+                result = false;
                 if (!silentMode)
                 {
                     this.m_SendMessage(MessageIDList.W183_BaseCycleTooBig,
                         MessagePriority.High, this, (((IParameter)task.GetParameter("ShortName")).Value).ToString());
+                }
+                if (!fullCheck)
+                {
+                    return result;
                 }
             }
             if ((cycleRepetition != 1) && (cycleRepetition != 2) && (cycleRepetition != 4) &&
@@ -633,14 +633,14 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     (cycleRepetition != 64))
             {
                 result = false;
-                if (!fullCheck)
-                {
-                    return result;
-                }
                 if (!silentMode)
                 {
                     this.m_SendMessage(MessageIDList.W184_CycleRepetitionIncorrect,
                         MessagePriority.High, this, (((IParameter)task.GetParameter("ShortName")).Value).ToString());
+                }
+                if (!fullCheck)
+                {
+                    return result;
                 }
             }
             if (task.Type == EElementType.HILApplicationTask)
@@ -2280,7 +2280,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             bool result = true;
             bool signalIsOut;
             bool signalStatic = false;
-            if (HILPort.Type == EElementType.HILOutPort)
+            if (HILPort.Type == EElementType.HILInPort)
             {
                 signalIsOut = false;
             }
@@ -2321,7 +2321,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 else
                 {
                     if (((ECommunciationTaskType)(task.GetParameter("TaskType").Value)
-                        == ECommunciationTaskType.Dynamic) ||
+                        == ECommunciationTaskType.Time) ||
                         ((ECommunciationTaskType)(task.GetParameter("TaskType").Value)
                         == ECommunciationTaskType.StaticDeliver) ||
                         ((ECommunciationTaskType)(task.GetParameter("TaskType").Value) ==
@@ -2355,7 +2355,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             bool signalIsOut;
             bool signalStatic = false;
             IElementSuperUser ECUFrame = (IElementSuperUser)(frame.GetParameter("ECUFrameRef").Value);
-            if (HILPort.Type == EElementType.HILOutPort)
+            if (HILPort.Type == EElementType.HILInPort)
             {
                 signalIsOut = false;
             }
@@ -2393,7 +2393,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 else
                 {
                     if (((ECommunciationTaskType)(task.GetParameter("TaskType").Value) 
-                        == ECommunciationTaskType.Dynamic) ||
+                        == ECommunciationTaskType.Time) ||
                         ((ECommunciationTaskType)(task.GetParameter("TaskType").Value)
                         == ECommunciationTaskType.StaticDeliver) || ((ECommunciationTaskType)(task.GetParameter("TaskType").Value) ==
                         ECommunciationTaskType.StaticFetch))

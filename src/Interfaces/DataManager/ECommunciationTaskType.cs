@@ -37,14 +37,9 @@ namespace torneTec.FlexRayMM.DataManager.Interfaces
         DynamicFetch,
 
         /// <summary>
-        /// The entry or exit code section of an application task.
+        /// The entry or exit code section of an application task (it handles static frames, as its task does).
         /// </summary>
         Time,
-
-        /// <summary>
-        /// A communication task that runs in the dynamic segment.
-        /// </summary>
-        Dynamic,
 
         /// <summary>
         /// The XCP transmit task.

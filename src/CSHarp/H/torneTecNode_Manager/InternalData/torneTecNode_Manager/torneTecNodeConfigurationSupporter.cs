@@ -158,6 +158,8 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             BaseItems.IElement grandParent = null;
             foreach ( BaseItemsInternal.Interfaces.IElementSuperUser HILFrame in m_torneTecNodeData.GetElements( BaseItems.EElementType.HILFrame ) )
             {
+                parent = null;
+                grandParent = null;
                 if ( HILFrame.GetParents( BaseItems.EElementType.HILInPort ).Count > 0 )
                     parent = HILFrame.GetParents( BaseItems.EElementType.HILInPort )[0];
                 if ( HILFrame.GetParents( BaseItems.EElementType.HILOutPort ).Count > 0 )

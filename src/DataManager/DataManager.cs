@@ -214,7 +214,7 @@ namespace torneTec.FlexRayMM.DataManager
                         "Project load failed");
                 }
 
-                IElement dSPACENODEElement = this.m_torneTecNodeData.GetElements(EElementType.torneTecNode)[0];
+                IElement dSPACENODEElement = this.m_torneTecNodeData.GetElements(EElementType.Root)[0];
 
                 if (dSPACENODEElement.GetParameter("DataManagerAssemblyVersion").Value == null)
                 {
@@ -236,9 +236,9 @@ namespace torneTec.FlexRayMM.DataManager
 
                 //WCET rounding check
                 IElement hilApplicationTaskContainer =
-                this.m_torneTecNodeData.GetElements(EElementType.torneTecNode)[0].
-                            GetChilds(EElementType.Root0)[0].
-                            GetChilds(EElementType.HILApplicationTask)[0];
+                this.m_torneTecNodeData.GetElements(EElementType.Root)[0].
+                            GetChilds(EElementType.Cluster)[0].
+                            GetChilds(EElementType.ECU)[0];
 
                 uint[] WCETValues = new uint[hilApplicationTaskContainer.GetChilds(
                                                   EElementType.HILGroundStateTask).Count];

@@ -1,0 +1,76 @@
+using System;
+using System.IO;
+using torneTec.FlexRayMM;
+using Xunit;
+
+namespace torneTec.FlexRayMM.DataManager.Tests
+{
+    public class ConsoleStartTests
+    {
+        private static string Root()
+        {
+            string folder = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(folder, "FlexRayMM.sln")))
+            {
+                folder = Path.GetDirectoryName(folder);
+            }
+            return folder;
+        }
+
+        private static string Run(string script, out int failed)
+        {
+            StringWriter output = new StringWriter();
+            failed = Program.Run(new StringReader(script), output);
+            return output.ToString();
+        }
+
+        [Fact]
+        public void ScriptImportsChoosesTheHardwareSavesClearsAndOpensTheProject()
+        {
+            string network = Path.Combine(Root(), "examples", "network_fibex12.xml");
+            string project = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prj");
+
+            string output = Run("import " + network + "\n"
+                + "supporter SetHardwareType torneTecNode DS1006 DS2210 DS2210_FLEXRAY_4CHN true\n"
+                + "save " + project + "\n"
+                + "clear\n"
+                + "list ECU node\n"
+                + "open " + project + "\n"
+                + "show torneTecNode\n"
+                + "checker CheckConfigurationConsistency false\n", out int failed);
+
+            Assert.Equal(0, failed);
+            string[] parts = output.Split("> open ");
+            Assert.DoesNotContain("torneTecNode", parts[0].Substring(parts[0].IndexOf("> list ECU node")));
+            Assert.Contains("[SuperImportant] EIDProjectReadImport " + network, parts[1]);
+            Assert.Contains("  BoardType = DS1006", parts[1]);
+            Assert.Contains("  CCType = DS2210_FLEXRAY_4CHN", parts[1]);
+            Assert.Contains("Synchronization task", parts[1]);
+            Assert.EndsWith("True" + Environment.NewLine, output);
+        }
+
+        [Fact]
+        public void OpenFailsWhenTheFibexFileIsMissingOrNoLongerImports()
+        {
+            string network = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            string project = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prj");
+            string text = File.ReadAllText(Path.Combine(Root(), "examples", "network_fibex12.xml"));
+            File.WriteAllText(network, text);
+            Run("import " + network + "\nsave " + project + "\n", out int failed);
+            Assert.Equal(0, failed);
+
+            File.WriteAllText(network, text.Replace("<fx:BYTE-LENGTH>8</fx:BYTE-LENGTH>", "<fx:BYTE-LENGTH>16</fx:BYTE-LENGTH>"));
+            string changed = Run("open " + project + "\nlist ECU node\n", out failed);
+            Assert.Equal(1, failed);
+            Assert.Contains("I880", changed);
+            Assert.Contains("error: ArgumentException: Fibex load failed", changed);
+            Assert.EndsWith("> list ECU node" + Environment.NewLine, changed);
+
+            File.Delete(network);
+            string missing = Run("open " + project + "\n", out failed);
+            Assert.Equal(1, failed);
+            Assert.Contains("ID408_F " + network, missing);
+            Assert.Contains("error: ArgumentException: Fibex load failed", missing);
+        }
+    }
+}

@@ -50,6 +50,15 @@ namespace torneTec.FlexRayMM.DataManager.Tests
         }
 
         [Fact]
+        public void CanNetworkImportRefreshesTheNodeWithoutFlexRayTiming()
+        {
+            string output = Run("import " + Path.Combine(Root(), "examples", "network_can.xml") + "\nlist ECU node\n", out int failed);
+
+            Assert.Equal(0, failed);
+            Assert.Contains(" torneTecNode", output);
+        }
+
+        [Fact]
         public void OpenFailsWhenTheFibexFileIsMissingOrNoLongerImports()
         {
             string network = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");

@@ -35,10 +35,10 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 = (IElementSuperUser)(this.m_torneTecNodeData.GetRootElement().GetChilds(EElementType.Cluster)[0]);
             
             double macroTick = Convert.ToDouble(clusterElement.GetParameter("gdMacrotick").Value, this.formatProvider);
-            this.gdStaticSlot = (uint)clusterElement.GetParameter("gdStaticSlot").Value* macroTick;
-            this.gdStaticPart = ((uint)clusterElement.GetParameter("gNumberOfStaticSlots").Value)*this.gdStaticSlot;
-            uint minislot=(uint)clusterElement.GetParameter("gdMinislot").Value;
-            this.gdDynamicPart = (uint)clusterElement.GetParameter("gNumberOfMinislots").Value * minislot*macroTick;
+            this.gdStaticSlot = Convert.ToUInt32(clusterElement.GetParameter("gdStaticSlot").Value, this.formatProvider)* macroTick;
+            this.gdStaticPart = (Convert.ToUInt32(clusterElement.GetParameter("gNumberOfStaticSlots").Value, this.formatProvider))*this.gdStaticSlot;
+            uint minislot=Convert.ToUInt32(clusterElement.GetParameter("gdMinislot").Value, this.formatProvider);
+            this.gdDynamicPart = Convert.ToUInt32(clusterElement.GetParameter("gNumberOfMinislots").Value, this.formatProvider) * minislot*macroTick;
             this.gdCycle = Convert.ToDouble(clusterElement.GetParameter("gdCycle").Value, this.formatProvider);
         }
 

@@ -361,6 +361,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                         {
                             ////Removing motherfucker - last inserted buffer
                             buffersInFirstSegment = buffersInFirstSegment - 1;
+                            memoryUsed = memoryUsed - CalculateMemoryUsedByFrame(segment1Size);
                             buffer.GetParameter(MMModulesProperties.RuntimeBufferConstants.BufferNumber).Value
                                 = null;                            
                                 
@@ -405,6 +406,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                         {
                             ////Removing motherfucker - last inserted buffer
                             buffersInSecondSegment = buffersInSecondSegment - 1;
+                            memoryUsed = memoryUsed - CalculateMemoryUsedByFrame(segment2Size);
                             buffer.GetParameter(MMModulesProperties.RuntimeBufferConstants.BufferNumber).Value
                                 = null;
 
@@ -645,6 +647,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                             {
                                 ////Removing motherfucker - last inserted buffer
                                 usedBuffersInSegment = usedBuffersInSegment - 1;
+                                usedMemory = usedMemory - CalculateMemoryUsedByFrame(segmentSize);
                                 buffer.GetParameter(MMModulesProperties.RuntimeBufferConstants.BufferNumber).Value
                                     = null;
                             }

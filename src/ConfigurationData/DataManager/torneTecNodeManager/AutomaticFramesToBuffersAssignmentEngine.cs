@@ -976,7 +976,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
         {
 
-            foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement LPDU in this.m_torneTecNodeData.GetElements(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.ECULPDU))
+            foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement LPDU in this.m_torneTecNodeData.GetElements(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILFrame))
 
             {
 
@@ -1010,7 +1010,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             {
 
-                foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement ECULPDU in ECUFrame.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.ECULPDU))
+                foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement ECULPDU in ECUFrame.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILFrame))
 
                 {
 
@@ -1158,7 +1158,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             {
 
-                if (fibexFrameTriggering.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILFrame).Count > 0)
+                if (fibexFrameTriggering.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILCommunicationTask).Count > 0)
 
                 {
 
@@ -1486,11 +1486,11 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
 
 
-            foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement FibexFrameTriggering in HILLPDU.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.ECULPDU))
+            foreach (torneTec.FlexRayMM.DataManager.Interfaces.IElement FibexFrameTriggering in HILLPDU.GetChilds(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILFrame))
 
             {
 
-                if (FibexFrameTriggering.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILFrame).Count > 0)
+                if (FibexFrameTriggering.GetParents(torneTec.FlexRayMM.DataManager.Interfaces.EElementType.HILCommunicationTask).Count > 0)
 
                 {
 

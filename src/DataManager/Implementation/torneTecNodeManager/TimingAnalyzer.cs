@@ -99,13 +99,13 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
         public static int FreeSpaceAfterSlot(double gdStaticSlot, double gdMacrotick)
         {
-            int result = System.Convert.ToInt32(Math.Ceiling(gdStaticSlot * 1.5 * gdMacrotick), formatProvider);
+            int result = System.Convert.ToInt32(Math.Ceiling(gdStaticSlot * 1.5), formatProvider);
             return result;
         }
 
         public static int FreeSpaceBeforeSlot(double gdStaticSlot, double gdMacrotick)
         {
-            int result = System.Convert.ToInt32(Math.Ceiling(gdStaticSlot * 1.5 * gdMacrotick), formatProvider);
+            int result = System.Convert.ToInt32(Math.Ceiling(gdStaticSlot * 1.5), formatProvider);
             return result;
         }
 
@@ -230,9 +230,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     hardwareRelatedScaleProTask = DS1401Timing.HardwareRelatedScaleProTask;
                     break;
                 default:
-                    interruptsserviceTime = DS1401Timing.InterruptsServiceTime;
-                    initialWCET = DS1401Timing.InitialGSTWCET;
-                    hardwareRelatedScaleProTask = DS1401Timing.HardwareRelatedScaleProTask;
+                    interruptsserviceTime = DS1005Timing.InterruptsServiceTime;
+                    initialWCET = DS1005Timing.InitialGSTWCET;
+                    hardwareRelatedScaleProTask = DS1005Timing.HardwareRelatedScaleProTask;
                     break;
             }
 
@@ -752,18 +752,18 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                         slotUsageTime = slotUsageTime + GetCCRXAccessTime(MaximumPayloadLength, numberOfIndicatedFrames, numberOfChannels, boardType, IOBoardType, CCType, frameTriggeringType, true, XCPFrame, ConsiderPayload);
                         break;
                     case EFrameVSTaskDirection.TX:
-                        slotUsageTimeTXBuffer = slotUsageTimeTXBuffer + GetCCTXAccessTime(MaximumPayloadLength, tempCounter, numberOfChannels, boardType, IOBoardType, CCType, frameTriggeringType, XCPFrame);
+                        slotUsageTimeTXBuffer = slotUsageTimeTXBuffer + GetCCTXAccessTime(MaximumPayloadLength, numberOfIndicatedFrames, numberOfChannels, boardType, IOBoardType, CCType, frameTriggeringType, XCPFrame);
                         break;
                     case EFrameVSTaskDirection.TX_RX_EXTERNAL:
-                        slotUsageTimeTXBuffer = slotUsageTimeTXBuffer + GetCCTXAccessTime(MaximumPayloadLength, tempCounter, numberOfChannels, boardType, IOBoardType, CCType, frameTriggeringType, XCPFrame);
+                        slotUsageTimeTXBuffer = slotUsageTimeTXBuffer + GetCCTXAccessTime(MaximumPayloadLength, numberOfIndicatedFrames, numberOfChannels, boardType, IOBoardType, CCType, frameTriggeringType, XCPFrame);
                         slotUsageTime = slotUsageTime + GetCCRXAccessTime(MaximumPayloadLength, numberOfIndicatedFrames, numberOfChannels, boardType, IOBoardType, CCType, frameTriggeringType, false, XCPFrame, ConsiderPayload);
                         break;
                     case EFrameVSTaskDirection.TX_RX_INTERNAL:
-                        slotUsageTimeTXBuffer = slotUsageTimeTXBuffer + GetCCTXAccessTime(MaximumPayloadLength, tempCounter, numberOfChannels, boardType, IOBoardType, CCType, frameTriggeringType, XCPFrame);
+                        slotUsageTimeTXBuffer = slotUsageTimeTXBuffer + GetCCTXAccessTime(MaximumPayloadLength, numberOfIndicatedFrames, numberOfChannels, boardType, IOBoardType, CCType, frameTriggeringType, XCPFrame);
                         slotUsageTime = slotUsageTime + GetCCRXAccessTime(MaximumPayloadLength, numberOfIndicatedFrames, numberOfChannels, boardType, IOBoardType, CCType, frameTriggeringType, true, XCPFrame, ConsiderPayload);
                         break;
                     case EFrameVSTaskDirection.TX_RX_INTERNAL_EXTERNAL:
-                        slotUsageTimeTXBuffer = slotUsageTimeTXBuffer + GetCCTXAccessTime(MaximumPayloadLength, tempCounter, numberOfChannels, boardType, IOBoardType, CCType, frameTriggeringType, XCPFrame);
+                        slotUsageTimeTXBuffer = slotUsageTimeTXBuffer + GetCCTXAccessTime(MaximumPayloadLength, numberOfIndicatedFrames, numberOfChannels, boardType, IOBoardType, CCType, frameTriggeringType, XCPFrame);
                         slotUsageTime = slotUsageTime + GetCCRXAccessTime(MaximumPayloadLength, numberOfIndicatedFrames, numberOfChannels, boardType, IOBoardType, CCType, frameTriggeringType, false, XCPFrame, ConsiderPayload);
                         slotUsageTime = slotUsageTime + GetCCRXAccessTime(MaximumPayloadLength, numberOfIndicatedFrames, numberOfChannels, boardType, IOBoardType, CCType, frameTriggeringType, true, XCPFrame, ConsiderPayload);
                         break;
@@ -864,9 +864,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
         private static uint GSTTaskInitialOffsetCalculation(double gdCycle, double gdMacrotick, ESupportedBoardType boardType)
         {
             uint initialOffset;
-            if (gdCycle >= FreeSpaceBeforeCycleEnd(boardType) * gdMacrotick)
+            if (gdCycle >= FreeSpaceBeforeCycleEnd(boardType))
             {
-                initialOffset = System.Convert.ToUInt32(gdCycle - FreeSpaceBeforeCycleEnd(boardType) * gdMacrotick, formatProvider);
+                initialOffset = System.Convert.ToUInt32(gdCycle - FreeSpaceBeforeCycleEnd(boardType), formatProvider);
             }
             else
             {

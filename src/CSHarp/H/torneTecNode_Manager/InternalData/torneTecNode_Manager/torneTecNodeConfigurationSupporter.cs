@@ -236,6 +236,15 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 torneTecNode.ConnectElements( TORNETECCluster.Id, ECUElement.Id );
             }
 
+            //Copy the channels from the loaded fibex: the CCs of the node are connected to them
+            foreach ( BaseItems.IElement Channel in FibexRoot.GetChilds( BaseItems.EElementType.Cluster )[0].GetChilds( BaseItems.EElementType.Channel ) )
+            {
+                BaseItemsInternal.Interfaces.IElementSuperUser ChannelElement = torneTecNode.CreateElement( Guid.NewGuid().ToString(), BaseItems.EElementType.Channel );
+                foreach ( BaseItems.IParameter ChannelParameter in Channel.GetParameters().Values )
+                    ChannelElement.GetParameter( ChannelParameter.Id ).Value = ChannelParameter.Value;
+                torneTecNode.ConnectElements( TORNETECCluster.Id, ChannelElement.Id );
+            }
+
             CalculateMissingParameters( TORNETECCluster );
         }
         

@@ -100,8 +100,13 @@ namespace torneTec.FlexRayMM.DataManager.Tests
         public void TasksAreCreatedForTheFramesTimedInTheirPartOfTheCycleAndFoundAgain()
         {
             Configure(ESupportedCCType.ERay);
+            IElement synchronization = Assert.Single(m_Node.GetElements(EElementType.HILGroundStateTask));
+            Assert.Equal(44u, synchronization.GetParameter("WCET").Value);
             m_Wizard.AutomaticallyCreateAndConfigureTasks(m_HILNode);
 
+            // The synchronization task takes longer with each task and still ends 32 us before the cycle end (DS1006).
+            Assert.Equal(45u, synchronization.GetParameter("WCET").Value);
+            Assert.Equal(5000u - 32u - 45u, synchronization.GetParameter("Offset").Value);
             // Static frames are exchanged in the dynamic part, dynamic ones in the static part; nothing is delivered dynamically.
             IElement deliver = Task(ECommunciationTaskType.StaticDeliver);
             IElement fetch = Task(ECommunciationTaskType.StaticFetch);
@@ -161,6 +166,28 @@ namespace torneTec.FlexRayMM.DataManager.Tests
             Assert.Equal(3, cc.GetChilds(EElementType.HILCCBuffer).Count);
             Assert.Equal('A', Buffer("InBuffer_1_LPDU_45_1_4", "Channel"));
             Assert.Equal(8, Buffer("InBuffer_1_LPDU_45_1_4", "PayloadLength"));
+            Assert.True(m_Checker.CheckConfigurationConsistency(false));
+        }
+
+        [Fact]
+        public void EachTransmittedKeySlotGetsItsOwnCC()
+        {
+            // The node simulates both ECUs: it sends both startup-sync frames, and a dynamic frame.
+            m_Supporter.SetHardwareType(m_HILNode, ESupportedBoardType.DS1006, ESupportedIOBoardType.DS2210, ESupportedCCType.DS2210_FLEXRAY_8CHN, false);
+            m_Node.GetElement(m_HILNode).GetParameter("CCType").Value = ESupportedCCType.MFR4200;
+            m_Supporter.AssignSignalToSimulation(m_HILNode, "SI_EngineSpeed", "OUT_Engine");
+            m_Supporter.AssignSignalToSimulation(m_HILNode, "SI_BrakeTorque", "OUT_Brake");
+            m_Supporter.AssignSignalToSimulation(m_HILNode, "SI_BrakeFaultCode", "OUT_Brake");
+            m_Wizard.AutomaticallyCreateAndConfigureTasks(m_HILNode);
+            Assert.NotNull(Task(ECommunciationTaskType.DynamicDeliver));
+            m_Wizard.AutomaticallyAssignFramesToCCsAndBuffers(m_HILNode);
+
+            IList<IElement> ccs = m_Node.GetElement(m_HILNode).GetChilds(EElementType.CommunicationController);
+            Assert.Equal(new object[] { 1u, 2u }, ccs.Select(cc => cc.GetParameter("pKeySlotId").Value));
+            Assert.Equal(new[] { 2, 1 }, ccs.Select(cc => cc.GetChilds(EElementType.HILCCBuffer).Count));
+            // Only the CC that sends the dynamic frame has a dynamic payload and a latest transmission start.
+            Assert.Equal(new object[] { 8u, 0u }, ccs.Select(cc => cc.GetParameter("pPayloadLengthDynMax").Value));
+            Assert.NotEqual(0u, ccs[0].GetParameter("pLatestTx").Value);
             Assert.True(m_Checker.CheckConfigurationConsistency(false));
         }
 

@@ -203,6 +203,10 @@ namespace torneTec.FlexRayMM
             {
                 return ((IElement)value).Id;
             }
+            if (value != null && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(KeyValuePair<,>))
+            {
+                return Text(value.GetType().GetProperty("Key").GetValue(value)) + ": " + Text(value.GetType().GetProperty("Value").GetValue(value));
+            }
             if (value is IEnumerable && !(value is string))
             {
                 return "[" + string.Join(", ", ((IEnumerable)value).Cast<object>().Select(Text)) + "]";

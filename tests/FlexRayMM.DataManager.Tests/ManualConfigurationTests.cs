@@ -125,6 +125,7 @@ namespace torneTec.FlexRayMM.DataManager.Tests
             // Once is enough: the same signal at the same port is refused.
             Assert.False(m_Checker.CanSignalBeSimulated(m_HILNode, "SI_EngineSpeed", "OUT_Engine"));
             Assert.Throws<ArgumentException>(() => m_Supporter.AssignSignalToSimulation(m_HILNode, "SI_EngineSpeed", "OUT_Engine"));
+            Assert.False(m_Checker.CanSignalBeMonitored(m_HILNode, "SI_BrakeTorque", "IN_Engine"));
             Assert.True(m_Checker.CanSignalBeMonitored(m_HILNode, "SI_EngineSpeed", "IN_Brake"));
             Assert.False(m_Checker.CanSignalBeMonitored(m_HILNode, "SI_EngineSpeed", "OUT_Engine"));
 
@@ -151,6 +152,7 @@ namespace torneTec.FlexRayMM.DataManager.Tests
             Assert.Equal(Port(EElementType.HILInPort).Id, One(frame.GetParents(EElementType.HILInPort)).Id);
             Assert.Equal("LPDU_45_1_4", One(frame.GetParents(EElementType.HILLPDU)).Id);
             Assert.False(m_Checker.CanFrameBeSimulated(m_HILNode, "FR_BrakeDiagnosis", "OUT_Brake"));
+            Assert.False(m_Checker.CanFrameBeMonitored(m_HILNode, "FR_BrakeDiagnosis", "IN_Engine"));
             Assert.False(m_Checker.CanFrameBeMonitored(m_HILNode, "FR_BrakeDiagnosis", "OUT_Brake"));
 
             // Removing monitoring names an ECU port, and one the frame is monitored at.

@@ -1963,7 +1963,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             IElement ECU = ECUPort.GetParents(EElementType.ECU)[0]; 
             
             HILPorts = HILSignalInstance.GetParents(EElementType.HILInPort);
-            if ((IsSimulated) && (HILPorts.Count > 0))
+            if (HILPorts.Count > 0)
             {
                 foreach (IElementSuperUser HILPort in HILPorts)
                 {
@@ -1974,7 +1974,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     }
                     else
                     {
-                        if ((ECUPort.Type == EElementType.InPort) &&
+                        if ((IsSimulated) && (ECUPort.Type == EElementType.InPort) &&
                             ((IElement)HILPort.GetParameter("ECURef").Value != ECU))
                         {
                             result = true;
@@ -2023,7 +2023,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             IElement ECU = ECUPort.GetParents(EElementType.ECU)[0];
 
             HILPorts = HILFrame.GetParents(EElementType.HILInPort);
-            if ((IsSimulated) && (HILPorts.Count > 0))
+            if (HILPorts.Count > 0)
             {
                 foreach (IElementSuperUser HILPort in HILPorts)
                 {
@@ -2034,7 +2034,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     }
                     else
                     {
-                        if ((ECUPort.Type == EElementType.InPort) &&
+                        if ((IsSimulated) && (ECUPort.Type == EElementType.InPort) &&
                             ((IElement)HILPort.GetParameter("ECURef").Value != ECU))
                         {
                             result = true;

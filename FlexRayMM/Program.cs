@@ -183,7 +183,7 @@ namespace torneTec.FlexRayMM
         {
             string[] arguments = words.Skip(2).ToArray();
             MethodInfo method = interfaceType.GetMethods().First(m => m.Name == words[1] && m.GetParameters().Length == arguments.Length);
-            object[] values = method.GetParameters().Select((p, i) => Convert(p.ParameterType == typeof(string) ? Id(dataManager, arguments[i]) : arguments[i], p.ParameterType)).ToArray();
+            object[] values = method.GetParameters().Select((p, i) => Convert(p.Name.EndsWith("Id") ? Id(dataManager, arguments[i]) : arguments[i], p.ParameterType)).ToArray();
             object result = method.Invoke(target, values);
             output.WriteLine(method.ReturnType == typeof(void) ? "done" : Text(result));
         }

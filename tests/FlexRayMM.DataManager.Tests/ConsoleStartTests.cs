@@ -7,16 +7,6 @@ namespace torneTec.FlexRayMM.DataManager.Tests
 {
     public class ConsoleStartTests
     {
-        private static string Root()
-        {
-            string folder = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(folder, "FlexRayMM.sln")))
-            {
-                folder = Path.GetDirectoryName(folder);
-            }
-            return folder;
-        }
-
         private static string Run(string script, out int failed)
         {
             StringWriter output = new StringWriter();
@@ -27,7 +17,7 @@ namespace torneTec.FlexRayMM.DataManager.Tests
         [Fact]
         public void ScriptImportsChoosesTheHardwareSavesClearsAndOpensTheProject()
         {
-            string network = Path.Combine(Root(), "examples", "network_fibex12.xml");
+            string network = SampleNode.Sample();
             string project = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prj");
 
             string output = Run("import " + network + "\n"
@@ -52,7 +42,7 @@ namespace torneTec.FlexRayMM.DataManager.Tests
         [Fact]
         public void CanNetworkImportRefreshesTheNodeWithoutFlexRayTiming()
         {
-            string output = Run("import " + Path.Combine(Root(), "examples", "network_can.xml") + "\nlist ECU node\n", out int failed);
+            string output = Run("import " + SampleNode.Sample("network_can.xml") + "\nlist ECU node\n", out int failed);
 
             Assert.Equal(0, failed);
             Assert.Contains(" torneTecNode", output);
@@ -63,7 +53,7 @@ namespace torneTec.FlexRayMM.DataManager.Tests
         {
             string network = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
             string project = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prj");
-            string text = File.ReadAllText(Path.Combine(Root(), "examples", "network_fibex12.xml"));
+            string text = File.ReadAllText(SampleNode.Sample());
             File.WriteAllText(network, text);
             Run("import " + network + "\nsave " + project + "\n", out int failed);
             Assert.Equal(0, failed);

@@ -25,16 +25,6 @@ namespace torneTec.FlexRayMM.DataManager.Tests
             m_Reader.SetDataStructuresReferences(m_Network);
         }
 
-        private static string Sample()
-        {
-            string folder = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(folder, "FlexRayMM.sln")))
-            {
-                folder = Path.GetDirectoryName(folder);
-            }
-            return Path.Combine(folder, "examples", "network_fibex12.xml");
-        }
-
         private static string TempFile(string text)
         {
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
@@ -56,7 +46,7 @@ namespace torneTec.FlexRayMM.DataManager.Tests
         [Fact]
         public void Fibex12NetworkIsImportedWithItsLinksAndThenCleared()
         {
-            m_Reader.ImportECUNetwork(Sample(), "FIBEX");
+            m_Reader.ImportECUNetwork(SampleNode.Sample(), "FIBEX");
 
             Assert.Equal(new[] { MessageIDList.EIDImportStarted, MessageIDList.EIDImportFinished }, m_Messages);
             Assert.Equal("1.2.0", m_Network.GetRootElement().GetParameter("ECUNetworkFileVersion").Value);
@@ -125,7 +115,7 @@ namespace torneTec.FlexRayMM.DataManager.Tests
         [Fact]
         public void StaticFrameLongerThanTheStaticPayloadFailsTheImportAndClearsTheData()
         {
-            string file = TempFile(File.ReadAllText(Sample()).Replace("<fx:BYTE-LENGTH>8</fx:BYTE-LENGTH>", "<fx:BYTE-LENGTH>16</fx:BYTE-LENGTH>"));
+            string file = TempFile(File.ReadAllText(SampleNode.Sample()).Replace("<fx:BYTE-LENGTH>8</fx:BYTE-LENGTH>", "<fx:BYTE-LENGTH>16</fx:BYTE-LENGTH>"));
             try
             {
                 Assert.Throws<ApplicationException>(() => m_Reader.ImportECUNetwork(file, "FIBEX"));
@@ -148,7 +138,7 @@ namespace torneTec.FlexRayMM.DataManager.Tests
             try
             {
                 Assert.Equal(EProtocolType.CAN, creator.CollectECUNetworkFileInfo(canFile).ECUNetworkFileBusType);
-                Assert.Equal(EProtocolType.FlexRay, creator.CollectECUNetworkFileInfo(Sample()).ECUNetworkFileBusType);
+                Assert.Equal(EProtocolType.FlexRay, creator.CollectECUNetworkFileInfo(SampleNode.Sample()).ECUNetworkFileBusType);
             }
             finally
             {

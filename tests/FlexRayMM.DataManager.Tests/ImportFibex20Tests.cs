@@ -24,16 +24,6 @@ namespace torneTec.FlexRayMM.DataManager.Tests
             m_Reader.SetDataStructuresReferences(m_Network);
         }
 
-        private static string Sample(string name)
-        {
-            string folder = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(folder, "FlexRayMM.sln")))
-            {
-                folder = Path.GetDirectoryName(folder);
-            }
-            return Path.Combine(folder, "examples", name);
-        }
-
         private IEnumerable<string> Ids(string elementId, EElementType type, bool children)
         {
             IElement element = m_Network.GetElement(elementId);
@@ -48,7 +38,7 @@ namespace torneTec.FlexRayMM.DataManager.Tests
         [Fact]
         public void FlexRayNetworkIsImportedWithItsScheduleLinksAndLPDUs()
         {
-            m_Reader.ImportECUNetwork(Sample("network_fibex20.xml"), "FIBEX");
+            m_Reader.ImportECUNetwork(SampleNode.Sample("network_fibex20.xml"), "FIBEX");
 
             Assert.Equal(new[] { MessageIDList.EIDImportStarted, MessageIDList.EIDImportFinished }, m_Messages);
             Assert.Equal("2.0.0e", Value(m_Network.GetRootElement().Id, "ECUNetworkFileVersion"));
@@ -98,7 +88,7 @@ namespace torneTec.FlexRayMM.DataManager.Tests
         [Fact]
         public void CanNetworkIsImportedWithItsIdentifiers()
         {
-            m_Reader.ImportECUNetwork(Sample("network_can.xml"), "FIBEX");
+            m_Reader.ImportECUNetwork(SampleNode.Sample("network_can.xml"), "FIBEX");
 
             Assert.Equal(new[] { MessageIDList.EIDImportStarted, MessageIDList.EIDImportFinished }, m_Messages);
             Assert.Equal(EProtocolType.CAN, Value("CL_BodyCAN", "Protocol"));
@@ -129,7 +119,7 @@ namespace torneTec.FlexRayMM.DataManager.Tests
         public void SignalBeyondTheEndOfItsFrameFailsTheImportAndClearsTheData()
         {
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
-            File.WriteAllText(file, File.ReadAllText(Sample("network_can.xml")).Replace("<fx:BIT-POSITION>8</fx:BIT-POSITION>", "<fx:BIT-POSITION>12</fx:BIT-POSITION>"));
+            File.WriteAllText(file, File.ReadAllText(SampleNode.Sample("network_can.xml")).Replace("<fx:BIT-POSITION>8</fx:BIT-POSITION>", "<fx:BIT-POSITION>12</fx:BIT-POSITION>"));
             try
             {
                 Assert.Throws<ApplicationException>(() => m_Reader.ImportECUNetwork(file, "FIBEX"));

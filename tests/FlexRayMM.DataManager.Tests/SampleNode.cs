@@ -49,14 +49,17 @@ namespace torneTec.FlexRayMM.DataManager.Tests
             Messages.Add(id + ": " + string.Join(", ", arguments ?? new object[0]));
         }
 
-        private static string Sample()
+        /// <summary>
+        /// Gets the path of a sample file in examples/.
+        /// </summary>
+        internal static string Sample(string name = "network_fibex12.xml")
         {
             string folder = AppContext.BaseDirectory;
             while (!File.Exists(Path.Combine(folder, "FlexRayMM.sln")))
             {
                 folder = Path.GetDirectoryName(folder);
             }
-            return Path.Combine(folder, "examples", "network_fibex12.xml");
+            return Path.Combine(folder, "examples", name);
         }
     }
 }

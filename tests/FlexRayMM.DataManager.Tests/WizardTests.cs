@@ -27,7 +27,7 @@ namespace torneTec.FlexRayMM.DataManager.Tests
         private readonly IdSPACENodeConsistencyChecker m_Checker;
         private readonly string m_HILNode;
 
-        public WizardTests() : this(File.ReadAllText(Sample()))
+        public WizardTests() : this(File.ReadAllText(SampleNode.Sample()))
         {
         }
 
@@ -53,16 +53,6 @@ namespace torneTec.FlexRayMM.DataManager.Tests
         private void Send(MessageIDList id, MessagePriority priority, object sender, params object[] arguments)
         {
             m_Messages.Add(id.ToString());
-        }
-
-        private static string Sample()
-        {
-            string folder = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(folder, "FlexRayMM.sln")))
-            {
-                folder = Path.GetDirectoryName(folder);
-            }
-            return Path.Combine(folder, "examples", "network_fibex12.xml");
         }
 
         /// <summary>
@@ -235,7 +225,7 @@ namespace torneTec.FlexRayMM.DataManager.Tests
         public void TimingFiguresAreInMicrosecondsWhateverTheMacrotick()
         {
             // The same network with 2 us macroticks: the static part lasts 1920 us, a static slot 48 us, the cycle 10000 us.
-            WizardTests slow = new WizardTests(File.ReadAllText(Sample())
+            WizardTests slow = new WizardTests(File.ReadAllText(SampleNode.Sample())
                 .Replace("<flexray:MACROTICK>1</flexray:MACROTICK>", "<flexray:MACROTICK>2</flexray:MACROTICK>")
                 .Replace("<flexray:CYCLE>5000</flexray:CYCLE>", "<flexray:CYCLE>10000</flexray:CYCLE>"));
             slow.Configure(ESupportedCCType.ERay);

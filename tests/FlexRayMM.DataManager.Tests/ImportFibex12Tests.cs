@@ -64,7 +64,7 @@ namespace torneTec.FlexRayMM.DataManager.Tests
             Assert.Equal(1u, Value("CC_Engine", "pKeySlotId"));
             Assert.Equal(new[] { "OUT_Engine" }, Ids("CC_Engine", EElementType.OutPort, true));
             Assert.Equal(new[] { "IN_Engine" }, Ids("CC_Engine", EElementType.InPort, true));
-            Assert.Equal(new[] { "FR_EngineStatus" }, Ids("OUT_Engine", EElementType.ECUFrame, true));
+            Assert.Equal(new[] { "FR_EngineRaw", "FR_EngineStatus" }, Ids("OUT_Engine", EElementType.ECUFrame, true));
             Assert.Equal(new[] { "SI_CoolantTemperature", "SI_EngineSpeed" }, Ids("OUT_Engine", EElementType.ECUSignalInstance, true));
             Assert.Equal(new[] { "FR_BrakeDiagnosis", "FR_BrakeStatus" }, Ids("IN_Engine", EElementType.ECUFrame, true));
             Assert.Equal(new[] { "SI_BrakeFaultCode", "SI_BrakeTorque" }, Ids("IN_Engine", EElementType.ECUSignalInstance, true));
@@ -90,7 +90,7 @@ namespace torneTec.FlexRayMM.DataManager.Tests
             Assert.Equal(ECodedToPhysConversionType.Identical, Value("COD_FaultCode", "CodedToPhysConversionType"));
 
             // one LPDU per slot and cycle pattern, linked to its frame, timing, sender and receiver
-            Assert.Equal(new[] { "LPDU_1_0_1", "LPDU_2_0_1", "LPDU_45_1_4" }, m_Network.GetElements(EElementType.ECULPDU).Select(e => e.Id).OrderBy(id => id));
+            Assert.Equal(new[] { "LPDU_1_0_1", "LPDU_2_0_1", "LPDU_45_1_4", "LPDU_50_0_2" }, m_Network.GetElements(EElementType.ECULPDU).Select(e => e.Id).OrderBy(id => id));
             Assert.Equal(new object[] { 45, 16u, 1, 4, true },
                 new[] { "SlotId", "PayloadLength", "BaseCycle", "CycleRepetition", "IsDynamicFlexRayFrame" }.Select(p => Value("LPDU_45_1_4", p)));
             Assert.Equal(false, Value("LPDU_1_0_1", "IsDynamicFlexRayFrame"));

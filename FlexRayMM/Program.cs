@@ -137,7 +137,7 @@ namespace torneTec.FlexRayMM
         private static IElement Find(IDataManager dataManager, string id)
         {
             id = Id(dataManager, id);
-            return dataManager.GetECUNetworkData().ContainsElement(id) ? dataManager.GetECUNetworkData().GetElement(id) : dataManager.GetdSPACENodeData().GetElement(id);
+            return dataManager.GetdSPACENodeData().ContainsElement(id) ? dataManager.GetdSPACENodeData().GetElement(id) : dataManager.GetECUNetworkData().GetElement(id);
         }
 
         /// <summary>

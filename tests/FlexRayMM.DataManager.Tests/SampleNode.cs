@@ -20,7 +20,7 @@ namespace torneTec.FlexRayMM.DataManager.Tests
         internal readonly DataStructure Node;
         internal readonly torneTecNodeConfigurationManager Manager;
 
-        internal SampleNode(DataStructure node = null)
+        internal SampleNode(DataStructure node = null, string fibexFile = null)
         {
             Network = new DataStructure(EDataStructureType.ECUNetwork, Send);
             Node = node ?? new DataStructure(EDataStructureType.torneTecNode, Send);
@@ -28,7 +28,7 @@ namespace torneTec.FlexRayMM.DataManager.Tests
             Manager.SetDataStructuresReferences(Network, Node);
             ECUNetworkFileReader reader = new ECUNetworkFileReader(Send);
             reader.SetDataStructuresReferences(Network);
-            reader.ImportECUNetwork(Sample(), "FIBEX");
+            reader.ImportECUNetwork(fibexFile ?? Sample(), "FIBEX");
             if (node == null)
             {
                 Manager.RefreshAfterECUNetworkRead();

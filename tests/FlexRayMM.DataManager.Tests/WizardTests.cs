@@ -18,7 +18,7 @@ namespace torneTec.FlexRayMM.DataManager.Tests
     /// </summary>
     public class WizardTests
     {
-        private readonly List<string> m_Messages = new List<string>();
+        private readonly List<string> m_Messages;
         private readonly DataStructure m_Network;
         private readonly DataStructure m_Node;
         private readonly torneTecNodeConfigurationManager m_Manager;
@@ -35,24 +35,16 @@ namespace torneTec.FlexRayMM.DataManager.Tests
         {
             string file = Path.GetTempFileName();
             File.WriteAllText(file, fibex);
-            m_Network = new DataStructure(EDataStructureType.ECUNetwork, Send);
-            m_Node = new DataStructure(EDataStructureType.torneTecNode, Send);
-            m_Manager = new torneTecNodeConfigurationManager(Send);
-            m_Manager.SetDataStructuresReferences(m_Network, m_Node);
-            ECUNetworkFileReader reader = new ECUNetworkFileReader(Send);
-            reader.SetDataStructuresReferences(m_Network);
-            reader.ImportECUNetwork(file, "FIBEX");
+            SampleNode sample = new SampleNode(null, file);
             File.Delete(file);
-            m_Manager.RefreshAfterECUNetworkRead();
-            m_Supporter = m_Manager.GetdSPACENodeConfigurationSupporter();
-            m_Wizard = m_Manager.GetdSPACENodeConfigurationWizard();
-            m_Checker = m_Manager.GetdSPACENodeConsistencyChecker();
-            m_HILNode = m_Node.GetRootElement().GetChilds(EElementType.Cluster)[0].GetChilds(EElementType.ECU)[0].Id;
-        }
-
-        private void Send(MessageIDList id, MessagePriority priority, object sender, params object[] arguments)
-        {
-            m_Messages.Add(id.ToString());
+            m_Messages = sample.Messages;
+            m_Network = sample.Network;
+            m_Node = sample.Node;
+            m_Manager = sample.Manager;
+            m_Supporter = sample.Manager.GetdSPACENodeConfigurationSupporter();
+            m_Wizard = sample.Manager.GetdSPACENodeConfigurationWizard();
+            m_Checker = sample.Manager.GetdSPACENodeConsistencyChecker();
+            m_HILNode = sample.HILNode;
         }
 
         /// <summary>
@@ -198,7 +190,7 @@ namespace torneTec.FlexRayMM.DataManager.Tests
             // 4100 words fit no CC: the whole assignment is taken back.
             m_Network.GetElement("LPDU_45_1_4").GetParameter("PayloadLength").Value = 8200u;
             Assert.Throws<ApplicationException>(() => m_Wizard.AutomaticallyAssignFramesToCCsAndBuffers(m_HILNode));
-            Assert.Contains("MSG27505", m_Messages);
+            Assert.Contains(m_Messages, m => m.StartsWith("MSG27505"));
             Assert.Empty(m_Node.GetElements(EElementType.CommunicationController));
             Assert.Empty(m_Node.GetElements(EElementType.HILCCBuffer));
         }

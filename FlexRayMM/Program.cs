@@ -91,7 +91,7 @@ namespace torneTec.FlexRayMM
                     }
                     break;
                 case "show":
-                    Show(Find(dataManager, words[1]), output);
+                    Show(Find(dataManager, words[1], words.Length > 2 ? words[2] : null), output);
                     break;
                 case "set":
                     IParameter parameter = Find(dataManager, words[1]).GetParameter(words[2]);
@@ -134,10 +134,14 @@ namespace torneTec.FlexRayMM
 
         #region helpers
 
-        private static IElement Find(IDataManager dataManager, string id)
+        /// <summary>
+        /// Gets an element of the structure named (network or node), else the node's where the node holds the id.
+        /// </summary>
+        private static IElement Find(IDataManager dataManager, string id, string structure = null)
         {
             id = Id(dataManager, id);
-            return dataManager.GetdSPACENodeData().ContainsElement(id) ? dataManager.GetdSPACENodeData().GetElement(id) : dataManager.GetECUNetworkData().GetElement(id);
+            bool node = structure == null ? dataManager.GetdSPACENodeData().ContainsElement(id) : structure == "node";
+            return node ? dataManager.GetdSPACENodeData().GetElement(id) : dataManager.GetECUNetworkData().GetElement(id);
         }
 
         /// <summary>
@@ -166,7 +170,7 @@ namespace torneTec.FlexRayMM
                 IList<IElement> childs;
                 try
                 {
-                    childs = element.GetChilds(type);
+                    childs = element.GetChilds(type) ?? new List<IElement>();
                 }
                 catch (Exception)
                 {

@@ -22,6 +22,10 @@ namespace torneTec.FlexRayMM.DataManager.Tests
 
             string output = Run("import " + network + "\n"
                 + "supporter SetHardwareType torneTecNode DS1006 DS2210 DS2210_FLEXRAY_4CHN true\n"
+                + "show OUT_Engine\n"
+                + "supporter AssignSignalToSimulation torneTecNode SI_EngineSpeed OUT_Engine\n"
+                + "show FR_EngineStatus network\n"
+                + "show FR_EngineStatus\n"
                 + "save " + project + "\n"
                 + "clear\n"
                 + "list ECU node\n"
@@ -31,6 +35,12 @@ namespace torneTec.FlexRayMM.DataManager.Tests
 
             Assert.Equal(0, failed);
             string[] parts = output.Split("> open ");
+            string[] shows = parts[0].Split("> show FR_EngineStatus");
+            Assert.Contains("child ECUSignalInstance SI_Engine", shows[0].Substring(shows[0].IndexOf("> show OUT_Engine")));
+            Assert.StartsWith(" network" + Environment.NewLine + "ECUFrame FR_EngineStatus", shows[1]);
+            Assert.Contains("  SlotId = 1", shows[1]);
+            Assert.Contains("  child ECUSignalInstance SI_EngineSpeed", shows[1]);
+            Assert.StartsWith(Environment.NewLine + "HILFrame FR_EngineStatus", shows[2]);
             Assert.DoesNotContain("torneTecNode", parts[0].Substring(parts[0].IndexOf("> list ECU node")));
             Assert.Contains("[SuperImportant] EIDProjectReadImport " + network, parts[1]);
             Assert.Contains("  BoardType = DS1006", parts[1]);

@@ -380,7 +380,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX.FlexRay
         MinislotApplicationTime = gdActionPointOffset - gdMinislotActionPointOffset;
       }
 
-      if(gdCycle != Math.Floor(StaticPartLength + DynamicPartLength + gdNIT + gdSymbolWindow + MinislotApplicationTime) && gdCycle != Math.Ceiling(StaticPartLength + DynamicPartLength + gdNIT + gdSymbolWindow + MinislotApplicationTime))
+      if(gdCycle != Math.Floor(StaticPartLength + DynamicPartLength + gdNIT + gdSymbolWindow + MinislotApplicationTime * gdMacrotick) && gdCycle != Math.Ceiling(StaticPartLength + DynamicPartLength + gdNIT + gdSymbolWindow + MinislotApplicationTime * gdMacrotick))
         {
           m_SendMessage.Invoke(MessageIDList.Error_pdCycleMismatch, MessagePriority.Fatal, this, null);
           throw new InvalidDataException();

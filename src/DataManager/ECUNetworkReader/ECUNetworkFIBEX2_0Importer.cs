@@ -47,8 +47,8 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                 pedingTime = actionPointOffset - minislotActionPointOffset;
             }
 
-            if (cycleLength != Math.Floor(staticSegmentLength + dynamicSegmentLength + networkIdleTime + symbolWindowLength + pedingTime)
-                && cycleLength != Math.Ceiling(staticSegmentLength + dynamicSegmentLength + networkIdleTime + symbolWindowLength + pedingTime))
+            if (cycleLength != Math.Floor(staticSegmentLength + dynamicSegmentLength + networkIdleTime + symbolWindowLength + (pedingTime * macrotickTime))
+                && cycleLength != Math.Ceiling(staticSegmentLength + dynamicSegmentLength + networkIdleTime + symbolWindowLength + (pedingTime * macrotickTime)))
             {
                 m_SendMessage(MessageIDList.MsgIDNetworkFileCycleSyncInvalidError, MessagePriority.Low, this, null);
                 throw new InvalidDataException();
@@ -193,7 +193,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
 
                         IList<IElement> iups = pdu[0].GetChilds(EElementType.Iup);
 
-                        for (int iupCounter = 0; iupCounter < (iups.Count - 1); iupCounter++)
+                        for (int iupCounter = 0; iupCounter < iups.Count; iupCounter++)
                         {
                             if ((iups[iupCounter].GetParameter("FrameTriggeringType").Value != null)
                                 && (frameTrType != EFrameTriggeringType.STATIC)

@@ -1120,7 +1120,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                                 m_StringBld.Append(timingType);
                                 m_StringBld.Append("Tolerance");
                                 m_StringBld.Append("Absolute");
-                                timingElement.GetParameter(m_StringBld.ToString()).Value = System.Convert.ToInt32(XmlTimingData.ChildNodes[0].InnerText.Trim(), m_FormatProvider);
+                                timingElement.GetParameter(m_StringBld.ToString()).Value = ParseDuration(XmlTimingData.ChildNodes[0].InnerText.Trim());
                             }
                             break;
                     }

@@ -83,6 +83,9 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
 
                         if ((EDataTypes)coding.GetParameter("CodedDataType").Value != EDataTypes.Other
                             && (EDataTypes)coding.GetParameter("CodedDataType").Value != EDataTypes.AsciiString
+                            && (EDataTypes)coding.GetParameter("CodedDataType").Value != EDataTypes.Unicode2String
+                            && (EDataTypes)coding.GetParameter("CodedDataType").Value != EDataTypes.ByteField
+                            && (EDataTypes)coding.GetParameter("CodedDataType").Value != EDataTypes.BitField
                             && (EDataTypes)coding.GetParameter("CodedDataType").Value != EDataTypes.Undefined
                             && CheckValueCorrectness("0",
                             (EDataTypes)coding.GetParameter("CodedDataType").Value,

@@ -729,6 +729,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
                 frameTriggeringType = (EFrameTriggeringType)(object)HILPDU.GetChilds(EElementType.ECUFrame)[0].GetParameter("FrameTriggeringType").Value;
 
+                ConsiderPayload = false;
                 if (TaskVSFrameDirection != EFrameVSTaskDirection.TX && TaskVSFrameDirection != EFrameVSTaskDirection.NOT_CONNECTED)
                 {
                     if (element.GetChilds(EElementType.HILFrame)[0].GetParameter("IsRXPayloadLengthManipulable").Value != null)

@@ -2449,6 +2449,10 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 }
             }
             int baseCycleDifference;
+            if ((Task1CycleRepetition == 0) || (Task2CycleRepetition == 0))
+            {
+                return result;
+            }
             if (Task1CycleRepetition > Task2CycleRepetition)
             {
                 baseCycleDifference = Math.Abs(Task1BaseCycle - Task2BaseCycle) % Task2CycleRepetition;

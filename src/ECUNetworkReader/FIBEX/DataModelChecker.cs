@@ -302,7 +302,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                     }
 
                     IList<IElement> signaInstances = pdus[0].GetChilds(EElementType.ECUSubFrame);
-                    for (int i = 0; i < signaInstances.Count - 1; i++)
+                    for (int i = 0; i < signaInstances.Count; i++)
                     {
                         //Kein Wechsel für dynamische Frames zugelassen
                         if (signaInstances[i].GetParameter("FrameTriggeringType").Value != null && (tmpFibexTy != EFrameTriggeringType.Pull_Triggered && tmpFibexTy != EFrameTriggeringType.Push_Pull_Triggered && tmpFibexTy != EFrameTriggeringType.Undefined_Dynamic))

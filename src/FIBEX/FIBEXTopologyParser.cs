@@ -620,7 +620,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                         String strPartialPDUId = null;
                         if (XmlSubframeRefNode != null)
                         {
-                            strPartialPDUId = XmlPDURefNode.Attributes["ID-REF"].Value.Trim();
+                            strPartialPDUId = XmlSubframeRefNode.Attributes["ID-REF"].Value.Trim();
                             if (!m_DictionaryManager.ContainsFIBEXNode(EFIBEXNodeType.SubFrame, strPartialPDUId))
                             {
                                 m_SendMessage(

@@ -130,8 +130,11 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                 else // FIBEX 2.2.1
                 {
                     // Übernehme den ersten gefundenen Wert für den Base Cycle und die Cycle Rep.
-                    ECUNetworkData.GetElement(PDUId).GetParameter("BaseCycle").Value = BaseCycle[0];
-                    ECUNetworkData.GetElement(PDUId).GetParameter("CycleRepetition").Value = CycleRepetition[0];
+                    if (BaseCycle.Count > 0)
+                    {
+                        ECUNetworkData.GetElement(PDUId).GetParameter("BaseCycle").Value = BaseCycle[0];
+                        ECUNetworkData.GetElement(PDUId).GetParameter("CycleRepetition").Value = CycleRepetition[0];
+                    }
                 }
             }
         }

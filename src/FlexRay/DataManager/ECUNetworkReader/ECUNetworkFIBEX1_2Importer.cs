@@ -494,7 +494,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                         StringBld.Append(timingType);
                         StringBld.Append("Tolerance");
                         StringBld.Append("Absolute");
-                        frame.GetParameter(StringBld.ToString()).Value = Convert.ToInt32(Childs.ChildNodes[0].InnerText.Trim(), formatProvider);
+                        frame.GetParameter(StringBld.ToString()).Value = ParseDuration(Childs.ChildNodes[0].InnerText.Trim());
                         break;
                 }
             }

@@ -100,7 +100,10 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                 m_DictionaryManager.FillDictionaries(m_XmlRoot, m_XmlNamespaceManager);
             }
             catch (ArgumentException)
-            { }
+            {
+                m_SendMessage(MessageIDList.ID410_F, MessagePriority.high, this);
+                throw new InvalidDataException();
+            }
 
             InitialiseParser();
 

@@ -58,7 +58,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
             uint offset_difference = 0;
             if ((gNumberOfMiniSlots > 0) && (gdActionPointOffset > gdMinislotActionPointOffset))
                 offset_difference = gdActionPointOffset - gdMinislotActionPointOffset;
-            if (gdCycle != static_segment_length + dynamic_segment_length + NIT_segment_length + SW_length + offset_difference)
+            if (Convert.ToDecimal(gdCycle) != Convert.ToDecimal(static_segment_length) + Convert.ToDecimal(dynamic_segment_length) + Convert.ToDecimal(NIT_segment_length) + Convert.ToDecimal(SW_length) + Convert.ToDecimal(offset_difference * gdMacrotick))
             {
                 m_SendMessage((MessageIDList)835, MessagePriority.IMPORT_EXPORT_ERROR, this, null);
                 throw new InvalidDataException();
@@ -141,7 +141,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                     }
 
                     IList<IElement> pduInstanceList = headerList[0].GetChilds(EElementType.ECUSubFrame);
-                    for (int pduInstanceListIndex = 0; pduInstanceListIndex < pduInstanceList.Count - 1; pduInstanceListIndex++)
+                    for (int pduInstanceListIndex = 0; pduInstanceListIndex < pduInstanceList.Count; pduInstanceListIndex++)
                     {
                         uint pduInstLength = Convert.ToUInt32(pduInstanceList[pduInstanceListIndex].GetParameter("Length").Value, formatProvider);
                         uint pduInstBitPos = Convert.ToUInt32(pduInstanceList[pduInstanceListIndex].GetParameter("BitPosition").Value, formatProvider);

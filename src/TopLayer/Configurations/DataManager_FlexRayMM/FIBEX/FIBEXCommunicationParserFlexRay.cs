@@ -108,7 +108,7 @@ namespace DataManager.InternalDesign.ECUNetworkReader.InternalDesign.FIBEX.FlexR
                             Frames.Add(Frame);
                         } else
                         {
-                            break;
+                            continue;
                         }
 
                         break;

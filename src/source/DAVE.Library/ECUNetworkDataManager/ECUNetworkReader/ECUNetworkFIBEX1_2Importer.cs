@@ -319,7 +319,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                         switch (xmlChildNode.LocalName)
                         {
                             case "SHORT-NAME":
-                                this.ExploreXmlCommonElementDetails(xmlChildNode.FirstChild, networkCard);                        
+                                this.ExploreXmlCommonElementDetails(xmlChildNode, networkCard);                        
                                 break;
                             case "KEY-SLOT-USAGE":
                                 switch (xmlChildNode.FirstChild.LocalName)

@@ -142,9 +142,10 @@ namespace torneTec.FlexRayMM.DataManager.InternalData
                 case EElementType.ECU:
                     return m_ECU;
                 case EElementType.HILCommunicationTask:
-                    throw new IncorrectElementTypeException(parentType);
-                default:
+                case EElementType.Channel:
                     return null;
+                default:
+                    throw new IncorrectElementTypeException(parentType);
             }
         }
 

@@ -258,7 +258,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                 //static frame
                 if (slotId <= gNumberOfStaticSlots)
                 {
-                    allowedMaxPayloadLength = gPayloadLengthStatic * 2;
+                    allowedMaxPayloadLength = gPayloadLengthStatic;
                 }
                 else //dynamic frame
                 {
@@ -318,7 +318,8 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                                     throw new InvalidDataException();
                                 }
                                 //check overlapping payload and PDU Update Bit -> Error
-                                if (!CheckOverlapping(0, (allowedMaxPayloadLength) * 8, myPDUPos * 8, payloadLength * 8))
+                                if (!CheckOverlapping(0, (allowedMaxPayloadLength) * 8, myPDUPos * 8, payloadLength * 8) ||
+                                    (myPDUPos + payloadLength > allowedMaxPayloadLength))
                                 {
                                     m_SendMessage(MessageIDList.DM_E_FLEXRAY_PDU_PAYLOAD_OVERLAPPING, MessagePriority.Error,
                                         this, new object[] { frameIElement.GetParameter("FibexId").Value.ToString() });

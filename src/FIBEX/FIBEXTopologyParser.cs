@@ -336,7 +336,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                     {
                         //ShortName must be included, remaining items not
                         case "SHORT-NAME":
-                            ExploreXmlCommonElementDetails(ChildXmlNodes.FirstChild, ECUNetworkNode);
+                            ExploreXmlCommonElementDetails(ChildXmlNodes, ECUNetworkNode);
                             break;
                     }
                 }

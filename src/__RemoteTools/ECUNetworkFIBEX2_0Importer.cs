@@ -263,7 +263,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                 switch (childNode.LocalName)
                 {
                     case "SHORT-NAME":
-                        ExploreXmlCommonElementDetails(childNode.FirstChild, controller);
+                        ExploreXmlCommonElementDetails(childNode, controller);
                         break;
                     case "KEY-SLOT-USAGE":
                         {

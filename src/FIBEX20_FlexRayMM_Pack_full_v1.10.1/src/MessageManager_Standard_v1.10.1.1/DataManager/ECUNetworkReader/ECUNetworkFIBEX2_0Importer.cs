@@ -365,7 +365,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                             StringBld.Append(timingType);
                             StringBld.Append("Tolerance");
                             StringBld.Append("Absolute");
-                            frame.GetParameter(StringBld.ToString()).Value = System.Convert.ToInt32(XmlSubElement.ChildNodes[0].InnerText.Trim(), formatProvider);
+                            frame.GetParameter(StringBld.ToString()).Value = ParseDuration(XmlSubElement.ChildNodes[0].InnerText.Trim());
                         }
                         break;
                 }

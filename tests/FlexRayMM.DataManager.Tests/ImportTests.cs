@@ -76,6 +76,7 @@ namespace torneTec.FlexRayMM.DataManager.Tests
             Assert.Equal(new object[] { 45, 16, EFrameTriggeringType.Periodic, false, 1, 4 },
                 new[] { "SlotId", "PayloadLength", "FrameTriggeringType", "IsSyncFrame", "BaseCycle", "CycleRepetition" }.Select(p => Value("FR_BrakeDiagnosis", p)));
             Assert.Equal(new[] { "CH_A" }, Ids("FR_BrakeDiagnosis", EElementType.Channel, false));
+            Assert.Equal(new object[] { 0.005, 0.0001 }, new[] { "RepeatingTimeRange", "RepeatingTimeRangeToleranceAbsolute" }.Select(p => Value("FR_EngineStatus", p)));
 
             // signal instances, signals and codings
             Assert.Equal(16u, Value("SI_CoolantTemperature", "BitPosition"));
@@ -155,7 +156,8 @@ namespace torneTec.FlexRayMM.DataManager.Tests
                 new[] { "SlotId", "BaseCycle", "CycleRepetition", "FrameTriggeringType", "IsSyncFrame", "IsStartUpFrame" }.Select(p => Value("FR_EngineStatus_5_0_1", p)));
             Assert.Equal(new object[] { 70, 0, 4, EFrameTriggeringType.Periodic, false, EFrameContentType.Service },
                 new[] { "SlotId", "BaseCycle", "CycleRepetition", "FrameTriggeringType", "IsSyncFrame", "FrameContentType" }.Select(p => Value("FR_BrakeDiag_70_0_4", p)));
-            Assert.Equal(0.005, m_Network.GetElement("FR_EngineStatus_5_0_1").GetChilds(EElementType.ECUCyclicTiming).Single().GetParameter("RepeatingTimeRange").Value);
+            IElement cyclicTiming = m_Network.GetElement("FR_EngineStatus_5_0_1").GetChilds(EElementType.ECUCyclicTiming).Single();
+            Assert.Equal(new object[] { 0.005, 0.0001 }, new[] { "RepeatingTimeRange", "RepeatingTimeRangeToleranceAbsolute" }.Select(p => cyclicTiming.GetParameter(p).Value));
 
             // signal instances, signals and codings
             Assert.Equal(new[] { "SI_CoolantTemp_5_0_1", "SI_EngineSpeed_5_0_1" }, Ids("FR_EngineStatus_5_0_1", EElementType.ECUSignalInstance, true));

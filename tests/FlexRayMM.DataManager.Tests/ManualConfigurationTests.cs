@@ -233,12 +233,14 @@ namespace torneTec.FlexRayMM.DataManager.Tests
             Assert.Contains("TC_OPERATION_FAILED_SQ_TASK_PLACEMENT: Task 4", m_Sample.Messages);
             Assert.Equal(1, m_Sample.Node.GetElements(EElementType.HILCommunicationTask).Count);
 
-            // The cycle repetition is a power of two.
+            // The cycle repetition is at least 1 and a power of two.
             Assert.True(m_Checker.IsTaskTimingValid(task.Id));
             m_Sample.Messages.Clear();
             task.GetParameter("CycleRepetition").Value = 3;
             Assert.False(m_Checker.IsTaskTimingValid(task.Id));
-            Assert.Equal(new[] { "W184_CycleRepetitionIncorrect: Task1" }, m_Sample.Messages);
+            task.GetParameter("CycleRepetition").Value = 0;
+            Assert.False(m_Checker.IsTaskTimingValid(task.Id));
+            Assert.Equal(new[] { "W184_CycleRepetitionIncorrect: Task1", "W181_CycleRepetitionTooSmall: Task1" }, m_Sample.Messages);
         }
 
         [Fact]

@@ -102,6 +102,21 @@ namespace torneTec.FlexRayMM.DataManager.Tests
             m_Reader.ClearDataStructure();
 
             Assert.Equal(new[] { m_Network.GetRootElement().Id }, m_Network.Elements.Keys);
+
+            // With a macrotick of 2 us the cycle still matches its segments: the action point difference counts in macroticks.
+            m_Messages.Clear();
+            string file = TempFile(File.ReadAllText(SampleNode.Sample()).Replace("<flexray:MACROTICK>1<", "<flexray:MACROTICK>2<").Replace("<flexray:CYCLE>5000<", "<flexray:CYCLE>10000<")
+                .Replace("<flexray:ACTION-POINT-OFFSET>2<", "<flexray:ACTION-POINT-OFFSET>3<").Replace("<flexray:N-I-T>127<", "<flexray:N-I-T>126<"));
+            try
+            {
+                m_Reader.ImportECUNetwork(file, "FIBEX");
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+            Assert.Equal(new[] { MessageIDList.EIDImportStarted, MessageIDList.EIDImportFinished }, m_Messages);
+            Assert.Equal(10000.0, Value("CL_Chassis", "gdCycle"));
         }
 
         [Fact]
@@ -178,6 +193,21 @@ namespace torneTec.FlexRayMM.DataManager.Tests
             Assert.Equal(new[] { "FR_EngineStatus_5_0_1" }, Ids("LPDU_5_0_1", EElementType.ECUFrame, true));
             Assert.Equal(new[] { "OP_Engine_EngineStatus" }, Ids("LPDU_5_0_1", EElementType.OutPort, false));
             Assert.Equal(new[] { "IP_Brake_EngineStatus" }, Ids("LPDU_5_0_1", EElementType.InPort, false));
+
+            // With a macrotick of 2 us the cycle still matches its segments: the action point difference counts in macroticks.
+            m_Reader.ClearDataStructure();
+            m_Messages.Clear();
+            string file = TempFile(File.ReadAllText(SampleNode.Sample("network_fibex20.xml")).Replace("<flexray:MACROTICK>1<", "<flexray:MACROTICK>2<").Replace("<flexray:CYCLE>5000<", "<flexray:CYCLE>10000<"));
+            try
+            {
+                m_Reader.ImportECUNetwork(file, "FIBEX");
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+            Assert.Equal(new[] { MessageIDList.EIDImportStarted, MessageIDList.EIDImportFinished }, m_Messages);
+            Assert.Equal(6000.0, Value("CL_Chassis", "StaticPartLength"));
         }
 
         [Fact]

@@ -195,9 +195,11 @@ namespace torneTec.FlexRayMM.DataManager.Tests
             Assert.Equal(new[] { "IP_Brake_EngineStatus" }, Ids("LPDU_5_0_1", EElementType.InPort, false));
 
             // With a macrotick of 2 us the cycle still matches its segments: the action point difference counts in macroticks.
+            // A coding of a byte field type keeps its type and its signals.
             m_Reader.ClearDataStructure();
             m_Messages.Clear();
-            string file = TempFile(File.ReadAllText(SampleNode.Sample("network_fibex20.xml")).Replace("<flexray:MACROTICK>1<", "<flexray:MACROTICK>2<").Replace("<flexray:CYCLE>5000<", "<flexray:CYCLE>10000<"));
+            string file = TempFile(File.ReadAllText(SampleNode.Sample("network_fibex20.xml")).Replace("<flexray:MACROTICK>1<", "<flexray:MACROTICK>2<").Replace("<flexray:CYCLE>5000<", "<flexray:CYCLE>10000<")
+                .Replace("\"A_UINT16\"", "\"A_BYTEFIELD\""));
             try
             {
                 m_Reader.ImportECUNetwork(file, "FIBEX");
@@ -208,6 +210,8 @@ namespace torneTec.FlexRayMM.DataManager.Tests
             }
             Assert.Equal(new[] { MessageIDList.EIDImportStarted, MessageIDList.EIDImportFinished }, m_Messages);
             Assert.Equal(6000.0, Value("CL_Chassis", "StaticPartLength"));
+            Assert.Equal(EDataTypes.ByteField, Value("COD_Speed", "CodedDataType"));
+            Assert.Equal(new[] { "SIG_BrakePressure", "SIG_EngineSpeed" }, Ids("COD_Speed", EElementType.ECUSignal, false));
         }
 
         [Fact]

@@ -1798,7 +1798,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             // vytvoreni CCka v souladu s ECU
 
-            torneTec.FlexRayMM.DataManager.Interfaces.IElement ccMu = this.m_torneTecNodeData.CreateElement(System.Guid.NewGuid().ToString(), torneTec.FlexRayMM.DataManager.Interfaces.EElementType.CommunicationController) as torneTec.FlexRayMM.DataManager.Interfaces.IElement;
+            torneTec.FlexRayMM.DataManager.Interfaces.IElement communicationController = this.m_torneTecNodeData.CreateElement(System.Guid.NewGuid().ToString(), torneTec.FlexRayMM.DataManager.Interfaces.EElementType.CommunicationController) as torneTec.FlexRayMM.DataManager.Interfaces.IElement;
 
 
 
@@ -1806,7 +1806,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             {
 
-                ccMu.GetParameter(currentECUParameter.Id).Value = currentECUParameter.Value;
+                communicationController.GetParameter(currentECUParameter.Id).Value = currentECUParameter.Value;
 
             }
 
@@ -1814,15 +1814,15 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             // mapovani parametru jmenaCC, pocetBufferu
 
-            ccMu.GetParameter("ShortName").Value = "CTR" + currentCCCount;
+            communicationController.GetParameter("ShortName").Value = "CTR" + currentCCCount;
 
-            ccMu.GetParameter("BuffersNumber").Value = BufferCountProCC;
+            communicationController.GetParameter("BuffersNumber").Value = BufferCountProCC;
 
 
 
             // mapovani - serilove cislo - index - ctr 
 
-            ccMu.GetParameter("ControllerNo").Value = Convert.ToUInt32(currentCCCount, formatProvider);
+            communicationController.GetParameter("ControllerNo").Value = Convert.ToUInt32(currentCCCount, formatProvider);
 
 
 
@@ -1876,9 +1876,9 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
 
 
-            ccMu.GetParameter("BoardNo").Value = Convert.ToUInt32(Math.Floor(Convert.ToDouble(currentCCCount) / Convert.ToDouble(boardNumberOfCC)), formatProvider);
+            communicationController.GetParameter("BoardNo").Value = Convert.ToUInt32(Math.Floor(Convert.ToDouble(currentCCCount) / Convert.ToDouble(boardNumberOfCC)), formatProvider);
 
-            if ((uint)ccMu.GetParameter("BoardNo").Value > maxBoardIndex)
+            if ((uint)communicationController.GetParameter("BoardNo").Value > maxBoardIndex)
 
             {
 
@@ -1896,25 +1896,25 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             // parametrizace CC typem vstupniho CCka
 
-            ccMu.GetParameter("CCType").Value = CCType;
+            communicationController.GetParameter("CCType").Value = CCType;
 
 
 
             // mapovani - pocet bufferu na CC
 
-            ccMu.GetParameter("BuffersNumber").Value = BufferCountProCC;
+            communicationController.GetParameter("BuffersNumber").Value = BufferCountProCC;
 
 
 
-            ccMu.GetParameter("pKeySlotId").Value = null;
+            communicationController.GetParameter("pKeySlotId").Value = null;
 
 
 
-            ccMu.GetParameter("pKeySlotUsedForStartup").Value = false;
+            communicationController.GetParameter("pKeySlotUsedForStartup").Value = false;
 
 
 
-            ccMu.GetParameter("pKeySlotUsedForSync").Value = false;
+            communicationController.GetParameter("pKeySlotUsedForSync").Value = false;
 
 
 
@@ -1922,7 +1922,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 
             // vraceni noveho CC objektu
 
-            return ccMu;
+            return communicationController;
 
         }
 

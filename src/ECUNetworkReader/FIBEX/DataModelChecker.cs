@@ -301,19 +301,19 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                         throw new System.IO.InvalidDataException();
                     }
 
-                    IList<IElement> signaInstances = pdus[0].GetChilds(EElementType.ECUSubFrame);
-                    for (int i = 0; i < signaInstances.Count; i++)
+                    IList<IElement> subFrames = pdus[0].GetChilds(EElementType.ECUSubFrame);
+                    for (int i = 0; i < subFrames.Count; i++)
                     {
                         //Kein Wechsel für dynamische Frames zugelassen
-                        if (signaInstances[i].GetParameter("FrameTriggeringType").Value != null && (tmpFibexTy != EFrameTriggeringType.Pull_Triggered && tmpFibexTy != EFrameTriggeringType.Push_Pull_Triggered && tmpFibexTy != EFrameTriggeringType.Undefined_Dynamic))
+                        if (subFrames[i].GetParameter("FrameTriggeringType").Value != null && (tmpFibexTy != EFrameTriggeringType.Pull_Triggered && tmpFibexTy != EFrameTriggeringType.Push_Pull_Triggered && tmpFibexTy != EFrameTriggeringType.Undefined_Dynamic))
                         {
                             m_SendMessage(MessageIDList.M_ID_IMMPORT_WRONG_FRAMETRIGGERING_TYPE, MessagePriority.CRITICAL, this, frame.GetParameter("FibexId").Value.ToString());
                             throw new System.IO.InvalidDataException();
                         }
 
-                        EEndianessType endianess2 = (EEndianessType)signaInstances[i].GetParameter("Endianess").Value;
-                        uint length2 = Convert.ToUInt32(signaInstances[i].GetParameter("Length").Value, m_FormatProvider);
-                        uint startBitPosition2 = Convert.ToUInt32(signaInstances[i].GetParameter("BitPosition").Value, m_FormatProvider);
+                        EEndianessType endianess2 = (EEndianessType)subFrames[i].GetParameter("Endianess").Value;
+                        uint length2 = Convert.ToUInt32(subFrames[i].GetParameter("Length").Value, m_FormatProvider);
+                        uint startBitPosition2 = Convert.ToUInt32(subFrames[i].GetParameter("BitPosition").Value, m_FormatProvider);
                         CorrectStartBitPosition(ref startBitPosition2, length2, endianess2);
                         if ((startBitPosition2 + length2) > overalllength * 8u || startBitPosition2 > GetMaxPayloadLength() * 8)
                         {
@@ -321,11 +321,11 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                             throw new System.IO.InvalidDataException();
                         }
 
-                        Int32 tmpSwitchCode = Convert.ToInt32(signaInstances[i].GetParameter("SwitchCode").Value, m_FormatProvider);
+                        Int32 tmpSwitchCode = Convert.ToInt32(subFrames[i].GetParameter("SwitchCode").Value, m_FormatProvider);
 
-                        for (int j = i + 1; j < signaInstances.Count; j++)
+                        for (int j = i + 1; j < subFrames.Count; j++)
                         {
-                            Int32 tmpSwitchCodeNext = Convert.ToInt32(signaInstances[j].GetParameter("SwitchCode").Value, m_FormatProvider);
+                            Int32 tmpSwitchCodeNext = Convert.ToInt32(subFrames[j].GetParameter("SwitchCode").Value, m_FormatProvider);
                             if (tmpSwitchCode == tmpSwitchCodeNext)
                             {
                                 m_SendMessage(MessageIDList.M_ID_IMPORT_MULITS_MATCH, MessagePriority.CRITICAL, this, frame.GetParameter("FibexId").Value.ToString());
@@ -336,7 +336,7 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
 
 
 
-                        IList<IElement> cps = signaInstances[i].GetChilds(EElementType.ECUSignalInstance);
+                        IList<IElement> cps = subFrames[i].GetChilds(EElementType.ECUSignalInstance);
                         for (int j = 0; j < cps.Count; j++)
                         {
                             EEndianessType endianess3 = (EEndianessType)cps[j].GetParameter("Endianess").Value;

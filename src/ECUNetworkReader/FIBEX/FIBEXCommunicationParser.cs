@@ -696,8 +696,8 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader.FIBEX
                 switch (XmlECUData.LocalName)
                 {
                     case "FRAME-TRIGGERING-REF":
-                        string xo = XmlECUData.Attributes["ID-REF"].InnerText.Trim();
-                        if (!m_DictionaryManager.TryGetFIBEXNode(EFIBEXNodeType.FrameTriggering, xo, out XmlFrameTriggering))
+                        string frameTriggeringId = XmlECUData.Attributes["ID-REF"].InnerText.Trim();
+                        if (!m_DictionaryManager.TryGetFIBEXNode(EFIBEXNodeType.FrameTriggering, frameTriggeringId, out XmlFrameTriggering))
                         {
                             m_SendMessage(MessageIDList.Message0824, MessagePriority.Low, this, null);
                             throw new System.IO.InvalidDataException();

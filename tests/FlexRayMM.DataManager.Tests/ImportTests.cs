@@ -24,11 +24,18 @@ namespace torneTec.FlexRayMM.DataManager.Tests
             m_Reader.SetDataStructuresReferences(m_Network);
         }
 
-        private static string TempFile(string text)
+        private void Import(string text)
         {
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
             File.WriteAllText(file, text);
-            return file;
+            try
+            {
+                m_Reader.ImportECUNetwork(file, "FIBEX");
+            }
+            finally
+            {
+                File.Delete(file);
+            }
         }
 
         private IEnumerable<string> Ids(string elementId, EElementType type, bool children)
@@ -105,16 +112,8 @@ namespace torneTec.FlexRayMM.DataManager.Tests
 
             // With a macrotick of 2 us the cycle still matches its segments: the action point difference counts in macroticks.
             m_Messages.Clear();
-            string file = TempFile(File.ReadAllText(SampleNode.Sample()).Replace("<flexray:MACROTICK>1<", "<flexray:MACROTICK>2<").Replace("<flexray:CYCLE>5000<", "<flexray:CYCLE>10000<")
+            Import(File.ReadAllText(SampleNode.Sample()).Replace("<flexray:MACROTICK>1<", "<flexray:MACROTICK>2<").Replace("<flexray:CYCLE>5000<", "<flexray:CYCLE>10000<")
                 .Replace("<flexray:ACTION-POINT-OFFSET>2<", "<flexray:ACTION-POINT-OFFSET>3<").Replace("<flexray:N-I-T>127<", "<flexray:N-I-T>126<"));
-            try
-            {
-                m_Reader.ImportECUNetwork(file, "FIBEX");
-            }
-            finally
-            {
-                File.Delete(file);
-            }
             Assert.Equal(new[] { MessageIDList.EIDImportStarted, MessageIDList.EIDImportFinished }, m_Messages);
             Assert.Equal(10000.0, Value("CL_Chassis", "gdCycle"));
         }
@@ -130,15 +129,7 @@ namespace torneTec.FlexRayMM.DataManager.Tests
         [Fact]
         public void StaticFrameLongerThanTheStaticPayloadFailsTheImportAndClearsTheData()
         {
-            string file = TempFile(File.ReadAllText(SampleNode.Sample()).Replace("<fx:BYTE-LENGTH>8</fx:BYTE-LENGTH>", "<fx:BYTE-LENGTH>16</fx:BYTE-LENGTH>"));
-            try
-            {
-                Assert.Throws<ApplicationException>(() => m_Reader.ImportECUNetwork(file, "FIBEX"));
-            }
-            finally
-            {
-                File.Delete(file);
-            }
+            Assert.Throws<ApplicationException>(() => Import(File.ReadAllText(SampleNode.Sample()).Replace("<fx:BYTE-LENGTH>8</fx:BYTE-LENGTH>", "<fx:BYTE-LENGTH>16</fx:BYTE-LENGTH>")));
 
             Assert.Equal(new[] { MessageIDList.EIDImportStarted, MessageIDList.I880, MessageIDList.EIDImportFailedFormat }, m_Messages);
             Assert.Equal(new[] { m_Network.GetRootElement().Id }, m_Network.Elements.Keys);
@@ -198,16 +189,8 @@ namespace torneTec.FlexRayMM.DataManager.Tests
             // A coding of a byte field type keeps its type and its signals.
             m_Reader.ClearDataStructure();
             m_Messages.Clear();
-            string file = TempFile(File.ReadAllText(SampleNode.Sample("network_fibex20.xml")).Replace("<flexray:MACROTICK>1<", "<flexray:MACROTICK>2<").Replace("<flexray:CYCLE>5000<", "<flexray:CYCLE>10000<")
+            Import(File.ReadAllText(SampleNode.Sample("network_fibex20.xml")).Replace("<flexray:MACROTICK>1<", "<flexray:MACROTICK>2<").Replace("<flexray:CYCLE>5000<", "<flexray:CYCLE>10000<")
                 .Replace("\"A_UINT16\"", "\"A_BYTEFIELD\""));
-            try
-            {
-                m_Reader.ImportECUNetwork(file, "FIBEX");
-            }
-            finally
-            {
-                File.Delete(file);
-            }
             Assert.Equal(new[] { MessageIDList.EIDImportStarted, MessageIDList.EIDImportFinished }, m_Messages);
             Assert.Equal(6000.0, Value("CL_Chassis", "StaticPartLength"));
             Assert.Equal(EDataTypes.ByteField, Value("COD_Speed", "CodedDataType"));
@@ -247,15 +230,7 @@ namespace torneTec.FlexRayMM.DataManager.Tests
         [Fact]
         public void SignalBeyondTheEndOfItsFrameFailsTheImportAndClearsTheData()
         {
-            string file = TempFile(File.ReadAllText(SampleNode.Sample("network_can.xml")).Replace("<fx:BIT-POSITION>8</fx:BIT-POSITION>", "<fx:BIT-POSITION>12</fx:BIT-POSITION>"));
-            try
-            {
-                Assert.Throws<ApplicationException>(() => m_Reader.ImportECUNetwork(file, "FIBEX"));
-            }
-            finally
-            {
-                File.Delete(file);
-            }
+            Assert.Throws<ApplicationException>(() => Import(File.ReadAllText(SampleNode.Sample("network_can.xml")).Replace("<fx:BIT-POSITION>8</fx:BIT-POSITION>", "<fx:BIT-POSITION>12</fx:BIT-POSITION>")));
 
             Assert.Equal(new[] { MessageIDList.EIDImportStarted, MessageIDList.M_ID_IMPORT_WRONG_PDUCODEDLENGTH, MessageIDList.EIDImportFailedFormat }, m_Messages);
             Assert.Equal(new[] { m_Network.GetRootElement().Id }, m_Network.Elements.Keys);

@@ -5,6 +5,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using torneTec.FlexRayMM.DataManager;
 using torneTec.FlexRayMM.DataManager.Interfaces;
@@ -116,8 +117,8 @@ namespace torneTec.FlexRayMM
                 case "open":
                     using (Stream stream = File.OpenRead(words[1]))
                     {
-                        object readerData = new BinaryFormatter().Deserialize(stream);
-                        object dataManagerData = new BinaryFormatter().Deserialize(stream);
+                        object readerData = new BinaryFormatter { Binder = new ProjectBinder() }.Deserialize(stream);
+                        object dataManagerData = new BinaryFormatter { Binder = new ProjectBinder() }.Deserialize(stream);
                         ((IProjectComponent)reader).DataObject = readerData;
                         dataManager.DataObject = dataManagerData;
                     }
@@ -127,6 +128,39 @@ namespace torneTec.FlexRayMM
                     break;
                 default:
                     throw new ArgumentException("unknown command " + words[0]);
+            }
+        }
+
+        #endregion
+
+        #region project file
+
+        /// <summary>
+        /// Lets a project file hold only the types that a saved project holds: the Data Manager's own, the framework's
+        /// collections of them and plain values. Any other type refuses the file before it is built.
+        /// </summary>
+        private sealed class ProjectBinder : SerializationBinder
+        {
+            private static readonly Type[] m_Collections = { typeof(Dictionary<,>), typeof(List<>), typeof(KeyValuePair<,>),
+                EqualityComparer<int>.Default.GetType().GetGenericTypeDefinition(), EqualityComparer<object>.Default.GetType().GetGenericTypeDefinition() };
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = Type.GetType(typeName + ", " + assemblyName);
+                if (type == null || !IsProjectType(type))
+                {
+                    throw new SerializationException("The project file holds a type that no project holds: " + typeName);
+                }
+                return type;
+            }
+
+            private static bool IsProjectType(Type type)
+            {
+                if (type.IsGenericType)
+                {
+                    return m_Collections.Contains(type.GetGenericTypeDefinition()) && type.GetGenericArguments().All(IsProjectType);
+                }
+                return type.Assembly == typeof(DataManager.DataManager).Assembly || type.IsPrimitive || type == typeof(string) || type == typeof(Version);
             }
         }
 

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Text;
 using torneTec.FlexRayMM;
 using Xunit;
 
@@ -80,6 +82,16 @@ namespace torneTec.FlexRayMM.DataManager.Tests
             Assert.Equal(1, failed);
             Assert.Contains("ID408_F " + network, missing);
             Assert.Contains("error: ArgumentException: Fibex load failed", missing);
+
+            // A file that holds a type no project holds is refused before that type is built.
+            using (Stream stream = File.Create(project))
+            {
+                new BinaryFormatter().Serialize(stream, new StringBuilder("not a project"));
+                new BinaryFormatter().Serialize(stream, new StringBuilder("not a project"));
+            }
+            string foreign = Run("open " + project + "\n", out failed);
+            Assert.Equal(1, failed);
+            Assert.Contains("error: SerializationException", foreign);
         }
     }
 }

@@ -365,15 +365,15 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 			}
 			IElement torneTecNode = (IElementSuperUser) m_torneTecNodeData.GetElement(nodeId);
 
-			foreach (IElement cluster in m_ECUNetworkData.GetRootElement().GetChilds(EElementType.Cluster))
+			foreach (IElement cluster in torneTecNode.GetParents(EElementType.Cluster))
 			{
 				// Check if there is at least one FlexRay Channel in the cluster
 				if (cluster.GetChilds(EElementType.Channel).Count > 0)
 				{
-					// Count all the frames associated to the cluster independently from the communication element(Signal Group)
-					foreach (IElement frame in m_ECUNetworkData.GetElements(EElementType.ECUFrame))
+					// Count all the frames the node sends in the cluster independently from the communication element(Signal Group)
+					foreach (IElement frame in m_torneTecNodeData.GetElements(EElementType.HILFrame))
 					{
-						if ((bool)frame.GetParameter("IsSyncFrame").Value && !(bool)frame.GetParameter("IsStartUpFrame").Value)
+						if (frame.GetParents(EElementType.HILOutPort).Count > 0 && (EFlexRayKeySlotType)frame.GetParameter("FlexRayKeyFrameType").Value == EFlexRayKeySlotType.Sync)
 							numberOfSyncFrames = numberOfSyncFrames + 1;
 					}
 				}
@@ -392,15 +392,15 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
 			}
 			IElement torneTecNode = (IElementSuperUser) m_torneTecNodeData.GetElement(nodeId);
 
-			foreach (IElement cluster in m_ECUNetworkData.GetRootElement().GetChilds(EElementType.Cluster))
+			foreach (IElement cluster in torneTecNode.GetParents(EElementType.Cluster))
 			{
 				// Check if there is at least one FlexRay Channel in the cluster
 				if (cluster.GetChilds(EElementType.Channel).Count > 0)
 				{
-					// Count all the frames associated to the cluster independently from the communication element(Signal Group)
-					foreach (IElement frame in m_ECUNetworkData.GetElements(EElementType.ECUFrame))
+					// Count all the frames the node sends in the cluster independently from the communication element(Signal Group)
+					foreach (IElement frame in m_torneTecNodeData.GetElements(EElementType.HILFrame))
 					{
-						if ((bool)frame.GetParameter("IsSyncFrame").Value && (bool)frame.GetParameter("IsStartUpFrame").Value)
+						if (frame.GetParents(EElementType.HILOutPort).Count > 0 && (EFlexRayKeySlotType)frame.GetParameter("FlexRayKeyFrameType").Value == EFlexRayKeySlotType.Startup)
 							numberOfStartUpSyncFrames = numberOfStartUpSyncFrames + 1;
 					}
 				}		

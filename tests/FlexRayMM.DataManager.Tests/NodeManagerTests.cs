@@ -78,15 +78,20 @@ namespace torneTec.FlexRayMM.DataManager.Tests
         }
 
         [Fact]
-        public void SyncAndStartUpSyncFramesOfTheNetworkAreCounted()
+        public void SyncAndStartUpSyncFramesTheNodeSendsAreCounted()
         {
+            m_Supporter.SetHardwareType(m_HILNode, ESupportedBoardType.DS1006, ESupportedIOBoardType.DS2210, ESupportedCCType.DS2210_FLEXRAY_4CHN, false);
+            // The engine's start-up sync frame sent by the node (two signals, two ports), the brake's only monitored.
+            m_Supporter.AssignSignalToSimulation(m_HILNode, "SI_EngineSpeed", "OUT_Engine");
+            m_Supporter.AssignSignalToSimulation(m_HILNode, "SI_CoolantTemperature", "OUT_Engine");
+            m_Supporter.AssignSignalToMonitoring(m_HILNode, "SI_BrakeTorque", "IN_Engine");
             Assert.Equal(0u, m_Supporter.GetNumberOfSyncFrames(m_HILNode));
-            Assert.Equal(2u, m_Supporter.GetNumberOfStartUpSyncFrames(m_HILNode));
-
-            // The brake controller's key slot used for sync only.
-            m_Network.GetElement("FR_BrakeStatus").GetParameter("IsStartUpFrame").Value = false;
-            Assert.Equal(1u, m_Supporter.GetNumberOfSyncFrames(m_HILNode));
             Assert.Equal(1u, m_Supporter.GetNumberOfStartUpSyncFrames(m_HILNode));
+
+            // The key slot used for sync only.
+            m_Node.GetElement("FR_EngineStatus").GetParameter("FlexRayKeyFrameType").Value = EFlexRayKeySlotType.Sync;
+            Assert.Equal(1u, m_Supporter.GetNumberOfSyncFrames(m_HILNode));
+            Assert.Equal(0u, m_Supporter.GetNumberOfStartUpSyncFrames(m_HILNode));
         }
     }
 }

@@ -2535,8 +2535,8 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
             uint checkerInt32;
             ulong range64;
             byte rangeByte;
-            ulong newVarMotorolaInt64;
-            ulong newVarMotorolaInt64Checker;
+            long newVarMotorolaInt64;
+            long newVarMotorolaInt64Checker;
             ulong newVarMotorolaUint64;
             ulong newVarMotorolaUInt64Checker;
             switch (dataType)
@@ -2801,7 +2801,7 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                 case EDataTypes.MotorolaSigned64:
                     newVarMotorolaInt64 = 0;
 
-                    result = UInt64.TryParse(value, System.Globalization.NumberStyles.Float, this.formatProvider, 
+                    result = Int64.TryParse(value, System.Globalization.NumberStyles.Float, this.formatProvider, 
                         out newVarMotorolaInt64);
                     if ((codedBitLength > 64) || (codedBitLength <= 0))
                     {
@@ -2810,12 +2810,12 @@ namespace torneTec.FlexRayMM.DataManager.torneTecNodeManager
                     if (result)
                     {
                         newVarMotorolaInt64Checker = 0;
-                        for (int i = 0; i < (codedBitLength); i++)
+                        for (int i = 0; i < (codedBitLength - 1); i++)
                         {
-                            newVarMotorolaInt64Checker |= (1UL << i);
+                            newVarMotorolaInt64Checker |= (1L << i);
                         }
                         if ((decimal)(newVarMotorolaInt64) !=
-                            Convert.ToDecimal(newVarMotorolaInt64 & newVarMotorolaInt64Checker, this.formatProvider))
+                            Convert.ToDecimal(newVarMotorolaInt64 < 0 ? (newVarMotorolaInt64 & newVarMotorolaInt64Checker) | ~newVarMotorolaInt64Checker : newVarMotorolaInt64 & newVarMotorolaInt64Checker, this.formatProvider))
                         {
                             result = false;
                         }

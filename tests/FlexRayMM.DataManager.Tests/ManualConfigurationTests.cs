@@ -383,6 +383,13 @@ namespace torneTec.FlexRayMM.DataManager.Tests
             Assert.Equal(saved, Describe(loaded));
             Assert.Empty(opened.Messages);
 
+            // A signed Motorola coding keeps a negative default value.
+            opened.Network.GetElement("COD_EngineSpeed").GetParameter("CodedDataType").Value = EDataTypes.MotorolaSigned64;
+            loaded.GetElement("SIG_EngineSpeed").GetParameter("CodedDefaultValue").Value = -5L;
+            Assert.True(opened.Manager.GetdSPACENodeConsistencyChecker().CheckProjectDataConsistency());
+            Assert.Equal(-5L, loaded.GetElement("SIG_EngineSpeed").GetParameter("CodedDefaultValue").Value);
+            Assert.Empty(opened.Messages);
+
             // A network without a configured frame cannot take the project.
             SampleNode other = new SampleNode(loaded);
             other.Network.DeleteElement("FR_EngineStatus");

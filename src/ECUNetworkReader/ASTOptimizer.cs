@@ -124,6 +124,24 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
                     {
                         CreateInstanceOfIPDU(ECUNetworkData, ECUNetworkData.GetElement(PDUId), BaseCycle[i], CycleRepetition[i]);
                     }
+                    // Entferne die ursprünglichen Kinder der IPDU, von denen jede Instanz ihre eigenen Kopien hat
+                    IList<string> OldChildIds = new List<string>();
+                    foreach (IElement ELE in ECUNetworkData.GetElement(PDUId).GetChilds(EElementType.ECUFrameMultiplexer))
+                    {
+                        foreach (IElement SubFrame in ELE.GetChilds(EElementType.ECUSubFrame))
+                        {
+                            OldChildIds.Add(SubFrame.Id);
+                        }
+                        OldChildIds.Add(ELE.Id);
+                    }
+                    foreach (IElement ELE in ECUNetworkData.GetElement(PDUId).GetChilds(EElementType.ECUSignalInstance))
+                    {
+                        OldChildIds.Add(ELE.Id);
+                    }
+                    foreach (string OldChildId in OldChildIds)
+                    {
+                        ECUNetworkData.DeleteElement(OldChildId);
+                    }
                     // Entferne die ursprüngliche IPDU
                     ECUNetworkData.DeleteElement(PDUId);
                 }
@@ -388,7 +406,8 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
             foreach (string SubFrameId in tempList)
             {
                 CreateInstanceOfSubFrame(ECUNetworkData, ECUNetworkData.GetElement(SubFrameId), BC, CR);
-                ECUNetworkData.DeleteElement(SubFrameId);
+                ECUNetworkData.DisconnectElements(newFrameMux.Id, SubFrameId);
+                ECUNetworkData.DisconnectElements(oldFrameMux.Id, SubFrameId + "_" + BC.ToString() + "_" + CR.ToString());
             }
             tempList.Clear();
             foreach (IElement ELE in oldFrameMux.GetParents(EElementType.ECUFrame))
@@ -425,7 +444,8 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
             foreach (string FrameMuxId in tempList)
             {
                 CreateInstanceOfFrameMux(ECUNetworkData, ECUNetworkData.GetElement(FrameMuxId), BC, CR);
-                ECUNetworkData.DeleteElement(FrameMuxId);
+                ECUNetworkData.DisconnectElements(newIPDU.Id, FrameMuxId);
+                ECUNetworkData.DisconnectElements(oldIPDU.Id, FrameMuxId + "_" + BC.ToString() + "_" + CR.ToString());
             }
 
             tempList.Clear();
@@ -437,7 +457,8 @@ namespace torneTec.FlexRayMM.DataManager.ECUNetworkReader
             foreach (string SigInstId in tempList)
             {
                 CreateInstanceOfSignalInstance(ECUNetworkData, ECUNetworkData.GetElement(SigInstId), BC, CR);
-                ECUNetworkData.DeleteElement(SigInstId);
+                ECUNetworkData.DisconnectElements(newIPDU.Id, SigInstId);
+                ECUNetworkData.DisconnectElements(oldIPDU.Id, SigInstId + "_" + BC.ToString() + "_" + CR.ToString());
             }
 
             tempList.Clear();
